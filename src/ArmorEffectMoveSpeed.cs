@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Move speed delta against the hero default of 1.0; the range allows up to ±300 %.
+/// </summary>
+public class ArmorEffectMoveSpeed : ArmorEffect {
+	[Header("Hero defalt: 1.0")]
+	[SerializeField, Range(-3f, 3f)]
+	private float deltaRate;
+
+	public float DeltaRate {
+		get {
+			return MeetConditions() ? deltaRate : 0;
+		}
+	}
+
+	public override void GenerateRandomizeValue(float variationPercentage) {
+		base.GenerateRandomizeValue (variationPercentage);
+
+		deltaRate = deltaRate.variation (variationPercentage);
+	}
+
+	public override string GetFullDesc() {
+		// This format always prints a sign, so 0.1 shows as +10.0% and -0.05 as -5.0%.
+		string desc = Design.T("SPD") + " : " + deltaRate.ToString("+0.0%;-#.#%");
+		return base.GetFullDesc() + desc;
+	}
+
+	/// <summary>
+	/// The field order written here must match load exactly.
+	/// </summary>
+	public override void save(ES2Writer writer) {
+		base.save (writer);
+		writer.Write (deltaRate);
+	}
+
+	public override void load(ES2Reader reader) {
+		base.load (reader);
+		deltaRate = reader.Read<float> ();
+	}
+}

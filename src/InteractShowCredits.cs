@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class InteractShowCredits : Interactable
+{
+    public string readSFXFileName;
+
+    /// <summary>
+    /// Opens the credits screen and plays the configured read sound on every interaction.
+    /// </summary>
+    public override void Interact(Hive.BaseObject src)
+    {
+        World.instance.ui.showCredits();
+        SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(readSFXFileName);
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class MouseZoomPan : MonoBehaviour
+{
+  public float panLeft;
+  public float panBottom;
+  public float panRight;
+  public float panTop;
+
+  bool isMouseDragging;
+  float dragTicker;
+  public bool cameraChanged;
+
+	public int borderCellsAllowed = 10;
+	public float minOrthSize = 1;
+	public float maxOrthSize = 14;
+	public float perspectiveZoomSpeed = 0.5f;
+
+	/// <summary>
+	/// Recomputes pan limits each frame from level size; one cell is 0.32 world units. Falls back
+	/// to a 10-unit level when no World exists.
+	/// </summary>
+	void updateCameraBounds() {
+		float levelWidth =World.instance ? 0.32f*World.instance.getLevel().width():10f;
+		float levelHeight = World.instance ? 0.32f*World.instance.getLevel().height():10f;
+		float minX = levelWidth/2f+ -0.32f;
+		float minY = levelHeight/2+-0.32f;
+
+		// Shrinks the view by borderCellsAllowed cells so the camera may pan that far past the
+		// edge, capped at half the level width.
+		float orthoSize = Camera.main.orthographicSize- borderCellsAllowed*0.32f;
+		if(orthoSize > levelWidth/2)
+			orthoSize = levelWidth/2;
+		float hl = orthoSize * Screen.width/Screen.height;
+		if(hl > levelHeight/2)
+			hl = levelHeight/2;
+		panLeft = minX + hl-levelWidth/2;
+		panRight = minX + levelWidth/2 - hl;
+		panBottom = minY + orthoSize-levelHeight/2;
+		panTop = minY + levelHeight/2 - orthoSize;
+	}
+
+	void Update()
+	{
+		updateCameraBounds();
+	}
+
+	
+	
+}
