@@ -59,14 +59,14 @@ public class Armor : Equipment
         durability = Mathf.Clamp(durability, 1, equipmentDesign.durability);
     }
 
-    public override void onThrowTo(Hive.Actor who, Hive.Actor target)
+    public override void onThrowTo(Actor who, Actor target)
     {
         base.onThrowTo(who, target);
         var activator = GetComponent<ActivatorChip>();
         // Throwing armor at a friendly merchant sells it for gold.
         if (target is MobMerchant && (target as Mob).Camp == world.getHero().Camp)//给商店老板购买
         {
-            var r = world.recycleItemToGold(target as Character, this, true);
+            world.recycleItemToGold(target as Character, this, true);
         }
         else if (activator != null && target is MobRobot && who is Character)
         {

@@ -70,7 +70,7 @@ public class BaseObject : TurnBasedUnit {
         world.removeObjectByEvent(this);
     }
 
-    public virtual bool Create(GameObject prefab) {
+    public virtual bool Create(GameObject prefab = null) {
         CreateID();
         if (prefab != null) {
             SetPrefabName(prefab.name);

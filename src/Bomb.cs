@@ -124,7 +124,7 @@ public class Bomb : Item, IStackable
         return r;
     }
 
-    protected override void onThrowComplete(Hive.Actor who, bool interact)
+    protected override void onThrowComplete(Actor who, bool interact)
     {
         base.onThrowComplete(who, interact);
         // The base throw handling can destroy the bomb, so nothing further runs in that case.
@@ -136,7 +136,7 @@ public class Bomb : Item, IStackable
             {
                 // Only timed bombs join the turn manager, so only they get doTurn calls and count
                 // down.
-                world.turnManager.addUnit(this);
+                world.turnManager.addUnit(this, true);
                 plantTime = world.turnManager.getWorldTime();
                 playPlantedAnim();
             }

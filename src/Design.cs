@@ -362,7 +362,7 @@ public class Design : SingletonMonoBehaviour<Design>
         return 10 + (depth - 1) % 3 + RandomExt.Int(4) + tire * 3;
     }
 
-    public static MobSpawnList getMobSpawnList(int depth, Camp camp, bool includeRareMobs, bool includeUniqueMobs)
+    public static MobSpawnList getMobSpawnList(int depth, Camp camp, bool includeRareMobs, bool includeUniqueMobs = false)
     {
         // camp must be Zombie or Human. Otherwise list stays null and the rare-mob and Shuffle
         // calls below fail.

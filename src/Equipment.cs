@@ -100,7 +100,7 @@ public class Equipment : Item
         }
     }
 
-    protected override void onThrowComplete(Hive.Actor who, bool interact)
+    protected override void onThrowComplete(Actor who, bool interact)
     {
         base.onThrowComplete(who, interact);
         // Every thrown landing costs one durability point.

@@ -134,7 +134,7 @@ public class EvlaRixAds : SingletonPersistMonoBehaviour<EvlaRixAds>
 		return showed;
 	}
 
-	public void RequestRewardVideo(bool fallbackToInterstitial) {
+	public void RequestRewardVideo(bool fallbackToInterstitial = true) {
 		RequestAdmobRewardVideo();
 		RequestUnityRewardVideo();
 
@@ -165,7 +165,7 @@ public class EvlaRixAds : SingletonPersistMonoBehaviour<EvlaRixAds>
 		}
 	}
 
-	public bool IsRewardVideoReady(bool fallbackToInterstitial)
+	public bool IsRewardVideoReady(bool fallbackToInterstitial = true)
 	{
 		// Unity Ads is checked first, matching the order ShowRewardedVideo uses.
 		if (Advertisement.IsReady(UnityVideoPlacementId)) {
@@ -184,7 +184,7 @@ public class EvlaRixAds : SingletonPersistMonoBehaviour<EvlaRixAds>
 		return false;
 	}
 
-	public void ShowRewardedVideo(bool fallbackToInterstitial)
+	public void ShowRewardedVideo(bool fallbackToInterstitial = true)
 	{
         // Show the rewarded video ad.
         RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;

@@ -259,7 +259,7 @@ public class Hero : Character
 
 	private void updateHandDamageFormular()
 	{
-		handDamageFormular = new DamageFormular( 1, 2 );	
+		handDamageFormular = new DamageFormular( 1, 2, 0 );	
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ public class InteractShowBodySelect : InteractOpenable, IAdEventsHandler
 {
     protected bool bodySelected = false;
 
-    public override void Interact(Hive.BaseObject src)
+    public override void Interact(BaseObject src)
     {
         // 读一次广告
         if (bodySelected)

@@ -7,7 +7,7 @@ public class InteractShowCredits : Interactable
     /// <summary>
     /// Opens the credits screen and plays the configured read sound on every interaction.
     /// </summary>
-    public override void Interact(Hive.BaseObject src)
+    public override void Interact(BaseObject src)
     {
         World.instance.ui.showCredits();
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(readSFXFileName);

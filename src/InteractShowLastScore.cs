@@ -7,7 +7,7 @@ public class InteractShowLastScore : Interactable
     /// <summary>
     /// Opens the last run's score screen and plays the configured read sound on every interaction.
     /// </summary>
-    public override void Interact(Hive.BaseObject src)
+    public override void Interact(BaseObject src)
     {
         World.instance.ui.showLastRunScore();
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(readSFXFileName);

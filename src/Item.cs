@@ -289,7 +289,7 @@ public class Item : BaseObject
     /// Returns false only when the amount is already zero or less. num can push amount below zero;
     /// anything at or below zero destroys the item.
     /// </summary>
-    public virtual bool use(Actor src, Actor target, int num = 1)
+    public virtual bool use(Actor src, Actor target = null, int num = 1)
     {
         if (this.amount > 0){
             this.amount -= num;

@@ -126,7 +126,7 @@ public class ItemDropList
         return temp;
     }
 
-    public string dropOne(float rateToDrop){
+    public string dropOne(float rateToDrop = 1f){
         
         // Tiers 0 to 5 cover the whole clamped range.
         var ret = this.dropOne(rateToDrop, 0, 5);

@@ -210,7 +210,7 @@ public class MobCommando : RangedMobBoss {
 	void onExplosionComplete()
 	{
 		// Square blast of range 2 dealing eight times the attack bonus.
-		world.onExplosion(this, pos, explosionRange, Bomb.ExplodeShape.Square, getAttackBonus() * explosionDamageRate);
+		world.onExplosion(this, pos, explosionRange, Bomb.ExplodeShape.Square, getAttackBonus() * explosionDamageRate, Bomb.EffectType.Explosion);
 		endMyTurn();
 		die(this);
 	}

@@ -51,7 +51,7 @@ public class MobGiantFlower : RangedMob {
 		if (!base.doTurn())
 			return false;
 
-		var objects = world.findObjsInArea(pos, viewDistance);
+		var objects = world.findObjsInArea(pos, viewDistance, Bomb.ExplodeShape.Square);
 		foreach (var obj in objects)
 		{
 			if (obj is Character && obj != this && (obj as Character).Camp == Camp)

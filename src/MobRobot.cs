@@ -1,5 +1,4 @@
 using Boomlagoon.JSON;
-using ES2;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ES2;
 using I2.Loc;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using ES2;
 
 /// <summary>
 /// MobRogueZ variant that also gets an attack buff below half HP.

@@ -1,4 +1,3 @@
-using ES2;
 
 /// <summary>
 /// Boss base class that gives itself a buff every TurnsToAddBuff hunting turns. Subclasses set the

@@ -1,4 +1,3 @@
-using ES2;
 
 /// <summary>
 /// Summoned fan with a random look that is kept in its save.

@@ -142,7 +142,7 @@ public class Potion : Item, IStackable, ICanUseFromBag {
 						// positive one only heals undead.
 						if (this.number < 0 && (target as Mob).Camp == Camp.Undead || this.number > 0 && (target as Mob).Camp == Camp.Human)
 						{
-							var m = (target as Mob).turnForm();
+							var m = (target as Mob).turnForm(true);
 							if (m && world.tryAssignRandomQuest(m))
 							{
 								m.speakBubble(SpeakContent.TurnFormAndHasQuest);

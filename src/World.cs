@@ -3028,7 +3028,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		{
 			if (ch is Mob && (ch as Mob).isAllyOfHero() && ch is MobRobot)
 			{
-				(ch as MobRobot).Deactiveate();
+				(ch as MobRobot).Deactiveate(true);
 			}
 		}
 	}
