@@ -234,6 +234,15 @@ namespace DG.Tweening
 			return n;
 		}
 
+		// Tweens still playing; endless loops (SetLoops(-1)) are left out so the host can tell when play has settled.
+		public static int TotalPlayingTweens()
+		{
+			int n = 0;
+			foreach (Tween t in running)
+				if (!t.done && t.loops >= 0) n++;
+			return n;
+		}
+
 		static void Update(float dt)
 		{
 			foreach (Tween t in running.ToArray())

@@ -1,0 +1,419 @@
+// The host's part of the engine: it builds the scenes a Unity player would load, runs frames and delivers input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Headless;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public class Session
+	{
+		const int MaxSettleFrames = 30 * 60;
+		const float SwipeLength = 200f;
+		int logsShown;
+
+		public Session(int seed, string dataDir)
+		{
+			// One process may hold several sessions (the tests): start from what a fresh process has.
+			Player.Reset();
+			GLog.clear();
+			GameRunData.LoadingDataVer = 0;
+			Player.DataPath = dataDir;
+			UnityEngine.Random.InitState(seed);
+			Player.RegisterScene("menu", buildMenu);
+			Player.RegisterScene("loading", buildLoading);
+			Player.RegisterScene("game", buildGame);
+
+			// The objects a boot scene creates; they live across scenes.
+			new GameObject("GameLogic").AddComponent<GameLogic>();
+			new GameObject("GameRunData").AddComponent<GameRunData>();
+			new GameObject("EvlaRixAds").AddComponent<EvlaRixAds>();
+			new GameObject("AudioManager").AddComponent<AudioManager>();
+			GameRunData.Instance.Load();
+			EvlaRixAds.Instance.Init();
+			SceneManager.LoadScene("menu");
+			Player.RunFrame();
+		}
+
+		public World world
+		{
+			get { return World.instance; }
+		}
+
+		public Hero hero
+		{
+			get { return World.instance == null ? null : World.instance.getHero(); }
+		}
+
+		static void buildMenu()
+		{
+			new GameObject("Menu").AddComponent<Menu>();
+		}
+
+		static void buildLoading()
+		{
+			new GameObject("Loading").AddComponent<LoadingScene>();
+		}
+
+		static GameObject load(string path)
+		{
+			return (GameObject)Resources.Load(path);
+		}
+
+		static void buildGame()
+		{
+			GameObject worldGO = new GameObject("World");
+			worldGO.SetActive(false);
+			// TurnMgr is added first so that its Start (which clears the unit list) runs before World's.
+			TurnMgr turnMgr = worldGO.AddComponent<TurnMgr>();
+			World w = worldGO.AddComponent<World>();
+			worldGO.AddComponent<WarFog>().warFogPrefab = load("Prefabs/WarFog");
+			worldGO.AddComponent<SwipeManager>();
+
+			new GameObject("Design").AddComponent<Design>();
+
+			GameObject cameraGO = new GameObject("Main Camera");
+			cameraGO.SetActive(false);
+			cameraGO.transform.position = new Vector3(0, 0, -10);
+			cameraGO.AddComponent<Camera>().orthographic = true;
+			cameraGO.AddComponent<TouchCamera>();
+			cameraGO.AddComponent<MouseZoomPan>();
+			cameraGO.AddComponent<CameraFollowChar>();
+			CameraZoomLevel zoom = cameraGO.AddComponent<CameraZoomLevel>();
+			cameraGO.SetActive(true);
+
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+
+			GameObject managers = new GameObject("Managers");
+			GameObject ui = UnityEngine.Object.Instantiate(load("Prefabs/UI/GameUI"));
+			ui.name = "UI";
+
+			w.turnManager = turnMgr;
+			w.heroPrefab = load("Prefabs/Hero");
+			w.mobPrefab = load("Prefabs/Mob");
+			w.tilePrefab = load("Prefabs/Tile");
+			w.itemPrefab = load("Prefabs/Item");
+			w.locationHaloPrefab = load("Prefabs/LocationHalo");
+			w.heroHUDPrefab = load("Prefabs/HeroHUD");
+			w.mobHUDPrefab = load("Prefabs/MobHUD");
+			w.humanBloodPrefab = load("Prefabs/HumanBlood");
+			w.plantBloodPrefab = load("Prefabs/PlantBlood");
+			w.machineBloodPrefab = load("Prefabs/MachineBlood");
+			w.bloodAnimPrefabs = new GameObject[] { load("Prefabs/BloodAnim") };
+			w.fleshECSPrefab = load("Prefabs/Actors/Flesh");
+			w.brainsOnGroundECSPrefab = load("Prefabs/Actors/BrainsOnGround");
+			w.DialogueMgr = managers.AddComponent<DialogManager>();
+			w.QuestMgr = managers.AddComponent<QuestSystem.QuestManager>();
+			w.soulParticles = managers.AddComponent<SoulParticles>();
+			w.effects = managers.AddComponent<Effects>();
+			w.mainCamera = cameraGO;
+			w.ui = ui.GetComponent<UI>();
+			w.bagUI = ui.GetComponentsInChildren<BagUI>(true)[0];
+			w.heroStaticsUI = ui.GetComponentsInChildren<HeroStaticsUI>(true)[0];
+			// The scene's persistent listener: the zoom button drives the camera's zoom level.
+			foreach (Button b in ui.GetComponentsInChildren<Button>(true))
+			{
+				if (b.name == "ZoomButton")
+				{
+					b.onClick.AddListener(zoom.switchZoomLevel);
+				}
+			}
+			worldGO.SetActive(true);
+		}
+
+		public string execute(string line)
+		{
+			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				return string.Empty;
+			}
+			string error = null;
+			switch (words[0])
+			{
+				case "new":
+				case "continue":
+					SingletonPersistMonoBehaviour<GameLogic>.Instance.IsNewGame = words[0] == "new";
+					LoadingScene.targetSceneName = "game";
+					SceneManager.LoadScene("loading");
+					settle(2);
+					break;
+				case "tap":
+					error = tap(words);
+					break;
+				case "swipe":
+					error = swipe(words);
+					break;
+				case "click":
+					error = click(line.Trim().Substring(5).Trim());
+					break;
+				case "wait":
+					float seconds;
+					if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+					{
+						error = "usage: wait S";
+						break;
+					}
+					for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++)
+					{
+						Player.RunFrame();
+					}
+					break;
+				case "show":
+					return show();
+				default:
+					error = "unknown command: " + words[0];
+					break;
+			}
+			return error ?? newLogLines();
+		}
+
+		public void quit()
+		{
+			Player.SendApplicationPause(true);
+			Player.RunFrame();
+		}
+
+		// Runs frames until nothing moves and the hero waits for input, at most 30 s of game time.
+		public void settle(int minFrames)
+		{
+			int quiet = 0;
+			for (int i = 0; i < MaxSettleFrames; i++)
+			{
+				Player.RunFrame();
+				quiet = (i + 1 >= minFrames && isWaitingForInput()) ? quiet + 1 : 0;
+				if (quiet >= 2)
+				{
+					return;
+				}
+			}
+		}
+
+		bool isWaitingForInput()
+		{
+			Hero h = hero;
+			return h != null && h.isAlive() && !h.isFinishedMyTurn() && !h.isDoingOtherAction() && DOTween.TotalPlayingTweens() == 0;
+		}
+
+		string tap(string[] words)
+		{
+			int x, y;
+			if (words.Length != 3 || !int.TryParse(words[1], out x) || !int.TryParse(words[2], out y))
+			{
+				return "usage: tap X Y";
+			}
+			if (world == null || world.getLevel() == null)
+			{
+				return "no game: use new or continue";
+			}
+			Level level = world.getLevel();
+			if (x < 0 || y < 0 || x >= level.width() || y >= level.height())
+			{
+				return "outside the map";
+			}
+			Vector3 screen = Camera.main.WorldToScreenPoint(World.TileToWorldPos(x, y));
+			Player.SetMouse(screen, true);
+			Player.RunFrame();
+			Player.SetMouse(screen, false);
+			settle(1);
+			return null;
+		}
+
+		string swipe(string[] words)
+		{
+			Dictionary<string, Vector2> dirs = new Dictionary<string, Vector2>
+			{
+				{ "u", new Vector2(0, 1) }, { "d", new Vector2(0, -1) }, { "l", new Vector2(-1, 0) }, { "r", new Vector2(1, 0) },
+				{ "ul", new Vector2(-1, 1) }, { "ur", new Vector2(1, 1) }, { "dl", new Vector2(-1, -1) }, { "dr", new Vector2(1, -1) },
+			};
+			Vector2 dir;
+			if (words.Length != 2 || !dirs.TryGetValue(words[1], out dir))
+			{
+				return "usage: swipe u|d|l|r|ul|ur|dl|dr";
+			}
+			Vector3 start = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			Player.SetMouse(start, true);
+			Player.RunFrame();
+			Player.SetMouse(start + (Vector3)(dir * (SwipeLength / 2)), true);
+			Player.RunFrame();
+			Player.SetMouse(start + (Vector3)(dir * SwipeLength), false);
+			settle(1);
+			return null;
+		}
+
+		string click(string name)
+		{
+			List<Button> found = new List<Button>();
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Button)))
+			{
+				Button b = (Button)o;
+				string path = pathOf(b.transform);
+				if (b.name == name || path == name || path.EndsWith("/" + name))
+				{
+					found.Add(b);
+				}
+			}
+			if (found.Count == 0)
+			{
+				return "no active button named " + name;
+			}
+			if (found.Count > 1)
+			{
+				List<string> paths = found.ConvertAll(b => pathOf(b.transform));
+				return "ambiguous: " + string.Join(", ", paths);
+			}
+			if (!found[0].interactable)
+			{
+				return name + " is not interactable";
+			}
+			found[0].onClick.Invoke();
+			settle(1);
+			return null;
+		}
+
+		static string pathOf(Transform t)
+		{
+			string path = t.name;
+			for (Transform p = t.parent; p != null; p = p.parent)
+			{
+				path = p.name + "/" + path;
+			}
+			return path;
+		}
+
+		static string plain(string text)
+		{
+			return Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty).Replace("\n", " | ");
+		}
+
+		string newLogLines()
+		{
+			List<string> logs = GLog.getFullLogs();
+			if (logsShown > logs.Count)
+			{
+				logsShown = 0;
+			}
+			StringBuilder sb = new StringBuilder();
+			for (int i = logsShown; i < logs.Count; i++)
+			{
+				sb.Append(sb.Length > 0 ? "\n" : string.Empty).Append("log: ").Append(plain(logs[i]));
+			}
+			logsShown = logs.Count;
+			return sb.ToString();
+		}
+
+		public string show()
+		{
+			StringBuilder sb = new StringBuilder();
+			if (world != null && world.getLevel() != null && hero != null)
+			{
+				showMap(sb);
+			}
+			else
+			{
+				sb.AppendLine("(no game: use new or continue)");
+			}
+			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Text)))
+			{
+				Text t = (Text)o;
+				if (!string.IsNullOrEmpty(t.text))
+				{
+					sb.Append(t.name).Append(": ").AppendLine(plain(t.text));
+				}
+			}
+			List<string> logs = GLog.getFullLogs();
+			for (int i = Math.Max(0, logs.Count - 6); i < logs.Count; i++)
+			{
+				sb.Append("log: ").AppendLine(plain(logs[i]));
+			}
+			logsShown = logs.Count;
+			return sb.ToString().TrimEnd();
+		}
+
+		void showMap(StringBuilder sb)
+		{
+			Level level = world.getLevel();
+			int width = level.width();
+			int hx = hero.getPos() % width, hy = hero.getPos() / width;
+			int x0 = Math.Max(0, hx - 20), x1 = Math.Min(width - 1, hx + 20);
+			int y0 = Math.Max(0, hy - 10), y1 = Math.Min(level.height() - 1, hy + 10);
+			sb.Append("Depth ").Append(world.Depth).Append("  hero at (").Append(hx).Append(',').Append(hy).AppendLine(")");
+			StringBuilder tens = new StringBuilder("    "), units = new StringBuilder("    ");
+			for (int x = x0; x <= x1; x++)
+			{
+				tens.Append(x % 10 == 0 ? (char)('0' + x / 10 % 10) : ' ');
+				units.Append((char)('0' + x % 10));
+			}
+			sb.AppendLine(tens.ToString().TrimEnd()).AppendLine(units.ToString());
+			List<string> legend = new List<string>();
+			for (int y = y1; y >= y0; y--)
+			{
+				sb.Append(y.ToString().PadLeft(3)).Append(' ');
+				for (int x = x0; x <= x1; x++)
+				{
+					sb.Append(glyph(level, x + y * width, legend));
+				}
+				sb.AppendLine();
+			}
+			foreach (string l in legend)
+			{
+				sb.AppendLine(l);
+			}
+		}
+
+		char glyph(Level level, int cell, List<string> legend)
+		{
+			LevelCell c = level.map[cell];
+			if (!c.visited && !c.mapped)
+			{
+				return ' ';
+			}
+			string at = " (" + (cell % level.width()) + "," + (cell / level.width()) + ")";
+			if (cell == hero.getPos())
+			{
+				return '@';
+			}
+			if (world.Visible(cell))
+			{
+				foreach (BaseObject o in world.getBaseObjectsInCell(cell))
+				{
+					if (o == hero)
+					{
+						continue;
+					}
+					Character ch = o as Character;
+					char g = ch != null ? char.ToUpperInvariant(o.name[0]) : '&';
+					string hp = ch != null ? " HP " + ch.HP + "/" + ch.MaxHP + " " + ch.Camp : string.Empty;
+					legend.Add(g + " " + o.name + at + hp);
+					return g;
+				}
+				List<Item> items = world.getItemsAtPos(cell);
+				if (items != null && items.Count > 0)
+				{
+					legend.Add("* " + string.Join(", ", items.ConvertAll(i => i.name)) + at);
+					return '*';
+				}
+			}
+			switch (c.type)
+			{
+				case Tiles.ENTRANCE:
+					return '<';
+				case Tiles.EXIT:
+				case Tiles.LOCKED_EXIT:
+					return '>';
+				case Tiles.DOOR:
+				case Tiles.OPEN_DOOR:
+				case Tiles.LOCKED_DOOR:
+					return '+';
+			}
+			return c.passable ? '.' : '#';
+		}
+	}
+}

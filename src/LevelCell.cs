@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// One map cell, made by World.createLevelCell on a tile object; the flags follow the type
+/// (Level.setCellFlag).
+/// </summary>
+public class LevelCell : MonoBehaviour
+{
+	public int index;
+	public int tileX;
+	public int tileY;
+	public int type;
+	public int visualType;
+
+	public bool passable;
+	public bool losBlocking;
+	public bool flamable;
+	public bool secret;
+	public bool solid;
+	public bool avoid;
+	public bool liquid;
+	public bool pit;
+	public bool lightAbsorb;
+
+	public bool fieldOfView;
+	public bool visited;
+	public bool mapped;
+}
