@@ -140,7 +140,12 @@ namespace Host
 			{
 				case "new":
 				case "continue":
+					// The menu's two buttons: a new game starts from no saved floors.
 					SingletonPersistMonoBehaviour<GameLogic>.Instance.IsNewGame = words[0] == "new";
+					if (words[0] == "new")
+					{
+						Menu.clearSaveData();
+					}
 					LoadingScene.targetSceneName = "game";
 					SceneManager.LoadScene("loading");
 					settle(2);
@@ -273,7 +278,15 @@ namespace Host
 			{
 				return name + " is not interactable";
 			}
-			found[0].onClick.Invoke();
+			// A click runs between frames; an exception in a listener is logged as Unity's event system does.
+			try
+			{
+				found[0].onClick.Invoke();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 			settle(1);
 			return null;
 		}
@@ -382,16 +395,12 @@ namespace Host
 			}
 			if (world.Visible(cell))
 			{
-				foreach (BaseObject o in world.getBaseObjectsInCell(cell))
+				List<BaseObject> objects = world.getBaseObjectsInCell(cell);
+				Character ch = objects.Find(o => o is Character && o != hero) as Character;
+				if (ch != null)
 				{
-					if (o == hero)
-					{
-						continue;
-					}
-					Character ch = o as Character;
-					char g = ch != null ? char.ToUpperInvariant(o.name[0]) : '&';
-					string hp = ch != null ? " HP " + ch.HP + "/" + ch.MaxHP + " " + ch.Camp : string.Empty;
-					legend.Add(g + " " + o.name + at + hp);
+					char g = char.ToUpperInvariant(ch.name[0]);
+					legend.Add(g + " " + ch.name + at + " HP " + ch.HP + "/" + ch.MaxHP + " " + ch.Camp);
 					return g;
 				}
 				List<Item> items = world.getItemsAtPos(cell);
@@ -399,6 +408,12 @@ namespace Host
 				{
 					legend.Add("* " + string.Join(", ", items.ConvertAll(i => i.name)) + at);
 					return '*';
+				}
+				BaseObject thing = objects.Find(o => o != hero);
+				if (thing != null)
+				{
+					legend.Add("& " + thing.name + at);
+					return '&';
 				}
 			}
 			switch (c.type)
