@@ -223,7 +223,9 @@ namespace Host
 			{
 				return "outside the map";
 			}
-			Vector3 screen = Camera.main.WorldToScreenPoint(World.TileToWorldPos(x, y));
+			// Aimed a quarter tile above the centre: the game reads a tap on a tile's lower half, over an object
+			// or on a wall, as meant for the tile below (World.worldPosToTile), and the centre is not exact in floats.
+			Vector3 screen = Camera.main.WorldToScreenPoint(World.TileToWorldPos(x, y) + new Vector3(0, World.TileSize / 4, 0));
 			Player.SetMouse(screen, true);
 			Player.RunFrame();
 			Player.SetMouse(screen, false);
@@ -357,7 +359,8 @@ namespace Host
 			int hx = hero.getPos() % width, hy = hero.getPos() / width;
 			int x0 = Math.Max(0, hx - 20), x1 = Math.Min(width - 1, hx + 20);
 			int y0 = Math.Max(0, hy - 10), y1 = Math.Min(level.height() - 1, hy + 10);
-			sb.Append("Depth ").Append(world.Depth).Append("  hero at (").Append(hx).Append(',').Append(hy).AppendLine(")");
+			sb.Append("Depth ").Append(world.Depth).Append("  hero at (").Append(hx).Append(',').Append(hy).Append(")  HP ")
+				.Append(hero.HP).Append('/').AppendLine(hero.MaxHP.ToString());
 			StringBuilder tens = new StringBuilder("    "), units = new StringBuilder("    ");
 			for (int x = x0; x <= x1; x++)
 			{

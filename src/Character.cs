@@ -1014,9 +1014,13 @@ public class Character : Actor, IRewardGiver
 	{
 	}
 
+	/// <summary>
+	/// A plain escort (quest 1007) is done once it stands on its target cell (Mob.aiConvoy).
+	/// </summary>
 	public virtual bool isProtectionComplete()
 	{
-		return false;
+		Mob m = this as Mob;
+		return m != null && m.questTargetPos >= 0 && pos == m.questTargetPos;
 	}
 #endregion
 

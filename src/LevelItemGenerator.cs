@@ -9,6 +9,7 @@ public enum ChestSize
 	Big = 2,
 	BaseSupply,
 	BaseSupplyMid,
+	Trashcan,
 }
 
 /// <summary>
@@ -165,6 +166,10 @@ public class LevelItemGenerator : MonoBehaviour
 			case ChestSize.BaseSupplyMid:
 				kind = KindMidChest;
 				num = 1 + Design.globalItemNumForMidChest();
+				break;
+			case ChestSize.Trashcan:
+				kind = KindTrashcan;
+				num = Design.globalItemNumForTrashcan();
 				break;
 			default:
 				kind = KindSmallChest;

@@ -40,6 +40,8 @@ public class UI : MonoBehaviour
 	public Button bagButton;
 	public Button statsButton;
 	public Button talentsButton;
+	public Button soundButton;
+	public Button swipeButton;
 
 	public GameObject bagPanel;
 	public GameObject tipPanel;
@@ -89,6 +91,8 @@ public class UI : MonoBehaviour
 		listen(statsButton, () => openHeroStatistics(true));
 		// Genes can be changed in the base only.
 		listen(talentsButton, () => showTalentsPanel(World.instance.Depth == 0));
+		listen(soundButton, switchSound);
+		listen(swipeButton, switchSwipeControl);
 		if (shopUI)
 		{
 			listen(shopUI.closeButton, shopUI.Close);
@@ -115,6 +119,8 @@ public class UI : MonoBehaviour
 
 	void Start()
 	{
+		// The stats panel starts active so that its slots wake (and clear) before equipment is shown.
+		heroStaticsUI.gameObject.SetActive(false);
 		GameRunData.Instance.OnTalentPointsChanged += updateTalentPoints;
 	}
 
@@ -190,6 +196,16 @@ public class UI : MonoBehaviour
 			label += " (" + (skill.cooldownLeft + Design.TICK - 1) / Design.TICK + ")";
 		}
 		setText(skillText, label);
+	}
+
+	public void switchSound()
+	{
+		SingletonMonoBehaviour<AudioManager>.Instance.switchSound(!SingletonMonoBehaviour<AudioManager>.Instance.isPaused());
+	}
+
+	public void switchSwipeControl()
+	{
+		ES2.Save(World.instance.EnableSwipeControl = !World.instance.EnableSwipeControl, "enable_swipe");
 	}
 
 	public void updateHeroCodeName()

@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AttackTests
+	{
+		// Base room: the hero starts at (3,4); the floor runs from x 2 to 7.
+		static int cell(Session s, int x, int y)
+		{
+			return s.world.getLevel().point2Cell(x, y);
+		}
+
+		static string lastLog()
+		{
+			List<string> logs = GLog.getFullLogs();
+			return logs[logs.Count - 1];
+		}
+
+		static List<Item> itemsAround(Session s, int center)
+		{
+			Level level = s.world.getLevel();
+			List<Item> items = new List<Item>();
+			for (int c = 0; c < level.map.Count; c++)
+			{
+				if (level.distance(center, c) <= 1 && s.world.getItemsAtPos(c) != null)
+				{
+					items.AddRange(s.world.getItemsAtPos(c));
+				}
+			}
+			return items;
+		}
+
+		[Fact]
+		public void tapAnAdjacentEnemyUntilItDies()
+		{
+			Session s = Play.newGame(4);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			Mob zombie = s.world.createMob("Zombie", 4, 4);
+			int units = s.world.turnManager.getUnitCount();
+
+			string log = s.execute("tap 4 4");
+			Assert.Contains("You hits Zombie (", log);
+			if (zombie.HP < zombie.MaxHP)
+			{
+				CharHUD hud = zombie.getHUD();
+				Assert.True(hud.hpBarRoot.activeSelf);
+				Assert.Equal((float)zombie.HP / zombie.MaxHP, hud.hpBar.transform.localScale.x, 3);
+			}
+			for (int i = 0; i < 15 && zombie != null; i++)
+			{
+				log += s.execute("tap 4 4");
+			}
+
+			Assert.True(zombie == null);
+			Assert.Null(s.world.findActor(cell(s, 4, 4)));
+			Assert.Equal(units - 1, s.world.turnManager.getUnitCount());
+			Assert.Contains("Zombie died.", log);
+			Assert.NotEmpty(itemsAround(s, cell(s, 4, 4)));
+			Assert.Equal(1, hero.enemiesKilled);
+			// Zombie design exp 18, +10% from the talent active at start.
+			Assert.Equal(20, hero.getExp());
+			Assert.DoesNotContain("Zombie (", s.show());
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void meleeHitsMissesAndCriticals()
+		{
+			Session s = Play.newGame(2);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			Mob witch = s.world.createMob("Witch", 4, 4);
+			// Bare hands: 1d2 + might points + attack bonus, x1.5 on a critical.
+			float bonus = hero.getStatisticEffectPointsZombieHero(hero.getMight()) + hero.getAttackBonus();
+			int[] normal = { UnityEngine.Mathf.RoundToInt(1 + bonus), UnityEngine.Mathf.RoundToInt(2 + bonus) };
+			int[] critical = { UnityEngine.Mathf.RoundToInt((1 + bonus) * 1.5f), UnityEngine.Mathf.RoundToInt((2 + bonus) * 1.5f) };
+			int misses = 0, hits = 0, crits = 0;
+			for (int i = 0; i < 300; i++)
+			{
+				witch.addHP(1000);
+				int before = witch.HP;
+				bool hit = hero.attack(null, witch);
+				Match m = Regex.Match(lastLog(), @"^You hits Witch \((miss|(\d+)(!?))\)$");
+				Assert.True(m.Success, lastLog());
+				if (!hit)
+				{
+					Assert.Equal("miss", m.Groups[1].Value);
+					Assert.Equal(before, witch.HP);
+					misses++;
+					continue;
+				}
+				int points = int.Parse(m.Groups[2].Value);
+				Assert.Equal(before - points, witch.HP);
+				if (m.Groups[3].Value == "!")
+				{
+					Assert.Contains(points, critical);
+					crits++;
+				}
+				else
+				{
+					Assert.Contains(points, normal);
+					hits++;
+				}
+			}
+			// Hand attack bonus about 1 against AC 4: about 68% hit, a few percent critical.
+			Assert.InRange(misses, 60, 140);
+			Assert.True(hits > 0 && crits > 0, hits + " hits, " + crits + " criticals");
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void onlyTheKillingHitReturnsTrue()
+		{
+			Session s = Play.newGame(3);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			Mob zombie = s.world.createMob("Zombie", 4, 4);
+
+			Assert.False(zombie.damage(new Damage(zombie.HP - 1, false, Damage.DamageType.Attack), hero));
+			Assert.Equal(1, zombie.HP);
+			Assert.True(zombie.damage(new Damage(1, false, Damage.DamageType.Attack), hero));
+			Assert.False(zombie.damage(new Damage(1, false, Damage.DamageType.Attack), hero));
+			Assert.Equal(1, hero.enemiesKilled);
+			Assert.Equal(20, hero.getExp());
+			s.execute("wait 0.1");
+			Assert.True(zombie == null);
+			Assert.Null(s.world.findActor(cell(s, 4, 4)));
+
+			// A breakable object breaks when its points run out.
+			Damageable box = s.world.createDamageableObjWoodBoxECS(cell(s, 5, 5)).GetComponent<Damageable>();
+			Assert.False(box.Damage(new Damage(2, false, Damage.DamageType.Attack)));
+			Assert.True(box.Damage(new Damage(1, false, Damage.DamageType.Attack)));
+			s.execute("wait 0.1");
+			Assert.True(box == null);
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void levelUpAtTheThresholdOneLevelPerGain()
+		{
+			Session s = Play.newGame(5);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			int maxHP = hero.MaxHP;
+			Assert.Equal(180, hero.getExpToNextLevel());
+
+			// Gains are raised 10% by the talent active at start: 163 -> 179, then 1 -> 1.
+			hero.addExp(163);
+			Assert.Equal(179, hero.getExp());
+			Assert.Contains("LevelText: LEVEL 1", s.show());
+			hero.addExp(1);
+			Assert.Equal(180, hero.getExp());
+			Assert.Equal(360, hero.getExpToNextLevel());
+			Assert.True(hero.MaxHP > maxHP);
+			Assert.Contains("You reaches level 2", string.Join("\n", GLog.getFullLogs()));
+			Assert.Contains("LevelText: LEVEL 2", s.show());
+
+			// Enough for several levels still gives one.
+			hero.addExp(2000);
+			Assert.Equal(600, hero.getExpToNextLevel());
+			Assert.Contains("LevelText: LEVEL 3", s.show());
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void rangedShotsAtRange()
+		{
+			Session s = Play.newGame(6);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			Equipment slingshot = s.world.createItemInCharBag("Slingshot", hero) as Equipment;
+			Assert.True(slingshot.equipFromBag());
+			s.execute("wait 1");
+			// A passive mob that stays put, 5 cells from (2,4): out of the slingshot's range of 4.
+			Mob coffin = s.world.createMob("Mummy's Coffin", 7, 4);
+			s.execute("tap 2 4");
+			Assert.Equal(cell(s, 2, 4), hero.getPos());
+
+			string log = s.execute("tap 7 4");
+			Assert.Equal(cell(s, 3, 4), hero.getPos());
+			Assert.DoesNotContain("shoots", log);
+			for (int i = 0; i < 4; i++)
+			{
+				log += s.execute("tap 7 4");
+			}
+			Assert.Equal(cell(s, 3, 4), hero.getPos());
+			Assert.Matches(@"You shoots Mummy's Coffin \(\d+!?\)", log);
+			Assert.True(coffin.HP < coffin.MaxHP);
+
+			// A ranged mob hunting the hero shoots it from its range of 3.
+			Mob spitfires = s.world.createMob("Spitfires", 6, 4);
+			spitfires.state = MobAiState.Hunting;
+			int hp = hero.HP;
+			log = string.Empty;
+			for (int i = 0; i < 4; i++)
+			{
+				log += s.execute("tap 3 4");
+			}
+			Assert.Contains("Spitfires attacks You (", log);
+			Assert.True(hero.HP < hp);
+			Assert.Equal(3, s.world.getLevel().distance(hero.getPos(), spitfires.getPos()));
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void aHuntingMobClosesInAndHurtsTheHero()
+		{
+			Session s = Play.newGame(8);
+			s.execute("wait 4");
+			Hero hero = s.hero;
+			Mob cerberus = s.world.createMob("Cerberus", 7, 4);
+			string log = string.Empty;
+			for (int i = 0; i < 8 && hero.HP == hero.MaxHP; i++)
+			{
+				log += s.execute("tap 3 4");
+			}
+			Assert.True(s.world.getLevel().adjacent(hero.getPos(), cerberus.getPos()));
+			Assert.Contains("Cerberus attacks You (3)", log);
+			Assert.True(hero.HP < hero.MaxHP);
+			Assert.Contains("hero at (3,4)  HP " + hero.HP + "/" + hero.MaxHP, s.show());
+			Play.noErrors();
+		}
+	}
+}
