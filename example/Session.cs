@@ -17,7 +17,9 @@ namespace Host
 	{
 		const int MaxSettleFrames = 30 * 60;
 		const float SwipeLength = 200f;
-		int logsShown;
+		string lastLog;
+		int lastLogCount;
+		StringBuilder newLogs = new StringBuilder();
 
 		public Session(int seed, string dataDir)
 		{
@@ -168,7 +170,7 @@ namespace Host
 					}
 					for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++)
 					{
-						Player.RunFrame();
+						frame();
 					}
 					break;
 				case "show":
@@ -183,7 +185,7 @@ namespace Host
 		public void quit()
 		{
 			Player.SendApplicationPause(true);
-			Player.RunFrame();
+			frame();
 		}
 
 		// Runs frames until nothing moves and the hero waits for input, at most 30 s of game time.
@@ -192,7 +194,7 @@ namespace Host
 			int quiet = 0;
 			for (int i = 0; i < MaxSettleFrames; i++)
 			{
-				Player.RunFrame();
+				frame();
 				quiet = (i + 1 >= minFrames && isWaitingForInput()) ? quiet + 1 : 0;
 				if (quiet >= 2)
 				{
@@ -227,7 +229,7 @@ namespace Host
 			// or on a wall, as meant for the tile below (World.worldPosToTile), and the centre is not exact in floats.
 			Vector3 screen = Camera.main.WorldToScreenPoint(World.TileToWorldPos(x, y) + new Vector3(0, World.TileSize / 4, 0));
 			Player.SetMouse(screen, true);
-			Player.RunFrame();
+			frame();
 			Player.SetMouse(screen, false);
 			settle(1);
 			return null;
@@ -247,9 +249,9 @@ namespace Host
 			}
 			Vector3 start = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			Player.SetMouse(start, true);
-			Player.RunFrame();
+			frame();
 			Player.SetMouse(start + (Vector3)(dir * (SwipeLength / 2)), true);
-			Player.RunFrame();
+			frame();
 			Player.SetMouse(start + (Vector3)(dir * SwipeLength), false);
 			settle(1);
 			return null;
@@ -308,20 +310,34 @@ namespace Host
 			return Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty).Replace("\n", " | ");
 		}
 
+		// One frame; the log lines it adds are kept for the command's output (a restart clears the log).
+		void frame()
+		{
+			Player.RunFrame();
+			List<string> logs = GLog.getFullLogs();
+			int from = lastLogCount;
+			if (from > logs.Count || (from > 0 && !ReferenceEquals(logs[from - 1], lastLog)))
+			{
+				// Cleared, or the oldest lines were dropped at capacity: look for the last line seen.
+				from = logs.Count;
+				while (from > 0 && !ReferenceEquals(logs[from - 1], lastLog))
+				{
+					from--;
+				}
+			}
+			for (int i = from; i < logs.Count; i++)
+			{
+				newLogs.Append(newLogs.Length > 0 ? "\n" : string.Empty).Append("log: ").Append(plain(logs[i]));
+			}
+			lastLog = logs.Count > 0 ? logs[logs.Count - 1] : null;
+			lastLogCount = logs.Count;
+		}
+
 		string newLogLines()
 		{
-			List<string> logs = GLog.getFullLogs();
-			if (logsShown > logs.Count)
-			{
-				logsShown = 0;
-			}
-			StringBuilder sb = new StringBuilder();
-			for (int i = logsShown; i < logs.Count; i++)
-			{
-				sb.Append(sb.Length > 0 ? "\n" : string.Empty).Append("log: ").Append(plain(logs[i]));
-			}
-			logsShown = logs.Count;
-			return sb.ToString();
+			string lines = newLogs.ToString();
+			newLogs.Clear();
+			return lines;
 		}
 
 		public string show()
@@ -348,7 +364,7 @@ namespace Host
 			{
 				sb.Append("log: ").AppendLine(plain(logs[i]));
 			}
-			logsShown = logs.Count;
+			newLogs.Clear();
 			return sb.ToString().TrimEnd();
 		}
 

@@ -343,7 +343,7 @@ public class Character : Actor, IRewardGiver
 		if (isDead()) return false;
 
 		int points = Mathf.RoundToInt(dmg.points);
-		hp -= points;
+		hp = Mathf.Max(0, hp - points);
 		if (isInvisible) reveal();
 		updateHPBar();
 		if (points > 0)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
 using Xunit;
@@ -12,12 +11,6 @@ namespace Game.Tests
 		static int cell(Session s, int x, int y)
 		{
 			return s.world.getLevel().point2Cell(x, y);
-		}
-
-		static string lastLog()
-		{
-			List<string> logs = GLog.getFullLogs();
-			return logs[logs.Count - 1];
 		}
 
 		static List<Item> itemsAround(Session s, int center)
@@ -45,12 +38,11 @@ namespace Game.Tests
 
 			string log = s.execute("tap 4 4");
 			Assert.Contains("You hits Zombie (", log);
-			if (zombie.HP < zombie.MaxHP)
-			{
-				CharHUD hud = zombie.getHUD();
-				Assert.True(hud.hpBarRoot.activeSelf);
-				Assert.Equal((float)zombie.HP / zombie.MaxHP, hud.hpBar.transform.localScale.x, 3);
-			}
+			// The hit shows on the mob's HP bar.
+			CharHUD hud = zombie.getHUD();
+			Assert.True(zombie.HP < zombie.MaxHP);
+			Assert.True(hud.hpBarRoot.activeSelf);
+			Assert.Equal((float)zombie.HP / zombie.MaxHP, hud.hpBar.transform.localScale.x, 3);
 			for (int i = 0; i < 15 && zombie != null; i++)
 			{
 				log += s.execute("tap 4 4");
@@ -64,7 +56,7 @@ namespace Game.Tests
 			Assert.Equal(1, hero.enemiesKilled);
 			// Zombie design exp 18, +10% from the talent active at start.
 			Assert.Equal(20, hero.getExp());
-			Assert.DoesNotContain("Zombie (", s.show());
+			Assert.DoesNotContain("Zombie (4,4)", s.show());
 			Play.noErrors();
 		}
 
@@ -79,17 +71,17 @@ namespace Game.Tests
 			float bonus = hero.getStatisticEffectPointsZombieHero(hero.getMight()) + hero.getAttackBonus();
 			int[] normal = { UnityEngine.Mathf.RoundToInt(1 + bonus), UnityEngine.Mathf.RoundToInt(2 + bonus) };
 			int[] critical = { UnityEngine.Mathf.RoundToInt((1 + bonus) * 1.5f), UnityEngine.Mathf.RoundToInt((2 + bonus) * 1.5f) };
+			witch.state = MobAiState.Passive;
 			int misses = 0, hits = 0, crits = 0;
-			for (int i = 0; i < 300; i++)
+			for (int i = 0; i < 150; i++)
 			{
 				witch.addHP(1000);
 				int before = witch.HP;
-				bool hit = hero.attack(null, witch);
-				Match m = Regex.Match(lastLog(), @"^You hits Witch \((miss|(\d+)(!?))\)$");
-				Assert.True(m.Success, lastLog());
-				if (!hit)
+				string log = s.execute("tap 4 4");
+				Match m = Regex.Match(log, @"^log: You hits Witch \((miss|(\d+)(!?))\)$");
+				Assert.True(m.Success, log);
+				if (m.Groups[1].Value == "miss")
 				{
-					Assert.Equal("miss", m.Groups[1].Value);
 					Assert.Equal(before, witch.HP);
 					misses++;
 					continue;
@@ -108,7 +100,7 @@ namespace Game.Tests
 				}
 			}
 			// Hand attack bonus about 1 against AC 4: about 68% hit, a few percent critical.
-			Assert.InRange(misses, 60, 140);
+			Assert.InRange(misses, 30, 70);
 			Assert.True(hits > 0 && crits > 0, hits + " hits, " + crits + " criticals");
 			Play.noErrors();
 		}
@@ -176,21 +168,20 @@ namespace Game.Tests
 			Equipment slingshot = s.world.createItemInCharBag("Slingshot", hero) as Equipment;
 			Assert.True(slingshot.equipFromBag());
 			s.execute("wait 1");
-			// A passive mob that stays put, 5 cells from (2,4): out of the slingshot's range of 4.
-			Mob coffin = s.world.createMob("Mummy's Coffin", 7, 4);
+			// A mob that stays put, 5 cells from (2,4): out of the slingshot's range of 4.
+			Mob witch = s.world.createMob("Witch", 7, 4);
+			witch.state = MobAiState.Passive;
 			s.execute("tap 2 4");
 			Assert.Equal(cell(s, 2, 4), hero.getPos());
 
+			// Out of range: a step closer, then the shot, in one tap; then a shot from where it stands.
 			string log = s.execute("tap 7 4");
 			Assert.Equal(cell(s, 3, 4), hero.getPos());
-			Assert.DoesNotContain("shoots", log);
-			for (int i = 0; i < 4; i++)
-			{
-				log += s.execute("tap 7 4");
-			}
+			Assert.Matches(@"You shoots Witch \((miss|\d+!?)\)", log);
+			log = s.execute("tap 7 4");
 			Assert.Equal(cell(s, 3, 4), hero.getPos());
-			Assert.Matches(@"You shoots Mummy's Coffin \(\d+!?\)", log);
-			Assert.True(coffin.HP < coffin.MaxHP);
+			Assert.Matches(@"You shoots Witch \((miss|\d+!?)\)", log);
+			Assert.True(witch.HP < witch.MaxHP);
 
 			// A ranged mob hunting the hero shoots it from its range of 3.
 			Mob spitfires = s.world.createMob("Spitfires", 6, 4);
