@@ -273,9 +273,10 @@ namespace Host
 			{
 				return "no active button named " + name;
 			}
-			if (found.Count > 1)
+			// Buttons with one path are copies that look alike (a shop's units of one item): the first is pressed.
+			List<string> paths = found.ConvertAll(b => pathOf(b.transform));
+			if (paths.Exists(p => p != paths[0]))
 			{
-				List<string> paths = found.ConvertAll(b => pathOf(b.transform));
 				return "ambiguous: " + string.Join(", ", paths);
 			}
 			if (!found[0].interactable)

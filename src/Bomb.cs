@@ -193,6 +193,13 @@ public class Bomb : Item, IStackable
         base.onPickup(owner);
         if (beepSoundSource)
             beepSoundSource.Stop();
+        // A planted bomb picked up again is defused: it would otherwise go off inside the bag.
+        if (state == BombState.Planted)
+        {
+            if (flickSeq != null) flickSeq.Kill();
+            if (bombDesign.trigger == "timing") world.turnManager.removeUnit(this);
+            state = BombState.Idle;
+        }
     }
 
     public override void stepOnByChar(Character ch)

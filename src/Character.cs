@@ -756,6 +756,7 @@ public class Character : Actor, IRewardGiver
 			if (same != null)
 			{
 				world.removeItem(item);
+				item.onPickup(this);
 				same.addAmount(item.Amount);
 				logPickup(item, isPickingUp);
 				item.DestroyGO();

@@ -2584,9 +2584,9 @@ public class Hero : Character
 				}
 			}
 			
-			// Skill cooldowns advance by the spent time scaled by the SkillCD trait; for example,
-			// 1000 becomes 870 with the strong trait, so skills come off cooldown more slowly.
-			int skillCdTime = Mathf.RoundToInt(TraitModifier(Traits.SkillCD, time));
+			// The SkillCD trait scales the cooldown, so the spent time counts divided by its factor;
+			// for example, 1000 becomes 1149 with the strong trait (Skill CD -15%).
+			int skillCdTime = Mathf.RoundToInt(time / TraitModifier(Traits.SkillCD, 1f));
 			foreach (Skill skill in this.skillList)
 			{
 			    skill.cooldown(skillCdTime);

@@ -8,7 +8,7 @@ public class InteractItemSeller : Interactable
     protected List<ObjectDesc> itemsForSale = new List<ObjectDesc>();
 
     /// <summary>
-    /// Zero means there is no ad reward left to claim.
+    /// A negative value means there is no ad reward left to claim.
     /// </summary>
     protected int goldRewardByAds;
 
@@ -43,7 +43,7 @@ public class InteractItemSeller : Interactable
     /// </summary>
     public void rewardGoldByAds()
     {
-        goldRewardByAds = 0;
+        goldRewardByAds = -1;
     }
 
     public List<ObjectDesc> getItemsForSale()

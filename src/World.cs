@@ -558,6 +558,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		{
 			depth = ES2.Load<int>("currentDepth" + profilePostfix);
 		}
+		GameRunData.LoadingDataVer = ES2.Load<int>("SaveDataVer");
 		loadGame(profilePostfix);
 		loadHero(profilePostfix);
 		readyToPlay();

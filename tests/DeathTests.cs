@@ -67,6 +67,9 @@ namespace Game.Tests
 			Assert.True(ring == null);
 			Assert.Null(hero.GetEquipment(Character.BodyPart.Finger1));
 			Assert.Null(hero.findItemInBag("Angel Ring"));
+			// The hero stands up and acts again.
+			s.execute("tap 3 5");
+			Assert.Equal(s.world.getLevel().point2Cell(3, 5), hero.getPos());
 
 			hero.damage(new Damage(100, false, Damage.DamageType.Attack), zombie);
 			Assert.Contains("Game over.", s.execute("wait 1"));

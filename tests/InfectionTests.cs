@@ -1,185 +1,202 @@
-using System;
-using System.IO;
+using Host;
 using Xunit;
 
 namespace Game.Tests
 {
 	public class InfectionTests
 	{
-		static string st(Host.Session s)
+		// Base room: the hero starts at (3,4); the floor runs from x 2 to 7.
+		static Mob mob(Session s, string name, int x, int y, MobAiState state, int hpLoss = 0)
 		{
-			return "== inf " + s.hero.Infection() + " " + s.hero.getHeroForm() + " camp " + s.hero.Camp + " HP " + s.hero.HP + " portrait " + s.world.ui.heroPortrait.body.sprite?.name + " skill " + s.world.ui.skillText.text;
+			Mob m = s.world.createMob(name, x, y);
+			m.state = state;
+			m.addHP(-hpLoss);
+			return m;
+		}
+
+		static string bodySprite(Session s)
+		{
+			return s.world.ui.heroPortrait.body.sprite.name;
+		}
+
+		static void useFirstBagItem(Session s)
+		{
+			s.execute("click BagButton");
+			s.execute("click Slot1");
+			s.execute("click Button1");
+			s.execute("click CloseButton");
 		}
 
 		[Fact]
-		public void probe()
+		public void bloodlustHurtsZombiesHealsHumansDropsGenesAndCoolsDown()
 		{
-			var s = Play.newGame(1);
-			var o = new System.Text.StringBuilder();
+			Session s = Play.newGame(1);
 			s.execute("wait 4");
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			o.AppendLine(s.show());
-			int hx = s.hero.getPos() % s.world.getLevel().width(), hy = s.hero.getPos() / s.world.getLevel().width();
-			s.hero.changeInfection(100);
-			o.AppendLine(st(s));
-			var z = s.world.createMob("Zombie", hx + 1, hy);
-			var m = s.world.createMob("Man", hx - 1, hy);
-			var m2 = s.world.createMob("Researcher", hx, hy + 1);
-			o.AppendLine(s.show());
-			for (int i = 0; i < 4; i++) { o.AppendLine(s.execute($"tap {hx} {hy}")); o.AppendLine(st(s)); }
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute("click SkillButton"));
-			o.AppendLine(st(s));
-			o.AppendLine(s.show());
-			for (int i = 0; i < 3; i++) { o.AppendLine(s.execute($"tap {hx} {hy}")); o.AppendLine(st(s)); }
-			o.AppendLine(s.show());
-			s.world.createItemInCharBag("Antiserum", s.hero, 2);
-			o.AppendLine(s.execute("click BagButton"));
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s));
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s));
-			o.AppendLine(s.show());
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe.txt", o.ToString());
+			Mob weak = mob(s, "Zombie", 4, 4, MobAiState.Passive, 5);
+			Mob zombie = mob(s, "Zombie", 5, 5, MobAiState.Passive);
+			Mob far = mob(s, "Zombie", 6, 4, MobAiState.Passive);
+			Mob man = mob(s, "Man", 2, 4, MobAiState.Passive, 5);
+
+			string log = s.execute("click SkillButton");
+			Assert.Contains("You feel the power!", log);
+			// Level 1: 6 damage up to 2 cells away; the human camp is healed by half of it.
+			Assert.True(weak == null);
+			Assert.Contains("Zombie died.", log);
+			Assert.Contains(" Gene (", s.show());
+			Assert.Equal(zombie.MaxHP - 6, zombie.HP);
+			Assert.Equal(far.MaxHP, far.HP);
+			Assert.Equal(man.MaxHP - 2, man.HP);
+			string shown = s.show();
+			Assert.Contains("InfectionText: 15%", shown);
+			Assert.Contains("SkillButton: Bloodlust (29)", shown);
+			Assert.Equal("SkillButton is not interactable", s.execute("click SkillButton"));
+
+			// The cooldown is 30 turns: the cast's own and 29 rests.
+			for (int i = 0; i < 28; i++)
+			{
+				s.execute("tap 3 4");
+			}
+			Assert.Contains("SkillButton: Bloodlust (1)", s.show());
+			s.execute("tap 3 4");
+			Assert.Contains("SkillButton: Bloodlust\n", s.show());
+			Assert.Contains("Zombie died.", s.execute("click SkillButton"));
+			Assert.True(zombie == null);
+			Play.noErrors();
 		}
-			[Fact]
-		public void probe2()
+
+		[Fact]
+		public void aStrongSkillCdTraitShortensTheCooldown()
 		{
-			var s = Play.newGame(2);
-			var o = new System.Text.StringBuilder();
+			Session s = Play.newGame(1);
 			s.execute("wait 4");
-			s.hero.changeInfection(95);
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text);
-			s.world.createItemInCharBag("Antiserum", s.hero, 2);
-			s.world.createItemInCharBag("Zombie Makeup", s.hero, 2);
-			o.AppendLine(s.execute("click BagButton"));
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text);
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text);
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			o.AppendLine(s.execute("click CloseButton"));
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			o.AppendLine(s.execute("click BagButton"));
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(s.execute("click CloseButton"));
-			int hx = s.hero.getPos() % s.world.getLevel().width(), hy = s.hero.getPos() / s.world.getLevel().width();
-			var z = s.world.createMob("Zombie", hx + 1, hy);
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text);
-			for (int i = 0; i < 3; i++) { o.AppendLine(s.execute($"tap {hx} {hy}")); o.AppendLine(st(s)); }
-			o.AppendLine(s.show());
-			int w = s.world.getLevel().width();
-			o.AppendLine(s.execute($"tap {z.getPos() % w} {z.getPos() / w}"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			for (int i = 0; i < 3; i++) { o.AppendLine(s.execute($"tap {hx} {hy}")); o.AppendLine(st(s)); }
-			o.AppendLine(s.show());
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe2.txt", o.ToString());
+			// A body's first trait is its strong one: "Skill CD -15%".
+			Hero.RandomInitAttributes body = new Hero.RandomInitAttributes(true);
+			body.traitsDefine.Add(Hero.Traits.SkillCD);
+			s.hero.applyRandomAttributes(body);
+			s.execute("click SkillButton");
+			int turns = 1;
+			while (!s.world.ui.skillButton.interactable && turns < 40)
+			{
+				s.execute("tap 3 4");
+				turns++;
+			}
+			Assert.Equal(27, turns);
+			Play.noErrors();
 		}
-			[Fact]
-		public void probe3()
+
+		[Fact]
+		public void formsFollowTheInfectionThresholdsAndAntiserumTurnsBack()
 		{
-			var s = Play.newGame(3);
-			var o = new System.Text.StringBuilder();
+			Session s = Play.newGame(2);
 			s.execute("wait 4");
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			int w = s.world.getLevel().width();
-			int hx = s.hero.getPos() % w, hy = s.hero.getPos() / w;
-			o.AppendLine(s.show());
-			var z = s.world.createMob("Zombie", hx + 1, hy);
-			var z2 = s.world.createMob("Zombie", hx + 3, hy);
-			var m = s.world.createMob("Man", hx - 1, hy);
-			z.addHP(-5); m.addHP(-5);
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute("click SkillButton"));
-			o.AppendLine(st(s));
-			o.AppendLine(s.show());
-			for (int i = 0; i < 32; i++) { o.AppendLine(s.execute("click SkillButton")); o.AppendLine(s.execute("swipe l") + s.execute("swipe r")); o.AppendLine(st(s)); }
-			o.AppendLine(s.show());
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe3.txt", o.ToString());
+			Hero hero = s.hero;
+			s.world.createItemInCharBag("Antiserum", hero, 2);
+			mob(s, "Zombie", 4, 4, MobAiState.Hunting);
+
+			hero.changeInfection(49);
+			Assert.Equal(Hero.HeroForm.Human, hero.getHeroForm());
+			hero.changeInfection(1);
+			Assert.Equal(Hero.HeroForm.HybridZombie, hero.getHeroForm());
+			Assert.Equal(Camp.Human, hero.Camp);
+			Assert.StartsWith("midman_", bodySprite(s));
+			Assert.Contains("FormText: human", s.show());
+			hero.changeInfection(39);
+			Assert.Equal(Hero.HeroForm.HybridZombie, hero.getHeroForm());
+			hero.changeInfection(1);
+			Assert.Equal(Hero.HeroForm.Zombie, hero.getHeroForm());
+			Assert.Equal(Camp.Zombie, hero.Camp);
+			Assert.StartsWith("zombie_", bodySprite(s));
+			string shown = s.show();
+			Assert.Contains("FormText: zombie", shown);
+			Assert.Contains("InfectionText: 90%", shown);
+
+			// A zombie hero is no prey for the zombie next to it.
+			string log = s.execute("tap 3 4") + s.execute("tap 3 4");
+			Assert.DoesNotContain("attacks You", log);
+
+			useFirstBagItem(s);
+			Assert.Equal(Hero.HeroForm.HybridZombie, hero.getHeroForm());
+			Assert.Equal(Camp.Human, hero.Camp);
+			Assert.Contains("FormText: human", s.show());
+			useFirstBagItem(s);
+			Assert.Equal(Hero.HeroForm.Human, hero.getHeroForm());
+			Assert.StartsWith("man_", bodySprite(s));
+			Assert.Contains("You turns back into a human!", s.show());
+			Play.noErrors();
 		}
-			[Fact]
-		public void probe4()
+
+		[Fact]
+		public void camouflageEndsOnAttackOrWhenItsTimeRunsOut()
 		{
-			var s = Play.newGame(3);
-			var o = new System.Text.StringBuilder();
+			Session s = Play.newGame(3);
 			s.execute("wait 4");
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			int w = s.world.getLevel().width();
-			int hx = s.hero.getPos() % w, hy = s.hero.getPos() / w;
-			s.hero.changeInfection(100);
-			var m = s.world.createMob("Man", hx - 1, hy);
-			m.addHP(100);
-			o.AppendLine(s.execute("click SkillButton"));
-			o.AppendLine(st(s) + " buffs " + s.hero.findBuff(Buff.BuffType.CanInfect));
-			for (int i = 0; i < 6; i++) { o.AppendLine(s.execute($"tap {hx - 1} {hy}")); o.AppendLine(st(s) + " man inf " + (m ? m.findBuff(Buff.BuffType.Infect)+"" : "gone")); }
-			o.AppendLine(s.show());
-			o.AppendLine("created " + s.hero.zombiesCreated);
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe4.txt", o.ToString());
+			Hero hero = s.hero;
+			s.world.createItemInCharBag("Zombie Makeup", hero, 2);
+			mob(s, "Zombie", 4, 4, MobAiState.Hunting);
+			mob(s, "Man", 2, 4, MobAiState.Passive);
+
+			useFirstBagItem(s);
+			// The camp that others see changes; the form shown stays the real one.
+			Assert.Equal(Camp.Zombie, hero.Camp);
+			Assert.Equal(Hero.HeroForm.Camouflage, hero.getHeroForm());
+			string shown = s.show();
+			Assert.Contains("You disguises as a zombie.", shown);
+			Assert.Contains("FormText: human", shown);
+			string log = s.execute("tap 3 4") + s.execute("tap 3 4");
+			Assert.DoesNotContain("Zombie attacks You", log);
+
+			s.execute("tap 2 4");
+			Assert.Equal(Camp.Human, hero.Camp);
+			Assert.Equal(Hero.HeroForm.Human, hero.getHeroForm());
+			log = s.show();
+			Assert.Contains("You hits Man", log);
+			Assert.Contains("You turns back into a human!", log);
+			// The zombie that lost sight of its prey comes back for it.
+			log = s.execute("tap 3 4") + s.execute("tap 3 4") + s.execute("tap 3 4") + s.execute("tap 3 4");
+			Assert.Contains("Zombie attacks You", log);
+
+			// Unbroken, it lasts 10000 time units: the turn of the use and nine rests.
+			useFirstBagItem(s);
+			for (int i = 0; i < 8; i++)
+			{
+				s.execute("tap 3 4");
+			}
+			Assert.Equal(Camp.Zombie, hero.Camp);
+			s.execute("tap 3 4");
+			Assert.Equal(Camp.Human, hero.Camp);
+			Play.noErrors();
 		}
-			[Fact]
-		public void probe5()
+
+		[Fact]
+		public void infectionChangesAreScaledByTheRateAndClamped()
 		{
-			var s = Play.newGame(3);
-			var o = new System.Text.StringBuilder();
+			Session s = Play.newGame(1);
 			s.execute("wait 4");
-			s.hero.changeInfection(95);
-			s.world.createItemInCharBag("Human Makeup", s.hero, 1);
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text);
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute("click BagButton"));
-			o.AppendLine(s.execute("click Slot1"));
-			o.AppendLine(s.execute("click Button1"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			o.AppendLine(s.execute("click CloseButton"));
-			int w = s.world.getLevel().width();
-			int hx = s.hero.getPos() % w, hy = s.hero.getPos() / w;
-			o.AppendLine(s.execute($"tap {hx-6} {hy}"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			o.AppendLine(s.execute($"tap {hx} {hy}"));
-			o.AppendLine(st(s) + " form " + s.world.ui.formText.text + " sprite " + s.hero.transform.Find("sprite").GetComponent<UnityEngine.SpriteRenderer>().sprite?.name);
-			o.AppendLine(s.show());
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe5.txt", o.ToString());
-		}
-			[Fact]
-		public void probe6()
-		{
-			var s = Play.newGame(3);
-			var o = new System.Text.StringBuilder();
-			s.execute("wait 4");
-			foreach (var c in new[] { "tap 7 4", "tap 8 4", "tap 9 4", "tap 13 4" }) o.AppendLine(s.execute(c));
-			int w = s.world.getLevel().width();
-			int hx = s.hero.getPos() % w, hy = s.hero.getPos() / w;
-			s.hero.changeInfection(50);
-			o.AppendLine(st(s));
-			s.world.createItemInCell("Toilet", s.hero.getPos() - 1, 1);
-			o.AppendLine(s.show());
-			o.AppendLine(s.execute($"tap {hx-1} {hy}"));
-			o.AppendLine(st(s));
-			s.world.getLevel().map[s.hero.getPos() - 1].type = 262;
-			o.AppendLine(s.execute($"tap {hx-2} {hy}"));
-			o.AppendLine(s.execute($"tap {hx-1} {hy}"));
-			o.AppendLine(st(s));
-			o.AppendLine(s.execute($"tap {hx-2} {hy}"));
-			var imp = s.world.createMob("Infection Stealer", hx - 1, hy);
-			o.AppendLine(s.show());
-			o.AppendLine(string.Join("\n", UnityEngine.Headless.Player.Errors));
-			File.WriteAllText("/tmp/infx/probe6.txt", o.ToString());
+			Hero hero = s.hero;
+			// Immune System: human gains are 15% slower.
+			Talent immune = System.Array.Find(TalentSystem.Instance.talents, t => t.type == TalentType.HumanInfection);
+			GameRunData.Instance.AddTalentPoints(immune.price);
+			Assert.True(GameRunData.Instance.ActivateTalent(immune));
+
+			hero.changeInfection(20);
+			Assert.Equal(17f, hero.Infection(), 3);
+			hero.changeInfection(-10);
+			Assert.Equal(7f, hero.Infection(), 3);
+			hero.changeInfection(200);
+			Assert.Equal(100f, hero.Infection());
+			Assert.Contains("Your infection increased by 93%", s.show());
+			// In zombie form the talent no longer slows gains.
+			hero.changeInfection(-8);
+			hero.changeInfection(4);
+			Assert.Equal(96f, hero.Infection(), 3);
+			hero.changeInfection(-200);
+			Assert.Equal(0f, hero.Infection());
+			Assert.Contains("Your infection decreased by 96%", s.show());
+			// Changes of 5 or less are not logged.
+			hero.changeInfection(5);
+			Assert.DoesNotContain("increased by 4%", s.show());
+			Assert.Contains("InfectionText: 4%", s.show());
+			Play.noErrors();
 		}
 	}
 }

@@ -455,7 +455,24 @@ public class UI : MonoBehaviour
 				TalentButton button = obj.GetComponent<TalentButton>();
 				button.talent = talents[i];
 				obj.SetActive(true);
+				obj.GetComponentInChildren<Text>().name = obj.name;
 				talentButtons.Add(button);
+			}
+			// One line per pair of neighbours, between their buttons.
+			for (int i = 0; i < talents.Length; i++)
+			{
+				foreach (Talent n in talents[i].neighbours)
+				{
+					int j = System.Array.IndexOf(talents, n);
+					if (j > i)
+					{
+						GameObject line = new GameObject("TalentLine");
+						line.transform.SetParent(talentButtonsRoot, false);
+						line.AddComponent<UnityEngine.UI.Extensions.UILineRenderer>();
+						line.AddComponent<UnityEngine.UI.Extensions.UILineConnector>().transforms = new RectTransform[] { talentButtons[i].GetComponent<RectTransform>(), talentButtons[j].GetComponent<RectTransform>() };
+						line.AddComponent<TalentLine>();
+					}
+				}
 			}
 		}
 		foreach (TalentButton b in talentButtons)
