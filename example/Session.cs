@@ -142,7 +142,12 @@ namespace Host
 			{
 				case "new":
 				case "continue":
-					// The menu's two buttons: a new game starts from no saved floors.
+					// The menu's two buttons: a new game starts from no saved floors; Continue needs a saved hero.
+					if (words[0] == "continue" && !ES2.Exists("hero.txt" + SingletonPersistMonoBehaviour<GameLogic>.Instance.profilePostfix))
+					{
+						error = "no saved game";
+						break;
+					}
 					SingletonPersistMonoBehaviour<GameLogic>.Instance.IsNewGame = words[0] == "new";
 					if (words[0] == "new")
 					{

@@ -197,7 +197,7 @@ public class Character : Actor, IRewardGiver
 			BioType b;
 			bioType = Enum.TryParse(cd.bioType, out b) ? b : BioType.Human;
 			if (cd.viewDistance > 0) viewDistance = cd.viewDistance;
-			baseMoveSpeedRate = cd.moveSpeed > 0 ? cd.moveSpeed : 1f;
+			baseMoveSpeedRate = cd.moveSpeed != 0 ? cd.moveSpeed : 1f;
 			baseAttackSpeedRate = cd.attackSpeed > 0 ? cd.attackSpeed : 1f;
 			flying = cd.flying;
 		}

@@ -134,7 +134,7 @@ public class RangedMob : Mob
 
         // Neither attack nor approach was possible: restore the previous state, or start wandering
         // to a random destination.
-        if (parentAi != MobAiState.Invalid) {
+        if (parentAi != MobAiState.Passive) {
             popAiState();
         } else {
             state = MobAiState.Wandering;

@@ -42,6 +42,8 @@ public class UI : MonoBehaviour
 	public Button talentsButton;
 	public Button soundButton;
 	public Button swipeButton;
+	public Button menuButton;
+	public Button restButton;
 
 	public GameObject bagPanel;
 	public GameObject tipPanel;
@@ -93,6 +95,8 @@ public class UI : MonoBehaviour
 		listen(talentsButton, () => showTalentsPanel(World.instance.Depth == 0));
 		listen(soundButton, switchSound);
 		listen(swipeButton, switchSwipeControl);
+		listen(menuButton, () => World.instance.saveAndToMenu());
+		listen(restButton, () => World.instance.getHero().restATurn());
 		if (shopUI)
 		{
 			listen(shopUI.closeButton, shopUI.Close);
