@@ -37,7 +37,7 @@ namespace Game.Tests
 			int units = s.world.turnManager.getUnitCount();
 
 			string log = s.execute("tap 4 4");
-			Assert.Contains("You hits Zombie (", log);
+			Assert.Contains("You hit Zombie (", log);
 			// The hit shows on the mob's HP bar.
 			CharHUD hud = zombie.getHUD();
 			Assert.True(zombie.HP < zombie.MaxHP);
@@ -78,7 +78,7 @@ namespace Game.Tests
 				witch.addHP(1000);
 				int before = witch.HP;
 				string log = s.execute("tap 4 4");
-				Match m = Regex.Match(log, @"^log: You hits Witch \((miss|(\d+)(!?))\)$");
+				Match m = Regex.Match(log, @"^log: You hit Witch \((miss|(\d+)(!?))\)$");
 				Assert.True(m.Success, log);
 				if (m.Groups[1].Value == "miss")
 				{
@@ -177,10 +177,10 @@ namespace Game.Tests
 			// Out of range: a step closer, then the shot, in one tap; then a shot from where it stands.
 			string log = s.execute("tap 7 4");
 			Assert.Equal(cell(s, 3, 4), hero.getPos());
-			Assert.Matches(@"You shoots Witch \((miss|\d+!?)\)", log);
+			Assert.Matches(@"You shot Witch \((miss|\d+!?)\)", log);
 			log = s.execute("tap 7 4");
 			Assert.Equal(cell(s, 3, 4), hero.getPos());
-			Assert.Matches(@"You shoots Witch \((miss|\d+!?)\)", log);
+			Assert.Matches(@"You shot Witch \((miss|\d+!?)\)", log);
 			Assert.True(witch.HP < witch.MaxHP);
 
 			// A ranged mob hunting the hero shoots it from its range of 3.
@@ -192,7 +192,7 @@ namespace Game.Tests
 			{
 				log += s.execute("tap 3 4");
 			}
-			Assert.Contains("Spitfires attacks You (", log);
+			Assert.Contains("Spitfires attacked You (", log);
 			Assert.True(hero.HP < hp);
 			Assert.Equal(3, s.world.getLevel().distance(hero.getPos(), spitfires.getPos()));
 			Play.noErrors();
@@ -211,7 +211,7 @@ namespace Game.Tests
 				log += s.execute("tap 3 4");
 			}
 			Assert.True(s.world.getLevel().adjacent(hero.getPos(), cerberus.getPos()));
-			Assert.Contains("Cerberus attacks You (3)", log);
+			Assert.Contains("Cerberus attacked You (3)", log);
 			Assert.True(hero.HP < hero.MaxHP);
 			Assert.Contains("hero at (3,4)  HP " + hero.HP + "/" + hero.MaxHP, s.show());
 			Play.noErrors();

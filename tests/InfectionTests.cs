@@ -112,7 +112,7 @@ namespace Game.Tests
 
 			// A zombie hero is no prey for the zombie next to it.
 			string log = s.execute("tap 3 4") + s.execute("tap 3 4");
-			Assert.DoesNotContain("attacks You", log);
+			Assert.DoesNotContain("attacked You", log);
 
 			useFirstBagItem(s);
 			Assert.Equal(Hero.HeroForm.HybridZombie, hero.getHeroForm());
@@ -121,7 +121,7 @@ namespace Game.Tests
 			useFirstBagItem(s);
 			Assert.Equal(Hero.HeroForm.Human, hero.getHeroForm());
 			Assert.StartsWith("man_", bodySprite(s));
-			Assert.Contains("You turns back into a human!", s.show());
+			Assert.Contains("You turned back into a human!", s.show());
 			Play.noErrors();
 		}
 
@@ -140,20 +140,20 @@ namespace Game.Tests
 			Assert.Equal(Camp.Zombie, hero.Camp);
 			Assert.Equal(Hero.HeroForm.Camouflage, hero.getHeroForm());
 			string shown = s.show();
-			Assert.Contains("You disguises as a zombie.", shown);
+			Assert.Contains("You disguised as a zombie.", shown);
 			Assert.Contains("FormText: human", shown);
 			string log = s.execute("tap 3 4") + s.execute("tap 3 4");
-			Assert.DoesNotContain("Zombie attacks You", log);
+			Assert.DoesNotContain("Zombie attacked You", log);
 
 			s.execute("tap 2 4");
 			Assert.Equal(Camp.Human, hero.Camp);
 			Assert.Equal(Hero.HeroForm.Human, hero.getHeroForm());
 			log = s.show();
-			Assert.Contains("You hits Man", log);
-			Assert.Contains("You turns back into a human!", log);
+			Assert.Contains("You hit Man", log);
+			Assert.Contains("You turned back into a human!", log);
 			// The zombie that lost sight of its prey comes back for it.
 			log = s.execute("tap 3 4") + s.execute("tap 3 4") + s.execute("tap 3 4") + s.execute("tap 3 4");
-			Assert.Contains("Zombie attacks You", log);
+			Assert.Contains("Zombie attacked You", log);
 
 			// Unbroken, it lasts 10000 time units: the turn of the use and nine rests.
 			useFirstBagItem(s);

@@ -109,7 +109,7 @@ namespace Game.Tests
 			Assert.IsType<OldHouseLevel>(level);
 			Assert.Equal(level.entrance, s.hero.getPos());
 			Assert.Equal(Tiles.ENTRANCE, level.map[level.entrance].type);
-			Assert.Contains("You enters level 1.", log);
+			Assert.Contains("You entered level 1.", log);
 			string shown = s.show();
 			Assert.Contains("FloorText: Floor 1", shown);
 			Assert.Contains("BannerText: Floor 1", shown);

@@ -12,7 +12,7 @@ namespace Game.Tests
 		{
 			s.execute("wait 4");
 			s.world.createItemInCell("Red Gene", s.world.getLevel().point2Cell(4, 4), points);
-			Assert.Contains("gains " + points + " gene points", s.execute("tap 4 4"));
+			Assert.Contains("gained " + points + " gene points", s.execute("tap 4 4"));
 		}
 
 		[Fact]
@@ -28,7 +28,7 @@ namespace Game.Tests
 			Assert.Contains("TalentPointsText: Gene points: 5", screen);
 			Assert.Contains("TalentDetailText: Greedy | Cash gained +10%. | Price: 2", screen);
 
-			Assert.Contains("spends 2 gene points", s.execute("click ActivateButton"));
+			Assert.Contains("spent 2 gene points", s.execute("click ActivateButton"));
 			screen = s.show();
 			Assert.Contains("TalentPointsText: Gene points: 3", screen);
 			Assert.Contains("Price: 2 | Activated", screen);
@@ -76,7 +76,7 @@ namespace Game.Tests
 			s.execute("click Talent1");
 			s.execute("click ActivateButton");
 			s.execute("click Talent3");
-			Assert.Contains("spends 4 gene points", s.execute("click ActivateButton"));
+			Assert.Contains("spent 4 gene points", s.execute("click ActivateButton"));
 			Assert.Contains("TalentPointsText: Gene points: 12", s.show());
 
 			// A full gene recombination wants 30 points: short of them nothing changes.

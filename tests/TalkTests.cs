@@ -69,7 +69,7 @@ namespace Game.Tests
 			string log = s.execute("click Choice1");
 			// RewardGoldByDepth 10 + 5 x depth 0; the potions go to the NPC.
 			Assert.Equal(gold + 10, s.hero.Gold);
-			Assert.Contains("You receives 10 gold.", log);
+			Assert.Contains("You received 10 gold.", log);
 			Assert.Null(s.hero.findItemInBag(goal.ItemTypeName));
 			Assert.Empty(s.world.QuestMgr.getQuests());
 			Assert.DoesNotContain("QuestLogText", s.show());
@@ -115,7 +115,7 @@ namespace Game.Tests
 			Assert.Equal(2001, s.world.DialogueMgr.findDialogue(m.DialogueID).DesignID);
 
 			string log = s.execute("click Choice1");
-			Assert.Contains(m.displayName + " gives 1 Antiserum to You.", log);
+			Assert.Contains(m.displayName + " gave 1 Antiserum to You.", log);
 			assertClosed();
 			Assert.False(m.canInteract());
 			Play.noErrors();
@@ -191,7 +191,7 @@ namespace Game.Tests
 					s.execute(i % 2 == 0 ? "tap 5 5" : "tap 6 5");
 				}
 			}));
-			Assert.Contains(m.displayName + " gives 1 Antiserum to You.", s.show());
+			Assert.Contains(m.displayName + " gave 1 Antiserum to You.", s.show());
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Game.Tests
 
 		static int dealt(string log, string source, string target)
 		{
-			Match m = Regex.Match(log, source + " deals ([0-9]+) damage to " + target + "\\.");
+			Match m = Regex.Match(log, source + " dealt ([0-9]+) damage to " + target + "\\.");
 			Assert.True(m.Success, log);
 			return int.Parse(m.Groups[1].Value);
 		}
@@ -52,7 +52,7 @@ namespace Game.Tests
 
 			// A timed bomb: it goes off a few turns later (the hero rests meanwhile).
 			string log = string.Empty;
-			for (int i = 0; i < 5 && !log.Contains("Pipe Bomb deals"); i++)
+			for (int i = 0; i < 5 && !log.Contains("Pipe Bomb dealt"); i++)
 			{
 				log += s.execute("tap 3 6");
 			}
@@ -126,7 +126,7 @@ namespace Game.Tests
 			{
 				log += s.execute("tap 4 4");
 			}
-			Assert.DoesNotContain("Pipe Bomb deals", log);
+			Assert.DoesNotContain("Pipe Bomb dealt", log);
 			Assert.Equal(units, s.world.turnManager.getUnitCount());
 			Assert.Equal(s.hero.MaxHP, s.hero.HP);
 			Assert.Equal(hp, witch.HP);
@@ -143,7 +143,7 @@ namespace Game.Tests
 			s.execute("click BagButton");
 			s.execute("click Slot1");
 			s.execute("click Button2");
-			Match m = Regex.Match(s.execute("tap 6 4"), "You shoots Witch \\(([0-9]+)!?\\)");
+			Match m = Regex.Match(s.execute("tap 6 4"), "You shot Witch \\(([0-9]+)!?\\)");
 			Assert.True(m.Success);
 			Assert.Equal(witch.MaxHP - int.Parse(m.Groups[1].Value), witch.HP);
 			// 3 for the hit, 1 for the landing.
@@ -161,7 +161,7 @@ namespace Game.Tests
 			Assert.Contains("WeaponThumb: 20%", s.show());
 			s.execute("click WeaponThumb");
 			Assert.Contains("ChooseCellText: Choose where to throw", s.show());
-			Assert.Contains("You shoots Witch", s.execute("tap 6 4"));
+			Assert.Contains("You shot Witch", s.execute("tap 6 4"));
 			Assert.Null(s.hero.GetEquipment(Character.BodyPart.Hand1));
 			Assert.DoesNotContain("WeaponThumb", s.show());
 			Assert.Equal(s.world.getLevel().point2Cell(6, 4), knife.getPos());
@@ -206,7 +206,7 @@ namespace Game.Tests
 			zombie.addHP(-6);
 			s.world.createItemInCharBag("Death Ray", s.hero);
 			s.execute("click Shortcut1");
-			Assert.Contains("Death Ray deals 2 damage to Zombie, and You takes 1 damage.", s.execute("tap 5 4"));
+			Assert.Contains("Death Ray dealt 2 damage to Zombie, and You took 1 damage.", s.execute("tap 5 4"));
 			Assert.Equal(2, zombie.HP);
 			Assert.Equal(s.hero.MaxHP - 1, s.hero.HP);
 
