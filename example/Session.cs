@@ -360,10 +360,23 @@ namespace Host
 			foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Text)))
 			{
 				Text t = (Text)o;
-				if (!string.IsNullOrEmpty(t.text))
+				if (string.IsNullOrEmpty(t.text))
 				{
-					sb.Append(t.name).Append(": ").AppendLine(plain(t.text));
+					continue;
 				}
+				// A text over a map object (a name, a speech bubble) is shown with its owner, while it is in view.
+				BaseObject owner = t.GetComponentInParent<BaseObject>();
+				if (owner != null && world != null && world.getLevel() != null && owner.getPos() >= 0)
+				{
+					if (!world.Visible(owner.getPos()))
+					{
+						continue;
+					}
+					Level level = world.getLevel();
+					sb.Append(owner == hero ? "hero" : owner.name).Append(" (").Append(owner.getPos() % level.width()).Append(',')
+						.Append(owner.getPos() / level.width()).Append(") ");
+				}
+				sb.Append(t.name).Append(": ").AppendLine(plain(t.text));
 			}
 			List<string> logs = GLog.getFullLogs();
 			for (int i = Math.Max(0, logs.Count - 6); i < logs.Count; i++)
