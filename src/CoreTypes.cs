@@ -62,11 +62,7 @@ public enum AttractType
 [Flags]
 public enum CollisionType
 {
-	None = 0,
 	Actor = 1,
-	Item = 2,
-	Wall = 4,
-	Object = 8,
 }
 
 public interface IAttractive

@@ -4,10 +4,4 @@
 public interface IGenerator
 {
 	float[] standardRoomChances();
-	float[] connectionRoomChances();
-	int mobNumToSpawn();
-	int zombieCampChance();
-	int humanCampChance();
-	Mob spawnMob(MobSpawnList spawnList, int cell, Camp camp, bool hasEffect);
-	bool useLinearBuilder();
 }

@@ -14,21 +14,33 @@ public class ItemContainer : MonoBehaviour, IComponentSaver
 	protected List<int> amounts = new List<int>();
 
 	BaseObject baseObject;
-	bool goingAway;
 
 	void Start()
 	{
 		baseObject = GetComponent<BaseObject>();
+		whenOpenedOrBroken(this, (src, goingAway) => spill(goingAway));
+	}
 
-		Interactable interactable = GetComponent<Interactable>();
+	/// <summary>
+	/// Calls release(user, whether the object goes away after opening) when c's Interactable is used,
+	/// and release(null, true) when its Damageable is destroyed.
+	/// </summary>
+	public static void whenOpenedOrBroken(Component c, System.Action<BaseObject, bool> release)
+	{
+		Interactable interactable = c.GetComponent<Interactable>();
 		if (interactable != null)
 		{
-			interactable.OnInteract += onOpen;
+			interactable.OnInteract += src =>
+			{
+				InteractOpenable openable = c.GetComponent<InteractOpenable>();
+				release(src, openable != null && openable.WillDestroyAfterOpen());
+				return true;
+			};
 		}
-		Damageable damageable = GetComponent<Damageable>();
+		Damageable damageable = c.GetComponent<Damageable>();
 		if (damageable != null)
 		{
-			damageable.WillDie += onBreak;
+			damageable.WillDie += () => release(null, true);
 		}
 	}
 
@@ -74,24 +86,10 @@ public class ItemContainer : MonoBehaviour, IComponentSaver
 		}
 	}
 
-	bool onOpen(BaseObject src)
-	{
-		InteractOpenable openable = GetComponent<InteractOpenable>();
-		goingAway = openable != null && openable.WillDestroyAfterOpen();
-		spill();
-		return true;
-	}
-
-	void onBreak()
-	{
-		goingAway = true;
-		spill();
-	}
-
 	/// <summary>
 	/// Items land around the object; on its own cell only when it is about to disappear.
 	/// </summary>
-	void spill()
+	void spill(bool goingAway)
 	{
 		World world = baseObject.getWorld();
 		int cell = baseObject.getPos();

@@ -185,12 +185,8 @@ public abstract class Level : MonoBehaviour, ILevelTheme
 		cell.passable = (f & Tiles.PASSABLE) != 0;
 		cell.losBlocking = (f & Tiles.LOS_BLOCKING) != 0;
 		cell.flamable = (f & Tiles.FLAMABLE) != 0;
-		cell.secret = (f & Tiles.SECRET) != 0;
-		cell.solid = (f & Tiles.SOLID) != 0;
 		cell.avoid = (f & Tiles.AVOID) != 0;
-		cell.liquid = (f & Tiles.LIQUID) != 0;
 		cell.pit = (f & Tiles.PIT_OR_CAN_FLY_THROUGH) != 0;
-		cell.lightAbsorb = (f & Tiles.LIGHT_ABSORB) != 0;
 	}
 
 	/// <summary>

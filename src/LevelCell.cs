@@ -15,12 +15,8 @@ public class LevelCell : MonoBehaviour
 	public bool passable;
 	public bool losBlocking;
 	public bool flamable;
-	public bool secret;
-	public bool solid;
 	public bool avoid;
-	public bool liquid;
 	public bool pit;
-	public bool lightAbsorb;
 
 	public bool fieldOfView;
 	public bool visited;

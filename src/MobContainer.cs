@@ -16,17 +16,7 @@ public class MobContainer : MonoBehaviour, IComponentSaver
 	void Start()
 	{
 		baseObject = GetComponent<BaseObject>();
-
-		Interactable interactable = GetComponent<Interactable>();
-		if (interactable != null)
-		{
-			interactable.OnInteract += onOpen;
-		}
-		Damageable damageable = GetComponent<Damageable>();
-		if (damageable != null)
-		{
-			damageable.WillDie += onBreak;
-		}
+		ItemContainer.whenOpenedOrBroken(this, release);
 	}
 
 	public void addMob(string mobName, int count)
@@ -35,18 +25,6 @@ public class MobContainer : MonoBehaviour, IComponentSaver
 		{
 			mobNames.Add(mobName);
 		}
-	}
-
-	bool onOpen(BaseObject src)
-	{
-		InteractOpenable openable = GetComponent<InteractOpenable>();
-		release(src, openable != null && openable.WillDestroyAfterOpen());
-		return true;
-	}
-
-	void onBreak()
-	{
-		release(null, true);
 	}
 
 	protected void release(BaseObject src, bool goingAway)

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A trapped object: its mobs come out hunting whoever opened it.
 /// </summary>

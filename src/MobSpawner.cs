@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A coffin that never moves and, while alive, raises a Mummy beside itself every 6 to 10 of its
 /// turns, as long as fewer than MaxSpawned mummies are about.

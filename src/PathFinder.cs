@@ -36,22 +36,14 @@ public static class PathFinder
 		while (head < tail)
 		{
 			int c = queue[head++];
-			int cx = c % width;
-			int cy = c / width;
-			if (stopNextTo >= 0 && System.Math.Max(System.Math.Abs(cx - stopNextTo % width), System.Math.Abs(cy - stopNextTo / width)) == 1)
+			if (stopNextTo >= 0 && System.Math.Max(System.Math.Abs(c % width - stopNextTo % width), System.Math.Abs(c / width - stopNextTo / width)) == 1)
 			{
 				return c;
 			}
 			for (int d = 0; d < 8; d++)
 			{
-				int nx = cx + dirX[d];
-				int ny = cy + dirY[d];
-				if (nx < 0 || ny < 0 || nx >= width || ny >= height)
-				{
-					continue;
-				}
-				int n = nx + ny * width;
-				if (distance[n] < 0 && passable[n])
+				int n = neighbour(c, d);
+				if (n >= 0 && distance[n] < 0 && passable[n])
 				{
 					distance[n] = distance[c] + 1;
 					queue[tail++] = n;
@@ -59,6 +51,14 @@ public static class PathFinder
 			}
 		}
 		return -1;
+	}
+
+	// The neighbour of c in direction d, or -1 off the grid.
+	static int neighbour(int c, int d)
+	{
+		int nx = c % width + dirX[d];
+		int ny = c / width + dirY[d];
+		return nx < 0 || ny < 0 || nx >= width || ny >= height ? -1 : nx + ny * width;
 	}
 
 	static bool valid(int cell)
@@ -94,18 +94,10 @@ public static class PathFinder
 		{
 			return -1;
 		}
-		int cx = cur % width;
-		int cy = cur / width;
 		for (int d = 0; d < 8; d++)
 		{
-			int nx = cx + dirX[d];
-			int ny = cy + dirY[d];
-			if (nx < 0 || ny < 0 || nx >= width || ny >= height)
-			{
-				continue;
-			}
-			int n = nx + ny * width;
-			if (passable[n] && distance[n] > bestDist)
+			int n = neighbour(cur, d);
+			if (n >= 0 && passable[n] && distance[n] > bestDist)
 			{
 				best = n;
 				bestDist = distance[n];

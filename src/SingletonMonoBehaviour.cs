@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
-	static T instance;
+	protected static T instance;
 
 	public static T Instance
 	{
@@ -23,22 +23,8 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 /// <summary>
 /// Keeps one instance across scene loads; a later copy destroys itself in Awake.
 /// </summary>
-public class SingletonPersistMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonPersistMonoBehaviour<T> : SingletonMonoBehaviour<T> where T : MonoBehaviour
 {
-	static T instance;
-
-	public static T Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				instance = FindObjectOfType<T>();
-			}
-			return instance;
-		}
-	}
-
 	protected virtual void Awake()
 	{
 		if (instance == null)

@@ -21,15 +21,6 @@ public class Skill
 		return cooldownLeft <= 0;
 	}
 
-	/// <summary>
-	/// 1 while ready, 0 just after casting.
-	/// </summary>
-	public float readyRate()
-	{
-		if (cooldownTime <= 0) return 1f;
-		return 1f - Mathf.Clamp(cooldownLeft / (float)cooldownTime, 0f, 1f);
-	}
-
 	public void cooldown(int time)
 	{
 		cooldownLeft = Mathf.Max(0, cooldownLeft - time);

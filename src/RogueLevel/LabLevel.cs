@@ -28,7 +28,7 @@ namespace RogueLevel
 			rooms.Clear();
 			rooms.Add(lab);
 			rooms.Add(hall);
-			buildMap(w);
+			buildMap();
 
 			entrance = point2Cell(3, 4);
 			exit = point2Cell(13, 4);

@@ -48,7 +48,7 @@ namespace RogueLevel
 					SpecialRoom.putBack(s);
 				}
 			}
-			buildMap(w);
+			buildMap();
 			decorate();
 		}
 
@@ -278,7 +278,7 @@ namespace RogueLevel
 		/// Shifts the rooms inside a one-cell border, sizes the map, makes the wall cells, paints the
 		/// rooms in order, then the doors by type.
 		/// </summary>
-		protected void buildMap(World w)
+		protected void buildMap()
 		{
 			MyRect b = new MyRect(rooms[0]);
 			foreach (Room r in rooms)

@@ -38,7 +38,7 @@ namespace RogueLevel
 	/// </summary>
 	public class Door : Vector2INT
 	{
-		public enum DoorType { EMPTY, TUNNEL, REGULAR, UNLOCKED, HIDDEN, BARRICADE, LOCKED }
+		public enum DoorType { EMPTY, REGULAR, UNLOCKED, HIDDEN, BARRICADE, LOCKED }
 
 		public DoorType type = DoorType.EMPTY;
 

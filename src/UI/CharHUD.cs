@@ -33,11 +33,6 @@ public class CharHUD : MonoBehaviour
 	TipsOnHead currentTip = TipsOnHead.None;
 	Dictionary<Buff.BuffType, GameObject> buffIcons = new Dictionary<Buff.BuffType, GameObject>();
 
-	public TipsOnHead CurrentTip
-	{
-		get { return currentTip; }
-	}
-
 	public void changeTipOnHead(TipsOnHead tip)
 	{
 		currentTip = tip;

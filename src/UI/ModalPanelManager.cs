@@ -11,8 +11,6 @@ public class ModalPanelManager : MonoBehaviour
 	public enum Pos
 	{
 		Bottom,
-		Middle,
-		Top,
 	}
 
 	static ModalPanelManager instance;
@@ -38,11 +36,6 @@ public class ModalPanelManager : MonoBehaviour
 			instance = FindObjectOfType<ModalPanelManager>();
 		}
 		return instance;
-	}
-
-	public bool IsOpen
-	{
-		get { return isOpen; }
 	}
 
 	public void NewChoice(ModalPanelDetails details, Pos pos, bool highlight)

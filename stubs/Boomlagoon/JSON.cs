@@ -5,11 +5,6 @@ using System.Text.Json;
 
 namespace Boomlagoon.JSON
 {
-	public enum JSONValueType
-	{
-		String, Number, Object, Array, Boolean, Null
-	}
-
 	public class JSONValue
 	{
 		readonly JsonElement e;
@@ -17,23 +12,6 @@ namespace Boomlagoon.JSON
 		internal JSONValue(JsonElement e)
 		{
 			this.e = e;
-		}
-
-		public JSONValueType Type
-		{
-			get
-			{
-				switch (e.ValueKind)
-				{
-					case JsonValueKind.String: return JSONValueType.String;
-					case JsonValueKind.Number: return JSONValueType.Number;
-					case JsonValueKind.Object: return JSONValueType.Object;
-					case JsonValueKind.Array: return JSONValueType.Array;
-					case JsonValueKind.True:
-					case JsonValueKind.False: return JSONValueType.Boolean;
-					default: return JSONValueType.Null;
-				}
-			}
 		}
 
 		public string Str { get { return e.ValueKind == JsonValueKind.String ? e.GetString() : null; } }
@@ -113,11 +91,6 @@ namespace Boomlagoon.JSON
 		public bool GetBoolean(string key)
 		{
 			return GetValue(key)?.Boolean ?? false;
-		}
-
-		public JSONObject GetObject(string key)
-		{
-			return GetValue(key)?.Obj;
 		}
 
 		public JSONArray GetArray(string key)

@@ -1,6 +1,5 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api, legacy API): no ad ever loads; only a test's SetLoadedForTest makes one ready.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api, legacy API): no ad ever loads, so no event is ever raised.
 using System;
-using UnityEngine.Headless;
 
 namespace GoogleMobileAds.Api
 {
@@ -56,9 +55,8 @@ namespace GoogleMobileAds.Api
 
 	public class InterstitialAd
 	{
-		bool loaded;
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLoaded { add { } remove { } }
+		public event EventHandler<EventArgs> OnAdClosed { add { } remove { } }
 
 		public InterstitialAd(string adUnitId)
 		{
@@ -70,48 +68,26 @@ namespace GoogleMobileAds.Api
 
 		public bool IsLoaded()
 		{
-			return loaded;
+			return false;
 		}
 
-		// Test hook: true makes the ad ready and raises OnAdLoaded.
-		public void SetLoadedForTest(bool value)
-		{
-			loaded = value;
-			if (value && OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-		}
-
-		// A ready ad is shown and closed at once.
 		public void Show()
 		{
-			if (!loaded) return;
-			loaded = false;
-			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 
 		public void Destroy()
 		{
-			loaded = false;
 		}
 	}
 
 	public class RewardBasedVideoAd
 	{
-		static RewardBasedVideoAd instance;
-		bool loaded;
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<Reward> OnAdRewarded;
+		public event EventHandler<EventArgs> OnAdLoaded { add { } remove { } }
+		public event EventHandler<EventArgs> OnAdClosed { add { } remove { } }
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } }
+		public event EventHandler<Reward> OnAdRewarded { add { } remove { } }
 
-		static RewardBasedVideoAd()
-		{
-			Player.Resetting += () => instance = null;
-		}
-
-		public static RewardBasedVideoAd Instance
-		{
-			get { return instance ?? (instance = new RewardBasedVideoAd()); }
-		}
+		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
@@ -119,23 +95,11 @@ namespace GoogleMobileAds.Api
 
 		public bool IsLoaded()
 		{
-			return loaded;
+			return false;
 		}
 
-		// Test hook: true makes the video ready and raises OnAdLoaded.
-		public void SetLoadedForTest(bool value)
-		{
-			loaded = value;
-			if (value && OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-		}
-
-		// A ready video is watched to the end: rewarded, then closed.
 		public void Show()
 		{
-			if (!loaded) return;
-			loaded = false;
-			if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 	}
 }

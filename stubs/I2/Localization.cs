@@ -34,16 +34,6 @@ namespace I2.Loc
 	{
 		public string mTerm;
 
-		public static implicit operator string(LocalizedString s)
-		{
-			return s.ToString();
-		}
-
-		public static implicit operator LocalizedString(string term)
-		{
-			return new LocalizedString { mTerm = term };
-		}
-
 		public override string ToString()
 		{
 			return LocalizationManager.GetTranslation(mTerm) ?? mTerm;

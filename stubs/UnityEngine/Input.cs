@@ -8,7 +8,6 @@ namespace UnityEngine
 
 	public enum TouchType
 	{
-		Direct, Indirect, Stylus
 	}
 
 	public struct Touch

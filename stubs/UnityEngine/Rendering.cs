@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum FilterMode
 	{
-		Point, Bilinear, Trilinear
+		Bilinear
 	}
 
 	public struct SortingLayer

@@ -26,16 +26,6 @@ namespace UnityEngine
 			get { return m_Parent == null ? this : m_Parent.root; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }

@@ -69,19 +69,11 @@ namespace UnityEngine.UI
 	{
 		[SerializeField]
 		Sprite m_Sprite;
-		[SerializeField]
-		float m_FillAmount = 1f;
 
 		public Sprite sprite
 		{
 			get { return m_Sprite; }
 			set { m_Sprite = value; }
-		}
-
-		public float fillAmount
-		{
-			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp(value, 0f, 1f); }
 		}
 	}
 

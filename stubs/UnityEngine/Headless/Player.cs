@@ -19,16 +19,6 @@ namespace UnityEngine.Headless
 		public static List<string> Errors = new List<string>();
 		public static bool PointerOverUI;
 
-		public static float Time
-		{
-			get { return (float)Runtime.time; }
-		}
-
-		public static int FrameCount
-		{
-			get { return Runtime.frame; }
-		}
-
 		// Application.persistentDataPath; default "save" in the working folder. The folder is created.
 		public static string DataPath
 		{
