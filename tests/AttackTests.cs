@@ -149,7 +149,7 @@ namespace Game.Tests
 			Assert.Equal(180, hero.getExp());
 			Assert.Equal(360, hero.getExpToNextLevel());
 			Assert.True(hero.MaxHP > maxHP);
-			Assert.Contains("You reaches level 2", string.Join("\n", GLog.getFullLogs()));
+			Assert.Contains("You reached level 2", string.Join("\n", GLog.getFullLogs()));
 			Assert.Contains("LevelText: LEVEL 2", s.show());
 
 			// Enough for several levels still gives one.
