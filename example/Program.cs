@@ -27,7 +27,7 @@ namespace Host
 			}
 
 			Session session = new Session(seed, data);
-			Console.WriteLine("Commands: new, continue, tap X Y, swipe DIR, click NAME, wait S, show, quit");
+			Console.WriteLine("Commands: new, continue, tap X Y, swipe DIR, drag DIR, pinch in|out, click NAME, wait S, show, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{

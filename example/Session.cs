@@ -17,6 +17,11 @@ namespace Host
 	{
 		const int MaxSettleFrames = 30 * 60;
 		const float SwipeLength = 200f;
+		static readonly Dictionary<string, Vector2> Dirs = new Dictionary<string, Vector2>
+		{
+			{ "u", new Vector2(0, 1) }, { "d", new Vector2(0, -1) }, { "l", new Vector2(-1, 0) }, { "r", new Vector2(1, 0) },
+			{ "ul", new Vector2(-1, 1) }, { "ur", new Vector2(1, 1) }, { "dl", new Vector2(-1, -1) }, { "dr", new Vector2(1, -1) },
+		};
 		string lastLog;
 		int lastLogCount;
 		StringBuilder newLogs = new StringBuilder();
@@ -163,6 +168,12 @@ namespace Host
 				case "swipe":
 					error = swipe(words);
 					break;
+				case "drag":
+					error = drag(words);
+					break;
+				case "pinch":
+					error = pinch(words);
+					break;
 				case "click":
 					error = click(line.Trim().Substring(5).Trim());
 					break;
@@ -242,13 +253,8 @@ namespace Host
 
 		string swipe(string[] words)
 		{
-			Dictionary<string, Vector2> dirs = new Dictionary<string, Vector2>
-			{
-				{ "u", new Vector2(0, 1) }, { "d", new Vector2(0, -1) }, { "l", new Vector2(-1, 0) }, { "r", new Vector2(1, 0) },
-				{ "ul", new Vector2(-1, 1) }, { "ur", new Vector2(1, 1) }, { "dl", new Vector2(-1, -1) }, { "dr", new Vector2(1, -1) },
-			};
 			Vector2 dir;
-			if (words.Length != 2 || !dirs.TryGetValue(words[1], out dir))
+			if (words.Length != 2 || !Dirs.TryGetValue(words[1], out dir))
 			{
 				return "usage: swipe u|d|l|r|ul|ur|dl|dr";
 			}
@@ -260,6 +266,69 @@ namespace Host
 			Player.SetMouse(start + (Vector3)(dir * SwipeLength), false);
 			settle(1);
 			return null;
+		}
+
+		// One finger held past the camera's hold time at the centre, then moved three cells that way and lifted.
+		string drag(string[] words)
+		{
+			Vector2 dir;
+			if (words.Length != 2 || !Dirs.TryGetValue(words[1], out dir))
+			{
+				return "usage: drag u|d|l|r|ul|ur|dl|dr";
+			}
+			if (world == null)
+			{
+				return "no game: use new or continue";
+			}
+			Vector2 at = new Vector2(Screen.width / 2, Screen.height / 2);
+			// A cell in screen pixels at the camera's size; the finger moves half a cell a frame.
+			float cell = World.TileSize * Screen.height / (2 * Camera.main.orthographicSize);
+			touch(TouchPhase.Began, at);
+			for (int i = 0; i <= TouchCamera.HoldingTime * 60; i++)
+			{
+				touch(TouchPhase.Stationary, at);
+			}
+			for (int i = 0; i < 6; i++)
+			{
+				at += dir * (cell / 2);
+				touch(TouchPhase.Moved, at);
+			}
+			touch(TouchPhase.Ended, at);
+			Player.SetTouches(null);
+			settle(1);
+			return null;
+		}
+
+		// Two fingers either side of the centre: in spreads them to twice their distance, out brings them to half.
+		string pinch(string[] words)
+		{
+			if (words.Length != 2 || (words[1] != "in" && words[1] != "out"))
+			{
+				return "usage: pinch in|out";
+			}
+			if (world == null)
+			{
+				return "no game: use new or continue";
+			}
+			Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2), d = new Vector2(0, 0);
+			float from = words[1] == "in" ? 50 : 100, to = words[1] == "in" ? 100 : 50;
+			for (int i = 0; i <= 6; i++)
+			{
+				d = new Vector2(from + (to - from) * i / 6, 0);
+				touch(i == 0 ? TouchPhase.Began : TouchPhase.Moved, centre - d, centre + d);
+			}
+			touch(TouchPhase.Ended, centre - d, centre + d);
+			Player.SetTouches(null);
+			settle(1);
+			return null;
+		}
+
+		// One frame with fingers at these screen points; as on a phone, the mouse follows the first finger.
+		void touch(TouchPhase phase, params Vector2[] at)
+		{
+			Player.SetTouches(Array.ConvertAll(at, p => new Touch { position = p, phase = phase }));
+			Player.SetMouse(at[0], phase != TouchPhase.Ended);
+			frame();
 		}
 
 		string click(string name)
@@ -395,7 +464,11 @@ namespace Host
 			int x0 = Math.Max(0, hx - 20), x1 = Math.Min(width - 1, hx + 20);
 			int y0 = Math.Max(0, hy - 10), y1 = Math.Min(level.height() - 1, hy + 10);
 			sb.Append("Depth ").Append(world.Depth).Append("  hero at (").Append(hx).Append(',').Append(hy).Append(")  HP ")
-				.Append(hero.HP).Append('/').AppendLine(hero.MaxHP.ToString());
+				.Append(hero.HP).Append('/').Append(hero.MaxHP);
+			Camera cam = Camera.main;
+			sb.Append("  camera at (").Append(Mathf.RoundToInt(cam.transform.position.x / World.TileSize)).Append(',')
+				.Append(Mathf.RoundToInt(cam.transform.position.y / World.TileSize)).Append(") size ")
+				.AppendLine(cam.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture));
 			StringBuilder tens = new StringBuilder("    "), units = new StringBuilder("    ");
 			for (int x = x0; x <= x1; x++)
 			{

@@ -80,5 +80,27 @@ namespace Game.Tests
 			Player.SetMouse(at, pressed);
 			Player.RunFrame();
 		}
+
+		[Fact]
+		public void dragAndPinchMoveTheCameraUntilTheZoomLevelChanges()
+		{
+			var s = Play.newGame(1);
+			s.execute("wait 4");
+			s.execute("drag l");
+			Assert.Contains("hero at (3,4)  HP 30/30  camera at (6,4) size 2.3", s.show());
+			s.execute("click RestButton");
+			Assert.Contains("camera at (6,4) size 2.3", s.show());
+			s.execute("click ZoomButton");
+			Assert.Contains("camera at (3,4) size 4.3", s.show());
+			s.execute("pinch out");
+			s.execute("pinch out");
+			Assert.Contains("camera at (3,4) size 14", s.show());
+			s.execute("pinch in");
+			Assert.Contains("camera at (3,4) size 7", s.show());
+			s.execute("click BagButton");
+			s.execute("drag l");
+			Assert.Contains("camera at (3,4) size 7", s.show());
+			Play.noErrors();
+		}
 	}
 }
