@@ -175,5 +175,30 @@ namespace Game.Tests
 			Assert.Equal(before, snapshot(s));
 			Play.noErrors();
 		}
+
+		[Fact]
+		public void checkpointButtonReloadsTheLastSave()
+		{
+			Session s = Play.newGame(1);
+			s.execute("wait 4");
+			s.execute("tap 8 4");
+			s.execute("tap 9 4");
+			s.execute("tap 13 4");
+			// Going down from the base saves nothing: the menu's save is the checkpoint.
+			s.execute("click MenuButton");
+			s.execute("continue");
+			string saved = state(s);
+			string shown = s.show();
+			s.world.createItemInCell("Kitchen Knife", s.world.getLevel().point2Cell(7, 5), 1);
+			s.execute("tap 7 5");
+			s.execute("tap 11 10");
+			s.hero.addHP(-6);
+			Assert.Contains("HP 24/30; gold 0; bag Kitchen Knife", state(s));
+
+			s.execute("click CheckpointButton");
+			Assert.Equal(saved, state(s));
+			Assert.Equal(shown, s.show());
+			Play.noErrors();
+		}
 	}
 }

@@ -43,6 +43,7 @@ public class UI : MonoBehaviour
 	public Button soundButton;
 	public Button swipeButton;
 	public Button menuButton;
+	public Button checkpointButton;
 	public Button restButton;
 
 	public GameObject bagPanel;
@@ -96,6 +97,7 @@ public class UI : MonoBehaviour
 		listen(soundButton, switchSound);
 		listen(swipeButton, switchSwipeControl);
 		listen(menuButton, () => World.instance.saveAndToMenu());
+		listen(checkpointButton, () => World.instance.restartFromCheckpoint());
 		listen(restButton, () => World.instance.getHero().restATurn());
 		if (shopUI)
 		{
