@@ -90,5 +90,19 @@ namespace Game.Tests
 			Assert.Contains("TurnsText: Turn 1", s.show());
 			Play.noErrors();
 		}
+
+		[Fact]
+		public void pathGoesAroundChestsInTheWay()
+		{
+			var s = Play.newGame(1);
+			for (int y = 3; y <= 5; y++)
+			{
+				s.world.createChestECS(cell(s, 4, y), ChestSize.Small);
+			}
+			s.execute("tap 7 4");
+			Assert.Equal(cell(s, 7, 4), s.hero.getPos());
+			Assert.Contains("TurnsText: Turn 5", s.show());
+			Play.noErrors();
+		}
 	}
 }
