@@ -50,7 +50,7 @@ namespace Game.Tests
 			Mob man = s.world.createMob("Man", 5, 4);
 			Assert.True(man.assignDialogue(1008));
 			s.hero.addGold(50, false);
-			Assert.False(man.getHUD().hpBarRoot.activeSelf);
+			Assert.False(man.getHUD().hpBarRoot.activeInHierarchy);
 			s.execute("tap 5 4");
 			s.execute("click Choice2");
 			Assert.Contains("DialogueText: Thank you. Lead the way.", s.show());
@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.Equal(10, s.hero.Gold);
 			Assert.Equal(MobAiState.Pet, man.state);
 			Assert.True(man.isAllyOfHero());
-			Assert.True(man.getHUD().hpBarRoot.activeSelf);
+			Assert.True(man.getHUD().hpBarRoot.activeInHierarchy);
 
 			foreach (string step in new[] { "tap 7 4", "tap 9 4", "tap 11 4" })
 			{

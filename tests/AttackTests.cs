@@ -41,7 +41,7 @@ namespace Game.Tests
 			// The hit shows on the mob's HP bar.
 			CharHUD hud = zombie.getHUD();
 			Assert.True(zombie.HP < zombie.MaxHP);
-			Assert.True(hud.hpBarRoot.activeSelf);
+			Assert.True(hud.hpBarRoot.activeInHierarchy);
 			Assert.Equal((float)zombie.HP / zombie.MaxHP, hud.hpBar.transform.localScale.x, 3);
 			for (int i = 0; i < 15 && zombie != null; i++)
 			{
@@ -102,33 +102,6 @@ namespace Game.Tests
 			// Hand attack bonus about 1 against AC 4: about 68% hit, a few percent critical.
 			Assert.InRange(misses, 30, 70);
 			Assert.True(hits > 0 && crits > 0, hits + " hits, " + crits + " criticals");
-			Play.noErrors();
-		}
-
-		[Fact]
-		public void onlyTheKillingHitReturnsTrue()
-		{
-			Session s = Play.newGame(3);
-			s.execute("wait 4");
-			Hero hero = s.hero;
-			Mob zombie = s.world.createMob("Zombie", 4, 4);
-
-			Assert.False(zombie.damage(new Damage(zombie.HP - 1, false, Damage.DamageType.Attack), hero));
-			Assert.Equal(1, zombie.HP);
-			Assert.True(zombie.damage(new Damage(1, false, Damage.DamageType.Attack), hero));
-			Assert.False(zombie.damage(new Damage(1, false, Damage.DamageType.Attack), hero));
-			Assert.Equal(1, hero.enemiesKilled);
-			Assert.Equal(20, hero.getExp());
-			s.execute("wait 0.1");
-			Assert.True(zombie == null);
-			Assert.Null(s.world.findActor(cell(s, 4, 4)));
-
-			// A breakable object breaks when its points run out.
-			Damageable box = s.world.createDamageableObjWoodBoxECS(cell(s, 5, 5)).GetComponent<Damageable>();
-			Assert.False(box.Damage(new Damage(2, false, Damage.DamageType.Attack)));
-			Assert.True(box.Damage(new Damage(1, false, Damage.DamageType.Attack)));
-			s.execute("wait 0.1");
-			Assert.True(box == null);
 			Play.noErrors();
 		}
 

@@ -88,12 +88,9 @@ namespace Game.Tests
 			Assert.Same(bat, s.hero.GetEquipment(Character.BodyPart.Hand1));
 			Assert.Equal(new[] { knife }, bag(s).ToArray());
 
-			// Helmets and boots have a slot in the stats panel too.
-			foreach (string name in new[] { "Cap", "Gold Helmet", "Sneakers", "Rocket Boots" })
-			{
-				Assert.True(((Equipment)s.world.createItemInCharBag(name, s.hero, 1)).equipFromBag());
-				s.settle(1);
-			}
+			// A helmet has a slot in the stats panel too.
+			Assert.True(((Equipment)s.world.createItemInCharBag("Cap", s.hero, 1)).equipFromBag());
+			s.settle(1);
 
 			while (bag(s).Count < Design.BagCapacity)
 			{

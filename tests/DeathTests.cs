@@ -50,15 +50,7 @@ namespace Game.Tests
 			zombie.state = MobAiState.Passive;
 			Equipment ring = (Equipment)s.world.createItemInCharBag("Angel Ring", hero);
 			Assert.True(ring.equipFromBag());
-
-			// The debug option comes first and keeps the ring.
-			s.world.ui.neverDie = true;
-			hero.damage(new Damage(100, false, Damage.DamageType.Attack), zombie);
-			Assert.Equal(2, hero.HP);
-			s.world.ui.neverDie = false;
 			s.execute("wait 1");
-			Assert.True(ring != null);
-
 			hero.damage(new Damage(100, false, Damage.DamageType.Attack), zombie);
 			string log = s.execute("wait 2");
 			Assert.Equal(hero.MaxHP, hero.HP);

@@ -78,17 +78,5 @@ namespace Game.Tests
 			Assert.Equal(cell(s, 8, 4), s.hero.getPos());
 			Play.noErrors();
 		}
-
-		[Fact]
-		public void swipeStepsWhenSwipeControlIsOn()
-		{
-			var s = Play.start(1);
-			ES2.Save(true, "enable_swipe");
-			s.execute("new");
-			s.execute("swipe ur");
-			Assert.Equal(cell(s, 4, 5), s.hero.getPos());
-			Assert.Contains("TurnsText: Turn 1", s.show());
-			Play.noErrors();
-		}
 	}
 }

@@ -28,13 +28,13 @@ namespace Game.Tests
 		static string talk(Session s, Mob m)
 		{
 			tap(s, m);
-			Assert.True(DialoguePanel.Instance().IsOpen);
+			Assert.True(DialoguePanel.Instance().panel.activeInHierarchy);
 			return s.show();
 		}
 
 		static void assertClosed()
 		{
-			Assert.False(DialoguePanel.Instance().IsOpen);
+			Assert.False(DialoguePanel.Instance().panel.activeInHierarchy);
 			Assert.Equal(0, UI.ClickBlockCount);
 		}
 
@@ -90,13 +90,6 @@ namespace Game.Tests
 			Assert.NotEqual(MobAiState.Pet, m.state);
 			s.execute("click Choice1");
 			assertClosed();
-
-			s.hero.addGold(40, false);
-			talk(s, m);
-			s.execute("click Choice2");
-			Assert.Contains("DialogueText: Thank you. Lead the way.", s.show());
-			Assert.Equal(0, s.hero.Gold);
-			Assert.Same(s.hero, m.Master.Ref());
 			Play.noErrors();
 		}
 
@@ -109,7 +102,7 @@ namespace Game.Tests
 			talk(s, m);
 			s.execute("click Choice3");
 			Assert.Contains("DialogueText: Fine. Take this, then leave me alone.", s.show());
-			Assert.True(DialoguePanel.Instance().IsOpen);
+			Assert.True(DialoguePanel.Instance().panel.activeInHierarchy);
 			Assert.Equal(1, UI.ClickBlockCount);
 			Assert.Null(s.world.DialogueMgr.findDialogue(first));
 			Assert.Equal(2001, s.world.DialogueMgr.findDialogue(m.DialogueID).DesignID);

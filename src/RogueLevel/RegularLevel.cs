@@ -309,26 +309,13 @@ namespace RogueLevel
 
 		HashSet<Door> allDoors()
 		{
-			HashSet<Door> doors = new HashSet<Door>(new RefEq());
+			HashSet<Door> doors = new HashSet<Door>();
 			foreach (Room r in rooms)
 			{
 				doors.UnionWith(r.connected.Values);
 			}
 			doors.UnionWith(extraDoors);
 			return doors;
-		}
-
-		class RefEq : IEqualityComparer<Door>
-		{
-			public bool Equals(Door a, Door b)
-			{
-				return ReferenceEquals(a, b);
-			}
-
-			public int GetHashCode(Door d)
-			{
-				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(d);
-			}
 		}
 
 		static int doorTile(Door.DoorType type)

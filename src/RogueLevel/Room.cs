@@ -21,16 +21,6 @@ namespace RogueLevel
 		{
 			return (object)other != null && other.x == x && other.y == y;
 		}
-
-		public override bool Equals(object obj)
-		{
-			return equals(obj as Vector2INT);
-		}
-
-		public override int GetHashCode()
-		{
-			return x * 7919 + y;
-		}
 	}
 
 	/// <summary>

@@ -32,11 +32,6 @@ public class DialoguePanel : MonoBehaviour
 		return instance;
 	}
 
-	public bool IsOpen
-	{
-		get { return isOpen; }
-	}
-
 	void Awake()
 	{
 		for (int i = 0; i < choiceButtons.Length; i++)

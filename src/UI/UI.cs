@@ -97,28 +97,16 @@ public class UI : MonoBehaviour
 		listen(swipeButton, switchSwipeControl);
 		listen(menuButton, () => World.instance.saveAndToMenu());
 		listen(restButton, () => World.instance.getHero().restATurn());
-		if (shopUI)
-		{
-			listen(shopUI.closeButton, shopUI.Close);
-		}
-		if (bodySelectPanel)
-		{
-			listen(closeButtonOf(bodySelectPanel.gameObject), bodySelectPanel.Close);
-		}
-		if (heroStaticsUI)
-		{
-			listenClose(heroStaticsUI.gameObject);
-		}
+		listen(shopUI.closeButton, shopUI.Close);
+		listen(closeButtonOf(bodySelectPanel.gameObject), bodySelectPanel.Close);
+		listenClose(heroStaticsUI.gameObject);
 		listen(closeButtonOf(bagPanel), closeBagPanel);
 		listenClose(tipPanel);
 		listenClose(creditsPanel);
 		listenClose(scorePanel);
 		listenClose(talentsPanel);
 		listenClose(talentDetailPanel);
-		if (talentButtonTemplate)
-		{
-			talentButtonTemplate.SetActive(false);
-		}
+		talentButtonTemplate.SetActive(false);
 	}
 
 	void Start()
@@ -171,10 +159,7 @@ public class UI : MonoBehaviour
 	{
 		float rate = maxInfectionABS > 0f ? infection / maxInfectionABS : 0f;
 		setText(infectionText, Mathf.RoundToInt(rate * 100f) + "%");
-		if (infectionBar)
-		{
-			infectionBar.updateBar(infection, maxInfectionABS, Color.Lerp(GameColors.hpGreen, GameColors.uiRed, rate));
-		}
+		infectionBar.updateBar(infection, maxInfectionABS, Color.Lerp(GameColors.hpGreen, GameColors.uiRed, rate));
 	}
 
 	/// <summary>
@@ -182,10 +167,6 @@ public class UI : MonoBehaviour
 	/// </summary>
 	public void updateSkillButtons(List<Skill> skills)
 	{
-		if (!skillButton)
-		{
-			return;
-		}
 		bool hasSkill = skills != null && skills.Count > 0;
 		skillButton.gameObject.SetActive(hasSkill);
 		if (!hasSkill)
@@ -219,10 +200,7 @@ public class UI : MonoBehaviour
 
 	public void onHeroFormChanged(Hero h)
 	{
-		if (heroPortrait)
-		{
-			heroPortrait.updateImage(h);
-		}
+		heroPortrait.updateImage(h);
 	}
 
 	public void showHumanFormUI()
@@ -281,10 +259,7 @@ public class UI : MonoBehaviour
 
 	public void restoreTopRightUI()
 	{
-		if (topRightUI)
-		{
-			topRightUI.SetActive(true);
-		}
+		topRightUI.SetActive(true);
 	}
 	#endregion
 
@@ -377,10 +352,7 @@ public class UI : MonoBehaviour
 	public void closeBagPanel()
 	{
 		closePanel(bagPanel);
-		if (heroStaticsUI)
-		{
-			closePanel(heroStaticsUI.gameObject);
-		}
+		closePanel(heroStaticsUI.gameObject);
 	}
 
 	public void showTradeWith(InteractItemSeller v)
@@ -518,10 +490,6 @@ public class UI : MonoBehaviour
 
 	void closePanel(GameObject panel)
 	{
-		if (!panel)
-		{
-			return;
-		}
 		panel.SetActive(false);
 		if (openPanels.Remove(panel))
 		{
@@ -541,22 +509,12 @@ public class UI : MonoBehaviour
 	void showForm(string formName, bool human)
 	{
 		setText(formText, formName);
-		if (humanFormUI)
-		{
-			humanFormUI.SetActive(human);
-		}
-		if (zombieFormUI)
-		{
-			zombieFormUI.SetActive(!human);
-		}
+		humanFormUI.SetActive(human);
+		zombieFormUI.SetActive(!human);
 	}
 
 	void banner(string text, float seconds)
 	{
-		if (!bannerText)
-		{
-			return;
-		}
 		if (bannerRoutine != null)
 		{
 			StopCoroutine(bannerRoutine);
@@ -577,10 +535,6 @@ public class UI : MonoBehaviour
 	/// </summary>
 	void fadeBlack(string text, float from, float to)
 	{
-		if (!blackScreen)
-		{
-			return;
-		}
 		if (blackRoutine != null)
 		{
 			StopCoroutine(blackRoutine);
@@ -619,23 +573,16 @@ public class UI : MonoBehaviour
 
 	static Button closeButtonOf(GameObject panel)
 	{
-		Transform t = panel ? panel.transform.Find("CloseButton") : null;
-		return t ? t.GetComponent<Button>() : null;
+		return panel.transform.Find("CloseButton").GetComponent<Button>();
 	}
 
 	static void listen(Button button, UnityEngine.Events.UnityAction action)
 	{
-		if (button)
-		{
-			button.onClick.AddListener(action);
-		}
+		button.onClick.AddListener(action);
 	}
 
 	static void setText(Text text, string s)
 	{
-		if (text)
-		{
-			text.text = s;
-		}
+		text.text = s;
 	}
 }

@@ -1,6 +1,5 @@
-// Stand-in for Unity's EventSystem and pointer raycasts: a hit only while the host sets Player.PointerOverUI (headless).
+// Stand-in for Unity's EventSystem and pointer raycasts: nothing is hit (headless).
 using System.Collections.Generic;
-using UnityEngine.Headless;
 
 namespace UnityEngine.EventSystems
 {
@@ -48,21 +47,17 @@ namespace UnityEngine.EventSystems
 
 		public bool IsPointerOverGameObject()
 		{
-			return Player.PointerOverUI;
+			return false;
 		}
 
 		public bool IsPointerOverGameObject(int pointerId)
 		{
-			return Player.PointerOverUI;
+			return false;
 		}
 
 		public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
-			if (Player.PointerOverUI)
-			{
-				raycastResults.Add(new RaycastResult());
-			}
 		}
 	}
 }

@@ -39,11 +39,6 @@ namespace UnityEngine
 			get { return this; }
 		}
 
-		public bool activeSelf
-		{
-			get { return m_Active; }
-		}
-
 		public bool activeInHierarchy
 		{
 			get

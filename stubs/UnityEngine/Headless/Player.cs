@@ -17,7 +17,6 @@ namespace UnityEngine.Headless
 
 		public static int ErrorCount;
 		public static List<string> Errors = new List<string>();
-		public static bool PointerOverUI;
 
 		// Application.persistentDataPath; default "save" in the working folder. The folder is created.
 		public static string DataPath
@@ -40,11 +39,6 @@ namespace UnityEngine.Headless
 		public static string ResourcesRoot
 		{
 			get { return resourcesRoot; }
-			set
-			{
-				resourcesRoot = value;
-				Resources.cache.Clear();
-			}
 		}
 
 		public static void RegisterScene(string name, Action build)
@@ -71,7 +65,6 @@ namespace UnityEngine.Headless
 			Advertisements.Advertisement.SetReadyForTest(false);
 			PlayerPrefs.Unload();
 			Debug.Close();
-			PointerOverUI = false;
 			Resetting?.Invoke();
 			ErrorCount = 0;
 			Errors.Clear();
