@@ -99,28 +99,16 @@ public class UI : MonoBehaviour
 		listen(menuButton, () => World.instance.saveAndToMenu());
 		listen(checkpointButton, () => World.instance.restartFromCheckpoint());
 		listen(restButton, () => World.instance.getHero().restATurn());
-		if (shopUI)
-		{
-			listen(shopUI.closeButton, shopUI.Close);
-		}
-		if (bodySelectPanel)
-		{
-			listen(closeButtonOf(bodySelectPanel.gameObject), bodySelectPanel.Close);
-		}
-		if (heroStaticsUI)
-		{
-			listenClose(heroStaticsUI.gameObject);
-		}
+		listen(shopUI.closeButton, shopUI.Close);
+		listen(closeButtonOf(bodySelectPanel.gameObject), bodySelectPanel.Close);
+		listenClose(heroStaticsUI.gameObject);
 		listen(closeButtonOf(bagPanel), closeBagPanel);
 		listenClose(tipPanel);
 		listenClose(creditsPanel);
 		listenClose(scorePanel);
 		listenClose(talentsPanel);
 		listenClose(talentDetailPanel);
-		if (talentButtonTemplate)
-		{
-			talentButtonTemplate.SetActive(false);
-		}
+		talentButtonTemplate.SetActive(false);
 	}
 
 	void Start()
@@ -173,10 +161,7 @@ public class UI : MonoBehaviour
 	{
 		float rate = maxInfectionABS > 0f ? infection / maxInfectionABS : 0f;
 		setText(infectionText, Mathf.RoundToInt(rate * 100f) + "%");
-		if (infectionBar)
-		{
-			infectionBar.updateBar(infection, maxInfectionABS, Color.Lerp(GameColors.hpGreen, GameColors.uiRed, rate));
-		}
+		infectionBar.updateBar(infection, maxInfectionABS, Color.Lerp(GameColors.hpGreen, GameColors.uiRed, rate));
 	}
 
 	/// <summary>
@@ -184,10 +169,6 @@ public class UI : MonoBehaviour
 	/// </summary>
 	public void updateSkillButtons(List<Skill> skills)
 	{
-		if (!skillButton)
-		{
-			return;
-		}
 		bool hasSkill = skills != null && skills.Count > 0;
 		skillButton.gameObject.SetActive(hasSkill);
 		if (!hasSkill)
@@ -221,10 +202,7 @@ public class UI : MonoBehaviour
 
 	public void onHeroFormChanged(Hero h)
 	{
-		if (heroPortrait)
-		{
-			heroPortrait.updateImage(h);
-		}
+		heroPortrait.updateImage(h);
 	}
 
 	public void showHumanFormUI()
@@ -283,10 +261,7 @@ public class UI : MonoBehaviour
 
 	public void restoreTopRightUI()
 	{
-		if (topRightUI)
-		{
-			topRightUI.SetActive(true);
-		}
+		topRightUI.SetActive(true);
 	}
 	#endregion
 
@@ -379,10 +354,7 @@ public class UI : MonoBehaviour
 	public void closeBagPanel()
 	{
 		closePanel(bagPanel);
-		if (heroStaticsUI)
-		{
-			closePanel(heroStaticsUI.gameObject);
-		}
+		closePanel(heroStaticsUI.gameObject);
 	}
 
 	public void showTradeWith(InteractItemSeller v)
@@ -520,10 +492,6 @@ public class UI : MonoBehaviour
 
 	void closePanel(GameObject panel)
 	{
-		if (!panel)
-		{
-			return;
-		}
 		panel.SetActive(false);
 		if (openPanels.Remove(panel))
 		{
@@ -543,22 +511,12 @@ public class UI : MonoBehaviour
 	void showForm(string formName, bool human)
 	{
 		setText(formText, formName);
-		if (humanFormUI)
-		{
-			humanFormUI.SetActive(human);
-		}
-		if (zombieFormUI)
-		{
-			zombieFormUI.SetActive(!human);
-		}
+		humanFormUI.SetActive(human);
+		zombieFormUI.SetActive(!human);
 	}
 
 	void banner(string text, float seconds)
 	{
-		if (!bannerText)
-		{
-			return;
-		}
 		if (bannerRoutine != null)
 		{
 			StopCoroutine(bannerRoutine);
@@ -579,10 +537,6 @@ public class UI : MonoBehaviour
 	/// </summary>
 	void fadeBlack(string text, float from, float to)
 	{
-		if (!blackScreen)
-		{
-			return;
-		}
 		if (blackRoutine != null)
 		{
 			StopCoroutine(blackRoutine);
@@ -621,23 +575,16 @@ public class UI : MonoBehaviour
 
 	static Button closeButtonOf(GameObject panel)
 	{
-		Transform t = panel ? panel.transform.Find("CloseButton") : null;
-		return t ? t.GetComponent<Button>() : null;
+		return panel.transform.Find("CloseButton").GetComponent<Button>();
 	}
 
 	static void listen(Button button, UnityEngine.Events.UnityAction action)
 	{
-		if (button)
-		{
-			button.onClick.AddListener(action);
-		}
+		button.onClick.AddListener(action);
 	}
 
 	static void setText(Text text, string s)
 	{
-		if (text)
-		{
-			text.text = s;
-		}
+		text.text = s;
 	}
 }
