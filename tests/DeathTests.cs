@@ -41,7 +41,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void resurrectionNeverDieFirstThenTheRingIsConsumed()
+		public void theAngelRingResurrectsOnceAndIsConsumed()
 		{
 			Session s = Play.newGame(2);
 			s.execute("wait 4");

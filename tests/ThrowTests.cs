@@ -114,7 +114,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aThrownWeaponHitsAnEnemyOrIsSoldAndWears()
+		public void aThrownWeaponHitsAnEnemyAndWears()
 		{
 			Session s = start(1);
 			Mob witch = mob(s, "Witch", 6, 4);
