@@ -181,5 +181,43 @@ namespace Game.Tests
 			Assert.NotEmpty(itemsAround(w, l.point2Cell(3, 3)));
 			Play.noErrors();
 		}
+
+		[Fact]
+		public void aSlotMachineOnAFloorPaysSomeThrownItemsInGold()
+		{
+			// Seed 77: floor 1 places a slot machine in the entrance room.
+			var s = Play.newGame(77);
+			s.execute("tap 8 4");
+			s.execute("tap 9 4");
+			s.execute("tap 13 4");
+			BaseObject slots = ((SlotMachine)UnityEngine.Object.FindObjectsOfType(typeof(SlotMachine)).Single()).GetComponent<BaseObject>();
+			int x = slots.getPos() % s.world.getLevel().width();
+			int y = slots.getPos() / s.world.getLevel().width();
+			Assert.Contains("& Slots (" + x + "," + y + ")", s.show());
+
+			s.world.createItemInCharBag("Bandage", s.hero, 8);
+			int paid = 0;
+			int lost = 0;
+			for (int i = 0; i < 8; i++)
+			{
+				int golds = itemsAround(s.world, slots.getPos()).OfType<Gold>().Count();
+				s.execute("click BagButton");
+				s.execute("click Slot1");
+				s.execute("click Button2");
+				s.execute("tap " + x + " " + y);
+				if (itemsAround(s.world, slots.getPos()).OfType<Gold>().Count() > golds)
+				{
+					paid++;
+				}
+				else
+				{
+					Assert.Contains("Slots (" + x + "," + y + ") SpeechBubble: Try again!", s.show());
+					lost++;
+				}
+			}
+			Assert.True(paid > 0 && lost > 0, paid + "/" + lost);
+			Assert.Empty(s.hero.getBagItems());
+			Play.noErrors();
+		}
 	}
 }

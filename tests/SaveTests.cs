@@ -117,7 +117,7 @@ namespace Game.Tests
 		[Fact]
 		public void aFloorWithEveryKindOfObjectLoadsAsItWasSaved()
 		{
-			Session s = Play.newGame(3);
+			Session s = Play.newGame(14);
 			for (int i = 0; i < 3; i++)
 			{
 				s.world.debugGotoNextLevel();

@@ -174,8 +174,8 @@ namespace Game.Tests
 		[Fact]
 		public void aWatchedAdGivesTheVendorsOfferOnceForFree()
 		{
-			// Seed 7: the vendor made on floor 1 offers an entry in stock for an ad.
-			Session s = Play.newGame(7);
+			// Seed 9: the vendor made on floor 1 offers an entry in stock for an ad.
+			Session s = Play.newGame(9);
 			s.execute("tap 8 4");
 			s.execute("tap 9 4");
 			s.execute("tap 13 4");
@@ -205,6 +205,30 @@ namespace Game.Tests
 			finally
 			{
 				Advertisement.SetReadyForTest(false);
+			}
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void aMerchantStandsOnAFloorAndTradesThroughItsDialogue()
+		{
+			// Seed 389: floor 1 places Peppa in the entrance room.
+			Session s = Play.newGame(389);
+			s.execute("tap 8 4");
+			s.execute("tap 9 4");
+			s.execute("tap 13 4");
+			Mob merchant = (Mob)UnityEngine.Object.FindObjectsOfType(typeof(MobMerchant)).Single();
+			Assert.Contains("P Peppa (", s.show());
+
+			s.execute(tapAt(s, merchant));
+			Assert.Contains("SpeakerText: Peppa" + NL + "DialogueText: I picked up some stuff down here. Want to see?", s.show());
+			s.execute("click Choice1");
+			string screen = s.show();
+			Assert.Contains("ShopTitleText: Peppa", screen);
+			Assert.NotEmpty(merchant.getBagItems());
+			foreach (Item ware in merchant.getBagItems())
+			{
+				Assert.Contains("ItemNameText: " + ware.name + NL, screen);
 			}
 			Play.noErrors();
 		}

@@ -483,6 +483,15 @@ namespace RogueLevel
 			{
 				placeObject(open, c => w.createDamageableObjATM(c));
 			}
+			if (RandomExt.Float() < Design.VendorChancePerLevel)
+			{
+				string[] merchants = { "Peppa", "George", "Barkeeper" };
+				placeObject(open, c => w.createMob(merchants[RandomExt.Int(merchants.Length)], c).assignDialogue(1004));
+			}
+			if (RandomExt.Float() < Design.ATMChancePerLevel)
+			{
+				placeObject(open, c => w.createDamageableObjSlots(c));
+			}
 
 			w.itemGenerator.addTotalDropperNum(LevelItemGenerator.ContainerCategoryChances[LevelItemGenerator.KindGrass], Design.globalItemNumForGrass() * Design.ItemDropPerGrass);
 		}
