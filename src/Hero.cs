@@ -154,6 +154,18 @@ public class Hero : Character
 				Debug.Log( "Trait:" + traitItem );
 			}
 		}
+		
+		/// <summary>
+		/// The body choice's label: each attribute's rate, then its traits as the stats panel shows them.
+		/// </summary>
+		public override string ToString()
+		{
+			string[] names = { "MAX HP", "STR", "HIT", "CRI", "SPD" };
+			string[] rates = new string[ rate.Length ];
+			for ( int i = 0; i < rate.Length; ++ i )
+				rates[ i ] = Design.T( names[ i ] ) + " " + Design.T( rate[ i ].ToString().ToLower() );
+			return string.Join( ", ", rates ) + "\n" + getTraitsDesc( traitsDefine );
+		}
 	}
 	
 	public const float InfectionHealthyPercentage = 0.5f;
@@ -1890,16 +1902,21 @@ public class Hero : Character
 	
 	public string getTraitsDesc()
 	{
-		if ((this.traits == null) || (this.traits.Count < 2))
+		return getTraitsDesc( this.traits );
+	}
+	
+	static string getTraitsDesc( List< Traits > traits )
+	{
+		if ((traits == null) || (traits.Count < 2))
 		{
 			return string.Empty;
 		}
-		return (GLog.format(this.getTraitDesc(this.traits[0]), GLog.TextStyle.Positive) + "\n" + GLog.format(this.getTraitDesc(this.traits[1]), GLog.TextStyle.Negetive));
+		return (GLog.format(getTraitDesc(traits[0], true), GLog.TextStyle.Positive) + "\n" + GLog.format(getTraitDesc(traits[1], false), GLog.TextStyle.Negetive));
 	}
 	
-	private string getTraitDesc(Traits trait)
+	private static string getTraitDesc(Traits trait, bool strong)
 	{
-		if(trait == this.traits[0])
+		if(strong)
 		{
 			switch (trait)
 			{

@@ -19,4 +19,20 @@ public class InteractReadable : Interactable
         World.instance.ui.showTipDialogue(text);
         AudioManager.Instance.PlaySE(readSFXFileName);
     }
+
+    public override void save(ES2Writer writer)
+    {
+        base.save(writer);
+        writer.Write<string>(text);
+    }
+
+    public override void load(ES2Reader reader)
+    {
+        base.load(reader);
+        // The text exists only in saves of version 6 or later; older saves leave the default.
+        if (GameRunData.LoadingDataVer >= 6)
+        {
+            text = reader.Read<string>();
+        }
+    }
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
 using Xunit;
 
 namespace Game.Tests
@@ -179,6 +181,32 @@ namespace Game.Tests
 			Assert.Equal(3, witches.Count);
 			Assert.All(witches, m => Assert.Equal(MobAiState.Hunting, m.state));
 			Assert.NotEmpty(itemsAround(w, l.point2Cell(3, 3)));
+			Play.noErrors();
+		}
+
+		// Reads floor 1's sign (the tutorial room's) from a cell next to it.
+		static string readSign(Session s)
+		{
+			s.execute("wait 1");
+			Level l = s.world.getLevel();
+			int sign = UnityEngine.Object.FindObjectOfType<InteractReadable>().GetComponent<BaseObject>().getPos();
+			s.hero.setAndMoveToPos(sign + l.getNeighbours8().First(n => l.map[sign + n].passable && s.world.getBaseObjectsInCell(sign + n).Count == 0));
+			s.execute("wait 1");
+			s.execute("tap " + l.cell2Point(sign).x + " " + l.cell2Point(sign).y);
+			return Regex.Match(s.show(), "^TipText: .*$", RegexOptions.Multiline).Value;
+		}
+
+		[Fact]
+		public void aSignReadsTheSameAfterTheHeroLeavesTheFloorAndComesBack()
+		{
+			var s = Play.newGame(1);
+			s.world.debugGotoNextLevel();
+			string text = readSign(s);
+			Assert.Equal("TipText: Throwing a Brain to a human can infect & turn him.", text);
+			s.execute("click CloseButton");
+			s.world.debugGotoNextLevel();
+			s.world.ascend();
+			Assert.Equal(text, readSign(s));
 			Play.noErrors();
 		}
 	}

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -13,6 +15,11 @@ namespace Game.Tests
 			s.execute("wait 4");
 			s.world.createItemInCell("Red Gene", s.world.getLevel().point2Cell(4, 4), points);
 			Assert.Contains("gained " + points + " gene points", s.execute("tap 4 4"));
+		}
+
+		static string label(string screen, string name)
+		{
+			return Regex.Match(screen, "^" + name + ": (.*)$", RegexOptions.Multiline).Groups[1].Value;
 		}
 
 		[Fact]
@@ -102,22 +109,22 @@ namespace Game.Tests
 			s.execute("click StatsButton");
 			string before = s.show();
 			s.execute("click StatsPanel/CloseButton");
+			s.execute("tap 4 5");
 			s.execute("tap 4 6");
 			string screen = s.show();
-			Assert.Contains("Body1: ", screen);
-			Assert.Contains("Body2: ", screen);
-			Assert.Contains("Body3: ", screen);
-			// The labels do not tell the bodies apart (RandomInitAttributes has no ToString), so the choice is read from
-			// the button.
-			BodySelectButton body2 = UnityEngine.GameObject.Find("Body2").GetComponent<BodySelectButton>();
-			var chosen = (Hero.RandomInitAttributes)typeof(BodySelectButton).GetField("attributes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(body2);
+			string[] bodies = { label(screen, "Body1"), label(screen, "Body2"), label(screen, "Body3") };
+			Assert.Equal(3, bodies.Distinct().Count());
 
 			s.execute("click Body2");
-			Assert.Equal(chosen.rate, s.hero.getRandomAttributesRate());
-			Assert.Equal(chosen.quality, s.hero.getRandomAttributesQuality());
+			string[] names = { "MAX HP", "STR", "HIT", "CRI", "SPD" };
+			for (int i = 0; i < names.Length; i++)
+			{
+				Assert.Contains(names[i] + " " + s.hero.getRandomAttributesRate()[i].ToString().ToLower(), bodies[1]);
+			}
 			Assert.Equal(0, UI.ClickBlockCount);
 			s.execute("click StatsButton");
 			screen = s.show();
+			Assert.EndsWith(" | " + label(screen, "TraitsText"), bodies[1]);
 			Assert.Contains("StrText: " + s.hero.getMight(), screen);
 			Assert.Contains("HPText: " + s.hero.HP + " / " + s.hero.MaxHP, screen);
 			Assert.DoesNotContain("StrText: " + s.hero.getMight(), before);

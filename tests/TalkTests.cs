@@ -193,5 +193,25 @@ namespace Game.Tests
 			}));
 			Assert.Contains(m.displayName + " gave 1 Antiserum to You.", s.show());
 		}
+
+		[Fact]
+		public void aKillTargetThatDiedFirstIsStillNamed()
+		{
+			foreach (int design in new[] { 1005, 1006 })
+			{
+				Session s = Play.newGame(5);
+				Mob target = null;
+				Mob m = npc(s, design, giver =>
+				{
+					target = s.world.createMob("Zombie", 6, 2);
+					giver.setKillTarget(target);
+				});
+				string name = target.displayName;
+				kill(s, target);
+				tap(s, m);
+				Assert.Contains(design == 1005 ? "DialogueText: " + name + " took everything I had." : "DialogueText: There are too many of Zombie around.", s.show());
+				Play.noErrors();
+			}
+		}
 	}
 }

@@ -6,11 +6,13 @@ namespace QuestSystem
     public class ObjectiveTargetKill : QuestObjective
     {
         public string targetID;
+        public string targetName;
 
         public override void Create(Mob sourceMob)
         {
             base.Create(sourceMob);
             targetID = sourceMob.QuestKillTarget.ID();
+            targetName = sourceMob.QuestKillTarget.Ref().displayName;
         }
 
         public override bool IsComplete
@@ -51,12 +53,17 @@ namespace QuestSystem
         {
             base.save(writer);
             writer.Write(targetID);
+            writer.Write(targetName);
         }
 
         public override void load(ES2Reader reader, bool questStarted)
         {
             base.load(reader, questStarted);
             targetID = reader.Read<string>();
+            if (GameRunData.LoadingDataVer >= 6)
+            {
+                targetName = reader.Read<string>();
+            }
             // Highlight is restored only for started quests whose target still exists after
             // loading.
             if (questStarted)

@@ -5,7 +5,8 @@ using QuestSystem;
 /// A dialogue given to one NPC (or to no one, for speech bubbles), made from a dialogue design of
 /// DialogManager. Texts may hold tokens that parse fills in: {NAME} the NPC, {TARGET} its kill
 /// target, {TYPE} the kind of that target, {NUM} the number to kill, {PRICE} its hire price, {HERO}
-/// the hero's code name, and from its quest {ITEM} and {AMOUNT} to collect.
+/// the hero's code name, and from its quest {ITEM} and {AMOUNT} to collect, and {TARGET} and {TYPE}
+/// once the target is gone.
 /// </summary>
 public class Dialogue
 {
@@ -70,7 +71,7 @@ public class Dialogue
 	}
 
 	/// <summary>
-	/// Fills the tokens that come from the quest's collection objective.
+	/// Fills the tokens that come from the quest's objectives.
 	/// </summary>
 	public static string parseQuest(Quest quest, string text)
 	{
@@ -86,6 +87,16 @@ public class Dialogue
 			{
 				s = replace(s, "{ITEM}", () => Design.T(collection.ItemTypeName));
 				s = replace(s, "{AMOUNT}", () => collection.CollectionAmount.ToString());
+			}
+			ObjectiveTargetKill kill = o as ObjectiveTargetKill;
+			if (kill != null)
+			{
+				s = replace(s, "{TARGET}", () => Design.T(kill.targetName));
+			}
+			ObjectiveEnemiesKill enemies = o as ObjectiveEnemiesKill;
+			if (enemies != null)
+			{
+				s = replace(s, "{TYPE}", () => Design.T(enemies.EnemyTypeName));
 			}
 		}
 		return s;
