@@ -42,6 +42,11 @@ public class Damageable : MonoBehaviour,IComponentSaver {
     //return die or not
     public bool Damage(Damage damage)
     {
+        if(hp <= 0)
+        {
+            return false;
+        }
+
         hp -= damage.points;
 
         if(OnValueChanged != null)
@@ -55,8 +60,8 @@ public class Damageable : MonoBehaviour,IComponentSaver {
         }
 
         // Death handling runs only after both change events, so listeners see the final hp first.
-        // hp is not clamped, so it can go negative, and a later hit on an already-dead object
-        // passes this check again.
+        // hp is not clamped, so it can go negative; a later hit on an already-dead object returns
+        // false above.
         if(hp <= 0)
         {
             if(WillDie != null)

@@ -90,7 +90,7 @@ public class Tiles {
     public const int STEALTH_TRAP = 263;
     /// <summary>
     /// Together with LIQUID, this bounds the loop in the static constructor that copies WATER's
-    /// flags onto indices 48 through 63.
+    /// flags onto the unset indices 48 through 63.
     /// </summary>
     public const int WATER_TILES = 48;
     public const int WATER = 63;
@@ -282,10 +282,10 @@ public class Tiles {
         flags[TOILET_FLOOR] = flags[EMPTY];
         flags[BAR_FLOOR] = flags[EMPTY];
 
-        // Covers indices 48 through 63 with WATER's flags. It runs after the earlier assignments,
-        // so any flags set before at those indices are replaced.
+        // Covers the unset indices 48 through 63 with WATER's flags; the floors set above at those
+        // indices keep their own flags.
         for (int i = WATER_TILES; i < LIQUID; i++) {
-            flags[i] = flags[WATER];
+            if (flags[i] == 0) flags[i] = flags[WATER];
         }
         flags[DEAD_BODIES] = PASSABLE;
         flags[TELEPORT] = PASSABLE;
@@ -323,9 +323,9 @@ public class Tiles {
         int pos = cell.index;
         switch (cell.type) {
             case CHASM: {
-                // Reads the cell at index + width to choose the chasm edge; -1 is never a chasm
-                // key, so it gives plain "chasm".
-                int topType = (cell.index > level.width() ? level.map[cell.index + level.width()].type : -1);
+                // Reads the cell at index + width to choose the chasm edge; in the last row it is
+                // -1, never a chasm key, so it gives plain "chasm".
+                int topType = (cell.index + level.width() < level.length() ? level.map[cell.index + level.width()].type : -1);
                 tileName = stitchChasmTile(topType);
                 break; }
             case EMPTY:
@@ -696,17 +696,17 @@ public class Tiles {
             return "wall_over_"+(1+DOOR_OVERHANG_OPEN).ToString("00");
         }
 
-        else if (pos + width < length && 
+        else if (pos - width >= 0 && 
             map[pos - width].type >= Tiles.DECO_TALL_START && map[pos - width].type <= Tiles.DECO_TALL_END ) {
             // The overhang number follows the tall-deco offset: DECO_TALL_03 gives
             // "deco_tall_over_03".
             return "deco_tall_over_"+(1+map[pos - width].type-Tiles.DECO_TALL_START).ToString("00");
         }
-        else if (pos + width < length && 
+        else if (pos - width >= 0 && 
             map[pos - width].type == Tiles.BARRICADE) {
             return "wall_over_"+(1+Tiles.BARRICADE_OVERHANG).ToString("00");
         }
-        else if (pos + width < length && map[pos - width].type == HIGH_GRASS) {
+        else if (pos - width >= 0 && map[pos - width].type == HIGH_GRASS) {
             if (map[pos - width].visualType== 1) {
                 return "wall_over_"+(1+HIGH_GRASS_OVERHANG_ALT).ToString("00");
             }

@@ -53,11 +53,12 @@ public class TurnBasedUnit : MonoBehaviour, System.IComparable<TurnBasedUnit>
 
     /// <summary>
     /// The cost is scaled by 1/speed: at speed 2, 1000 costs 500. A speed of 0 or less is clamped
-    /// before dividing.
+    /// before dividing, and a time that would pass int.MaxValue stays at int.MaxValue.
     /// </summary>
     public virtual void spendTime(int time) {
         if (myTimeSpeed <= 0) myTimeSpeed = float.Epsilon;
-        myTime += Mathf.RoundToInt(time * (1f/myTimeSpeed));
+        float cost = time * (1f/myTimeSpeed);
+        myTime = cost < (double)int.MaxValue - myTime ? myTime + Mathf.RoundToInt(cost) : int.MaxValue;
     }
 
     protected virtual void endMyTurn()

@@ -54,13 +54,13 @@ public class TurnMgr : MonoBehaviour
         }
 
         // Units that finish at once (skipped or instant) are chained in the same frame; the loop
-        // stops at a unit that is still acting.
+        // stops at a unit that is still acting, or after 1000 units so the frame cannot hang.
         if (currentUnit && currentUnit.isFinishedMyTurn())
         {
             int infLoopCount = 0;
             while (gotoNextUnit())
             {
-                if (infLoopCount++ > 1000) Debug.LogError("infinite loop");
+                if (infLoopCount++ > 1000) { Debug.LogError("infinite loop"); break; }
             }
         }
     }
@@ -94,10 +94,12 @@ public class TurnMgr : MonoBehaviour
     public void addUnit(TurnBasedUnit unit, bool changeTime)
     {
         unit.setTurnManager(this);
-        // A new unit is timed just after the latest unit, so it acts at the end of the order.
+        // A new unit is timed just after the latest unit that is not deactivated, so it acts at the
+        // end of the order.
         if (changeTime) {
             sortUnitList();
-            if (unitList.Count > 0) unit.setTime(unitList[unitList.Count - 1].getMyTime() + 1);
+            int last = unitList.FindLastIndex(u => u.getMyTime() != int.MaxValue);
+            if (last >= 0) unit.setTime(unitList[last].getMyTime() + 1);
             else unit.setTime(worldTime);
         }
         unitList.Add(unit);
@@ -174,7 +176,7 @@ public class TurnMgr : MonoBehaviour
         if (unitList.Count > 0) {
             // The clock moves only while some unit's time is at or ahead of it, so it does not run
             // past all units.
-            if (worldTime < unitList[unitList.Count - 1].getMyTime() + 1) {
+            if (worldTime <= unitList[unitList.Count - 1].getMyTime()) {
                 worldTime += 1000;
                 delegator.onAdvanceWorldTime();
             }

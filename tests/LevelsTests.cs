@@ -118,6 +118,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void cellsInTheFirstAndLastRowsGetTheirSprites()
+		{
+			Session s = Play.newGame(1);
+			Level level = s.world.getLevel();
+			LevelCell last = level.map[level.length() - level.width() + 2];
+			s.world.setLevelCellType(last, Tiles.CHASM);
+			Assert.Equal("chasm", last.GetComponent<UnityEngine.SpriteRenderer>().sprite.name);
+
+			s.world.setLevelCellType(level.map[2], Tiles.EMPTY);
+			s.world.updateMapCell(2);
+			Play.noErrors();
+		}
+
+		[Fact]
 		public void everySpecialRoomPaintsOnAGeneratedFloor()
 		{
 			string[] plain = { "TutorialInfectionHumanRoom", "TutorialInfectionZombieRoom", "WaxFiguresRoom", "WCRoom", "WeakFloorRoom",

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests
@@ -90,6 +91,50 @@ namespace Game.Tests
 			s.execute("tap 7 4");
 			Assert.Equal(cell(s, 7, 4), s.hero.getPos());
 			Assert.Contains("TurnsText: Turn 5", s.show());
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void aDeactivatedUnitNeitherStopsTheClockNorComesBeforeANewUnit()
+		{
+			// A deactivated unit has the time int.MaxValue: it sorts last and skips every round.
+			var s = Play.newGame(1);
+			s.execute("wait 4");
+			s.world.createMob("Zombie", 6, 6).setTime(int.MaxValue);
+			Mob zombie = s.world.createMob("Zombie", 6, 2);
+			Assert.True(zombie.getMyTime() > s.hero.getMyTime());
+
+			int time = s.world.turnManager.getWorldTime();
+			s.execute("tap 4 4");
+			Assert.Equal(cell(s, 4, 4), s.hero.getPos());
+			Assert.True(s.world.turnManager.getWorldTime() > time);
+			Assert.Contains("TurnsText: Turn 1", s.show());
+			Play.noErrors();
+		}
+
+		[Fact]
+		public async Task theFrameEndsWhenNoUnitCanAct()
+		{
+			var s = Play.newGame(1);
+			s.execute("wait 4");
+			foreach (TurnBasedUnit u in UnityEngine.Object.FindObjectsOfType(typeof(TurnBasedUnit)))
+			{
+				u.setTime(int.MaxValue);
+			}
+			var step = Task.Run(() => s.execute("tap 4 4"));
+			Assert.Same(step, await Task.WhenAny(step, Task.Delay(30000)));
+			Assert.Contains("infinite loop", UnityEngine.Headless.Player.Errors);
+		}
+
+		[Fact]
+		public void aUnitAtSpeedZeroSpendsAllItsTime()
+		{
+			var s = Play.newGame(1);
+			s.execute("tap 4 4");
+			Mob zombie = s.world.createMob("Zombie", 6, 2);
+			zombie.setTimeSpeed(0);
+			zombie.spendTime(1000);
+			Assert.Equal(int.MaxValue, zombie.getMyTime());
 			Play.noErrors();
 		}
 	}
