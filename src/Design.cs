@@ -198,7 +198,7 @@ public class Design : SingletonMonoBehaviour<Design>
         loaded = true;
 
         DataWrapper data = ScriptableObject.CreateInstance<DataWrapper>();
-        TextAsset textAsset = Resources.Load(Path.Combine("Design", "Roguelike Design")) as TextAsset;
+        TextAsset textAsset = Resources.Load("Design/Roguelike Design") as TextAsset;
         // The JSON top-level keys must match the DataWrapper field names, because other keys are
         // ignored.
         JsonUtility.FromJsonOverwrite(textAsset.text, data);

@@ -34,11 +34,11 @@ public class TouchCamera : MonoBehaviour
 		float minY = levelHeight/2+-0.32f;
 
 		float orthoSize = Camera.main.orthographicSize- borderCellsAllowed*0.32f;
-		if(orthoSize > levelWidth/2)
-			orthoSize = levelWidth/2;
+		if(orthoSize > levelHeight/2)
+			orthoSize = levelHeight/2;
 		float hl = orthoSize * Screen.width/Screen.height;
-		if(hl > levelHeight/2)
-			hl = levelHeight/2;
+		if(hl > levelWidth/2)
+			hl = levelWidth/2;
 		panLeft = minX + hl-levelWidth/2;
 		panRight = minX + levelWidth/2 - hl;
 		panBottom = minY + orthoSize-levelHeight/2;

@@ -50,8 +50,11 @@ public class WarFog : MonoBehaviour {
 
 		if (fogOfWarPlane != null)
 		{
-			// Calling init again replaces the old plane, so a new map does not stack fog planes.
+			// Calling init again replaces the old plane, its material instance and its texture, so a
+			// new map does not stack fog planes or keep the old ones' memory.
+			Destroy(fogOfWarPlane.GetComponent<Renderer>().material);
 			Destroy(fogOfWarPlane);
+			Destroy(fogTexture);
 		}
 
 		fogOfWarPlane = (GameObject) GameObject.Instantiate(warFogPrefab);

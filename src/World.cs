@@ -2956,7 +2956,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		// Resetting via objectsArray relies on the arrays rebuilt by resetScene or loadGame;
 		// occupancy is then re-registered from the object lists.
-		for (int i = 0; i > objectsArray.Length; i++)
+		for (int i = 0; i < objectsArray.Length; i++)
 		{
 			objectsArray[i].Clear();
 		}

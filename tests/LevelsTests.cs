@@ -239,6 +239,37 @@ namespace Game.Tests
 			Play.noErrors();
 		}
 
+		[Fact]
+		public void roomsMeantForMobsGetThem()
+		{
+			Session s = Play.newGame(1);
+			while (s.world.Depth < 4)
+			{
+				s.world.debugGotoNextLevel();
+			}
+			s.execute("wait 1");
+			Level level = s.world.getLevel();
+
+			// 5x5 at tier 1: 9 inner cells over a divisor of 9; the chest takes one, every other one of
+			// the 8 left gets a mob.
+			FullOfMobChestRoom chestRoom = new FullOfMobChestRoom();
+			chestRoom.set(1, 1, 5, 5);
+			chestRoom.connected[new EmptyRoom()] = new Door(1, 3);
+			int mobs = UnityEngine.Object.FindObjectsOfType(typeof(Mob)).Length;
+			chestRoom.paint(level);
+			Assert.Equal(mobs + 4, UnityEngine.Object.FindObjectsOfType(typeof(Mob)).Length);
+
+			// Doors at top and bottom: a Basher and a Butcher on each of the 4 inner rows.
+			EmptyRoom sentryRoom = new EmptyRoom();
+			sentryRoom.set(1, 1, 5, 6);
+			sentryRoom.connected[new EmptyRoom()] = new Door(3, 1);
+			sentryRoom.connected[new EmptyRoom()] = new Door(3, 6);
+			mobs = UnityEngine.Object.FindObjectsOfType(typeof(Mob)).Length;
+			Assert.True(sentryRoom.fillAsSentry_A_Room(level));
+			Assert.Equal(mobs + 8, UnityEngine.Object.FindObjectsOfType(typeof(Mob)).Length);
+			Play.noErrors();
+		}
+
 		static Mob bossNear(Session s, int cell)
 		{
 			foreach (Mob m in UnityEngine.Object.FindObjectsOfType(typeof(Mob)))

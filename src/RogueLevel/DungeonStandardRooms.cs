@@ -587,6 +587,14 @@ namespace RogueLevel
                         World.instance.createMob("Butcher", World.instance.getLevel().point2Cell(new Vector2INT(x, bottom - 1)), false);
                     }
                 }
+                else if (ver)
+                {
+                    for (int y = top + 1; y < bottom; y++)
+                    {
+                        World.instance.createMob("Basher", World.instance.getLevel().point2Cell(new Vector2INT(left + 1, y)), false);
+                        World.instance.createMob("Butcher", World.instance.getLevel().point2Cell(new Vector2INT(right - 1, y)), false);
+                    }
+                }
                 return true;
             }
             return false;

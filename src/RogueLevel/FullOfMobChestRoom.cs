@@ -69,8 +69,9 @@ namespace RogueLevel
 			var area = (width() - 2) * (height() - 2);
 			var divisor = (chestIndex + 2) * (chestIndex + 2);
 			var space = Mathf.RoundToInt((float)area / (float)divisor);
-			// Rounding can give 0 in a small room at a high tier, and i % 0 would throw.
-			if(space == 0) space = 1;
+			// Rounding can give 0 or 1 in a small room at a high tier: i % 0 would throw and i % 1
+			// would leave every point empty, so at most every other point is left empty.
+			if(space < 2) space = 2;
 
 			var points = this.getPoints(1);
 
