@@ -13,15 +13,13 @@ public class CharAttribute : MonoBehaviour
 
 	/// <summary>
 	/// Modifiers are folded into one delta and rate and reset first, so each call starts from
-	/// identity.
+	/// identity; the base value with them applied is clamped to the range.
 	/// </summary>
 	public float GetValue()
 	{
 		modifierIntegrator.Reset();
 		modifierIntegrator.Integrate(modifiers);
-		this.modifierIntegrator.Modify(this.value);
-		this.value = this.range.Clamp(this.value);
-		return this.value;
+		return this.range.Clamp(this.modifierIntegrator.Modify(this.value));
 	}
 
     /// <summary>

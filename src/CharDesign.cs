@@ -45,6 +45,7 @@ public class MobDesign : CharDesign
 [Serializable]
 public class PetDesign : CharDesign
 {
+	public int duration;
 }
 
 [Serializable]

@@ -12,7 +12,7 @@ public class GameRunData : SingletonPersistMonoBehaviour<GameRunData>
     /// is at least 1.
     /// </summary>
     public static int LoadingDataVer = 0;
-    public static int SaveDataVer = 6;
+    public static int SaveDataVer = 7;
 
     /// <summary>
     /// Serializable so JsonUtility can store the score list inside this object.

@@ -358,9 +358,8 @@ public class Hero : Character
 		int       rawTime   = totalTimeIngame / 1000;
 		int       timeBonus = rawTime;
 		int       moreScore = peopleSaved*15 + zombiesCreated*15 + enemiesKilled * 5;
-		// Dividing by the float rawTime gives infinity when rawTime is 0, and RoundToInt of that
-		// is not a meaningful score.
-		int       lvlBonus  = Mathf.RoundToInt( ( deepest + LVL ) * ( 200 * deepest / ( (float)rawTime ) ) );
+		// A run shorter than one second counts as one second for this bonus.
+		int       lvlBonus  = Mathf.RoundToInt( ( deepest + LVL ) * ( 200 * deepest / ( (float)Mathf.Max( rawTime, 1 ) ) ) );
 		int       winBouns  = gameWin ? 2000 : 0;
 
 		return timeBonus + moreScore + lvlBonus + winBouns;
@@ -2652,8 +2651,8 @@ public class Hero : Character
     }
 
     /// <summary>
-    /// Maps a raw stat to effect points in bands. For 0 to 21 it gives stat/2−6, and any negative
-    /// result becomes 1, so 14 gives 1 and 21 gives 4. Stat 25 gives 5, 40 gives 8, 50 gives 9 and
+    /// Maps a raw stat to effect points in bands. For 0 to 21 it gives stat/2−6, and any result
+    /// below 1 becomes 1, so 14 gives 1 and 21 gives 4. Stat 25 gives 5, 40 gives 8, 50 gives 9 and
     /// 300 gives 19.
     /// </summary>
     public int getStatisticEffectPointsMightAndMagic(int statistic)
@@ -2661,7 +2660,7 @@ public class Hero : Character
 			if (statistic <= 21)
 			{
 					var value = statistic / 2 - 6;
-					if(value < 0)
+					if(value < 1)
 					{
 							value = 1;
 					}

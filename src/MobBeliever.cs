@@ -27,6 +27,7 @@ public class MobBeliever : Mob {
 		{
 			if (RandomExt.Float() < 0.5f)
 				charSpriteRenderer.sprite = SpriteMgr.I.getSprite("Zombie/npc/human_00");
+			return true;
 		}
 		return false;
 	}

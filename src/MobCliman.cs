@@ -42,9 +42,9 @@ public class MobCliman : MobBoss {
 
 	public override void die(BaseObject killer)
 	{
-		// Dying while protected means the quest failed, so the slain fanfare is swapped for a
-		// game-over sound.
-		if (isProtectionMode)
+		// Dying while protected, before the quest is handed in, means the quest failed, so the slain
+		// fanfare is swapped for a game-over sound.
+		if (isProtectionMode && !protectionQuestSumbmitted)
 		{
 			GLog.n(string.Format(ScriptLocalization.FailedToProtectMJ, Design.T(displayName)));
 			SingletonMonoBehaviour<AudioManager>.Instance.StopBGM();

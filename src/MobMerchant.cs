@@ -34,9 +34,9 @@ public class MobMerchant : Mob {
             int spawnNum = 0;
             for (int i = 0; i < Level.NEIGHBOURS4.Length; i++) {
                 LevelCell spawnCell = world.getLevel().map[pos + Level.NEIGHBOURS4[i]];
-                // Bandits fill each passable orthogonal neighbour except the hero's cell, so up to
+                // Bandits fill each passable orthogonal neighbour that no one stands on, so up to
                 // 4 appear.
-                if (spawnCell.passable && spawnCell.index != world.getHero().getPos()) {
+                if (spawnCell.passable && spawnCell.index != world.getHero().getPos() && world.findActor(spawnCell.index) == null) {
                     // A player-side merchant draws Bandits; any other camp draws Infection
                     // Stealers.
                     string banditName = camp == Camp.Player ? "Bandit" : "Infection Stealer";

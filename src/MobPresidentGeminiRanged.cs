@@ -27,6 +27,7 @@ public class MobPresidentGeminiRanged : RangedMobBoss
     public void resurrect()
     {
         this.state = MobAiState.Hunting;
+        this.fakeDead = false;
         // Sets HP to the rate of MaxHP: 50% on the first revive, then 25%, 12.5%.
         this.addHP(this.MaxHP * this.hpRateAfterResurrect - this.hp);
         this.hpRateAfterResurrect *= 0.5f;
@@ -59,8 +60,7 @@ public class MobPresidentGeminiRanged : RangedMobBoss
             this.world.objectReleaseCell(this);
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("mob_die2");
             
-            // Nothing shown clears fakeDead on resurrect, so a revived ranged twin keeps skipping
-            // its turns.
+            // Skips its turns until the melee twin resurrects it.
             this.fakeDead = true;
         }
     }

@@ -39,9 +39,7 @@ public class MobQueen : Mob
             }
             else
             {
-                // targetPos is the last cell stored by a retreat, or -1 if none was set; it is not
-                // the enemy's current cell.
-                this.spawnEggAround(targetPos);
+                this.spawnEggAround(this.pos);
                 this.spendTime(1000);
                 this.endMyTurn();
                 return true;
@@ -67,13 +65,13 @@ public class MobQueen : Mob
         var x = cell % world.getLevel().width();
         var y = cell / world.getLevel().width();
 
-        // The offset is 1 to 4 cells on each axis with a random sign, so the egg never lands on
-        // the queen's row or column. Example: a cell of 23 on a level 10 wide is (3,2); dx=2 and
-        // dy=-1 give (5,1), which is cell 15.
+        // The offset is 1 to 4 cells on each axis with a random sign, kept inside the map, so away
+        // from its edges the egg never lands on the queen's row or column. Example: a cell of 23 on
+        // a level 10 wide is (3,2); dx=2 and dy=-1 give (5,1), which is cell 15.
         int dx = UnityEngine.Random.Range(1, 5);
         int dy = UnityEngine.Random.Range(1, 5);
-        x += (UnityEngine.Random.Range(0, 2) == 0 ? dx : -dx);
-        y += (UnityEngine.Random.Range(0, 2) == 0 ? dy : -dy);
+        x = Mathf.Clamp(x + (UnityEngine.Random.Range(0, 2) == 0 ? dx : -dx), 0, world.getLevel().width() - 1);
+        y = Mathf.Clamp(y + (UnityEngine.Random.Range(0, 2) == 0 ? dy : -dy), 0, world.getLevel().height() - 1);
         
         var eggCell = y * world.getLevel().width() + x;
 

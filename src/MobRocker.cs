@@ -39,11 +39,12 @@ public class MobRocker : MobBoss
     protected override bool aiHunting(bool enemyInFOV, bool justAlerted)
     {
         updateFans();
+        turnCounter++;
         if (IsHeroInSight() && fanIds.Count == 0)
         {
-            // Post-increment: the spawn fires when the counter was already at 6. Subtracting 6
-            // keeps any overshoot left over from turns when fans were alive.
-            if (turnCounter++ >= TurnsPerDesicion)
+            // The counter advances every hunting turn; the spawn fires once it has passed 6.
+            // Subtracting 6 keeps any overshoot left over from turns when fans were alive.
+            if (turnCounter > TurnsPerDesicion)
             {
                 turnCounter -= TurnsPerDesicion;
 

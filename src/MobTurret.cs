@@ -53,7 +53,7 @@ public class MobTurret : RangedMob
 
         if (name == "Turret α") {
             // If barye is close to the master, give master a buff
-            if (world.getLevel().distance(pos, Master.Ref().getPos()) < 4) {
+            if (Master.Ref() != null && world.getLevel().distance(pos, Master.Ref().getPos()) < 4) {
                 // A fresh buff is added and applied every turn while within distance 4, so the
                 // owner is re-buffed each turn.
                 BuffAttack buffAttack = Master.Ref().addBuff(Buff.BuffType.Attack) as BuffAttack;

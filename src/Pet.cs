@@ -85,6 +85,7 @@ public class Pet : Character
             }
 
             attackRange = petDesign.attackRange;
+            duration = petDesign.duration;
             // Loaded for every design, even though only ranged pets (attackRange > 1) fire
             // bullets.
             bulletPrefab = Resources.Load(Path.Combine(Path.Combine("Prefabs", "Bullets"), petDesign.bullet)) as GameObject;
@@ -344,6 +345,7 @@ public class Pet : Character
         writer.Write (attackBonus);
         writer.Write (ai);
         writer.Write (attackRange);
+        writer.Write (duration);
     }
 
     public override void load(ES2Reader reader)
@@ -353,5 +355,8 @@ public class Pet : Character
         attackBonus = reader.Read<int> ();
         ai = reader.Read<PetAI> ();
         attackRange = reader.Read<int> ();
+        if (GameRunData.LoadingDataVer >= 7) {
+            duration = reader.Read<int> ();
+        }
     }
 }

@@ -202,5 +202,15 @@ namespace Game.Tests
 			Assert.Equal(2, thrall.HP);
 			Play.noErrors();
 		}
+
+		[Fact]
+		public void anAlphaTurretWithNoMasterTakesItsTurns()
+		{
+			Session s = start(1);
+			Mob turret = s.world.createMob("Turret α", 5, 4);
+			rest(s, 2);
+			Assert.True(turret != null);
+			Play.noErrors();
+		}
 	}
 }

@@ -189,5 +189,87 @@ namespace Game.Tests
 			Assert.Contains("hero at (3,4)  HP " + hero.HP + "/" + hero.MaxHP, s.show());
 			Play.noErrors();
 		}
+
+		[Fact]
+		public void theRockerKeepsFightingWhileItsFansLive()
+		{
+			Session s = Play.newGame(1);
+			s.execute("wait 4");
+			Mob rocker = s.world.createMob("Rocker", 4, 4);
+			// A boss starts guarding the exit.
+			s.execute("wait 1");
+			rocker.state = MobAiState.Hunting;
+			string log = string.Empty;
+			for (int i = 0; i < 14; i++)
+			{
+				s.hero.addHP(s.hero.MaxHP);
+				log += s.execute("tap 3 4");
+			}
+			// It acts on turns 4 and 5 of each 6, calls its fans on the 7th, then acts on the 10th and 11th.
+			int fans = log.IndexOf("Super Fans I");
+			Assert.True(fans > 0);
+			Assert.Contains("Rocker attacked You", log.Substring(fans));
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void aQueenOutOfReachLaysEggsAroundItself()
+		{
+			Session s = Play.newGame(1);
+			s.execute("wait 4");
+			Mob queen = s.world.createMob("Queen", 7, 4);
+			queen.state = MobAiState.Hunting;
+			for (int i = 0; i < 6; i++)
+			{
+				s.execute("tap 3 4");
+			}
+			List<Item> eggs = s.world.findItemsOnGround("Egg");
+			Assert.NotNull(eggs);
+			foreach (Item egg in eggs)
+			{
+				Assert.InRange(s.world.getLevel().distance(queen.getPos(), egg.getPos()), 1, 4);
+			}
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void theRevivedRangedTwinActsAgain()
+		{
+			Session s = Play.newGame(1);
+			s.execute("wait 4");
+			MobPresidentGeminiMelee melee = (MobPresidentGeminiMelee)s.world.createMob("Aspect of Gemini-M", 7, 6);
+			MobPresidentGeminiRanged ranged = (MobPresidentGeminiRanged)s.world.createMob("Aspect of Gemini-R", 7, 4);
+			melee.setMyTwin(ranged);
+			ranged.setMyTwin(melee);
+			s.execute("wait 1");
+			melee.state = MobAiState.Passive;
+			s.hero.setBaseMaxHP(500);
+			ranged.damage(new Damage(1000, false, Damage.DamageType.Attack), s.hero);
+			Assert.True(ranged.isDead());
+			string log = string.Empty;
+			for (int i = 0; i < 20 && ranged.isDead(); i++)
+			{
+				log += s.execute("tap 3 4");
+			}
+			Assert.Equal(ranged.MaxHP / 2, ranged.HP);
+			s.hero.addHP(500);
+			for (int i = 0; i < 4 && s.hero.HP == s.hero.MaxHP; i++)
+			{
+				log += s.execute("tap 3 4");
+			}
+			Assert.True(s.hero.HP < s.hero.MaxHP, log);
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void statEffectPointsNeverDropAsTheStatRises()
+		{
+			Session s = Play.newGame(1);
+			for (int stat = 1; stat < 60; stat++)
+			{
+				Assert.True(s.hero.getStatisticEffectPointsMightAndMagic(stat) >= s.hero.getStatisticEffectPointsMightAndMagic(stat - 1), "stat " + stat);
+			}
+			Play.noErrors();
+		}
 	}
 }
