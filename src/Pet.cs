@@ -88,7 +88,7 @@ public class Pet : Character
             duration = petDesign.duration;
             // Loaded for every design, even though only ranged pets (attackRange > 1) fire
             // bullets.
-            bulletPrefab = Resources.Load(Path.Combine(Path.Combine("Prefabs", "Bullets"), petDesign.bullet)) as GameObject;
+            bulletPrefab = Resources.Load("Prefabs/Bullets/" + petDesign.bullet) as GameObject;
         } else {
             Debug.LogWarning(design.name + " is not PetDesign");
         }

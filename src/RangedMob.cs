@@ -48,7 +48,7 @@ public class RangedMob : Mob
             attackRange = mobDesign.attackRange;
 
             // Ranged attack: bullet
-            bulletPrefab = Resources.Load(Path.Combine(Path.Combine("Prefabs", "Bullets"), mobDesign.bullet)) as GameObject;
+            bulletPrefab = Resources.Load("Prefabs/Bullets/" + mobDesign.bullet) as GameObject;
         } 
 
         return true;

@@ -56,7 +56,7 @@ public class RangedWeapon : Weapon
 		rangedWeaponDesign = design as RangedWeaponDesign;
 		// Loads Prefabs/Bullets/<bullet>. If the resource is missing, bulletPrefab is null and
 		// fireBullet will fail.
-		bulletPrefab = Resources.Load(Path.Combine(Path.Combine("Prefabs", "Bullets"), rangedWeaponDesign.bullet)) as GameObject;
+		bulletPrefab = Resources.Load("Prefabs/Bullets/" + rangedWeaponDesign.bullet) as GameObject;
 
 		return true;
 	}

@@ -463,7 +463,7 @@ public class Tiles {
                 Debug.LogError("unknown tile sprite: " + cell.type);
                 break;
         }
-        return Path.Combine(getTilesDir(), tileName);
+        return getTilesDir() + "/" + tileName;
     }
 
     /// <summary>
@@ -487,7 +487,7 @@ public class Tiles {
         bool generic = useOutDoorTileset();
         string dir =  generic ? "2.Outdoor" : "1.WoodenHouse";
         if (useLabTileset()) dir = "3.SecretRoom";
-        return Path.Combine("Zombie",dir);
+        return "Zombie/" + dir;
     }
 
     public static bool useOutDoorTileset() {

@@ -33,7 +33,7 @@ public abstract class Wand : Equipment
 			WandDesign wand = design as WandDesign;
 			speed = wand.speed;
 			damage = new DamageFormular(wand.damage);
-			bulletPrefab = Resources.Load(Path.Combine(Path.Combine("Prefabs", "Bullets"), wand.bullet)) as GameObject;
+			bulletPrefab = Resources.Load("Prefabs/Bullets/" + wand.bullet) as GameObject;
 
 			return true;
 		}

@@ -751,7 +751,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 						GLog.p("try to init:" + prefabName);
 					}
 					Debug.Log("try to init:" + prefabName);
-					GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+					GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 					GameObject newObj = Instantiate(prefab);
 					if(newObj == null)
 					{
@@ -1355,7 +1355,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	GameObject createAndPoolECSObj(string prefabName)
 	{
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		TrashManRecycleBin recyclebin = (new TrashManRecycleBin
 		{
 			prefab = prefab
@@ -1424,7 +1424,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			break;
 		}
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1440,7 +1440,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "Sign";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1455,7 +1455,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "GeneReinitializer";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1468,7 +1468,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "Computer";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1481,7 +1481,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "ComputerZombieHolo";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1494,7 +1494,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "Corpse";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1510,7 +1510,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "FakeCorpse";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1526,7 +1526,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "FakeBigChest";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1542,7 +1542,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "TrapBigChest";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1560,7 +1560,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "ATM";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1576,7 +1576,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "Slots";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1593,7 +1593,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			//fake obj
 			string prefabName = "FakeWaxFigure";
 
-			GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+			GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 			BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 			obj.Create(prefab);
 			//create goo stats
@@ -1612,7 +1612,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		//real obj
 		string prefabNameReal = "Wax Figure";
 
-		GameObject prefabReal = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabNameReal));
+		GameObject prefabReal = (GameObject)Resources.Load("Prefabs/Actors/" + prefabNameReal);
 		BaseObject objReal = Instantiate(prefabReal).GetComponent<BaseObject>();
 		objReal.Create(prefabReal);
 		//create goo stats
@@ -1638,7 +1638,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "ToiletCompartment";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1661,7 +1661,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "Wood Box";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1706,7 +1706,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "TrashCan";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1725,7 +1725,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		//all common items are found through chest, the vendor sells needy items
 		string prefabName = "Vendor";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1774,7 +1774,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		string prefabName = "VendorLurker";
 
-		GameObject prefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Actors"), prefabName));
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Actors/" + prefabName);
 		BaseObject obj = Instantiate(prefab).GetComponent<BaseObject>();
 		obj.Create(prefab);
 		addObject(obj);
@@ -1868,7 +1868,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		GameObject go = null;
 		// A prefab named after the item design wins; only when none exists is the generic item
 		// prefab given a component chosen by name or design type.
-		GameObject loadedPrefab = (GameObject)Resources.Load(Path.Combine(Path.Combine("Prefabs", "Items"), d.name));
+		GameObject loadedPrefab = (GameObject)Resources.Load("Prefabs/Items/" + d.name);
 		if(loadedPrefab != null)
 		{
 			go = Instantiate(loadedPrefab);
@@ -2842,7 +2842,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			{
 				waterRenderer = waterLayer.gameObject.GetComponent<SpriteRenderer>();
 			}
-			waterRenderer.sprite = Resources.Load<Sprite>(System.IO.Path.Combine(Tiles.getTilesDir(), "water_tex0"));
+			waterRenderer.sprite = Resources.Load<Sprite>(Tiles.getTilesDir() + "/water_tex0");
 		}
 	}
 
@@ -2870,7 +2870,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		string visualSprite = Tiles.getTileVisual(level, cell.index, cell.type);
 		if (visualSprite != null)
 		{
-			visualRenderer.sprite = Resources.Load<Sprite>(System.IO.Path.Combine(Tiles.getTilesDir(), visualSprite));
+			visualRenderer.sprite = Resources.Load<Sprite>(Tiles.getTilesDir() + "/" + visualSprite);
 		}
 	}
 
@@ -2912,7 +2912,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 				}
 				else
 		    		{
-                        string path = Path.Combine(Tiles.getTilesDir(), spriteName);
+                        string path = Tiles.getTilesDir() + "/" + spriteName;
                         renderer.sprite = Resources.Load<Sprite>(path);
 				}
 			}
