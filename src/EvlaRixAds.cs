@@ -75,6 +75,10 @@ public class EvlaRixAds : SingletonPersistMonoBehaviour<EvlaRixAds>
 	}
 
 	public void RequestAdmobInterstitial(bool showWhenLoaded) {
+		// An ad that was requested but never shown is released before it is replaced.
+		if (admobInterstitial != null) {
+			admobInterstitial.Destroy();
+		}
 		admobInterstitial = new InterstitialAd(AdmobInterstitialId);
 		// The closed handler captures this local, so it destroys its own ad even after
 		// admobInterstitial is replaced.
@@ -124,6 +128,8 @@ public class EvlaRixAds : SingletonPersistMonoBehaviour<EvlaRixAds>
 
 		if (IsAdmobInterstitialLoaded()) {
 			admobInterstitial.Show();
+			// The shown ad is destroyed by its closed handler, not by the next request.
+			admobInterstitial = null;
 			showed = true;
 		}
 		else if (IsUnityInterstitialLoaded()) {

@@ -66,7 +66,10 @@ public class ItemDropList
         {
             dropRateList = new List<ItemDropRate>();
         }
-        dropRateList.AddRange(list.dropRateList);
+        if (list.dropRateList != null)
+        {
+            dropRateList.AddRange(list.dropRateList);
+        }
     }
 
     public List<string> getAll()

@@ -296,6 +296,11 @@ public class LevelItemGenerator : MonoBehaviour
 		return getPowerupPotionDropList(tier).dropOne();
 	}
 
+	public static string dropWeapon(int tier)
+	{
+		return pick(itemsOf(ItemDropCategory.Weapon, tier));
+	}
+
 	public static string dropChip(int tier)
 	{
 		return pick(itemsWhere(d => d is ArmorDesign && d.name.Contains("Chip"), tier));

@@ -23,7 +23,7 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 	public GameObject itemsPanel;
 
 	/// <summary>
-	/// The item chosen for the ad reward is kept here until the ad's reward callback fires; only
+	/// The item chosen for the ad reward is kept here until the ad's reward callback grants it; only
 	/// one of bufferedMob and bufferedItemSeller is non-null at a time.
 	/// </summary>
 	GameObject bufferedAdsButton;
@@ -137,14 +137,14 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 
 
 		foreach (var item in vendor.getItemsForSale()) {
-			// One button for each unit of the entry's amount; index advances per entry, so every
-			// copy of the matching entry becomes an ad button.
+			// One button for each unit of the entry's amount; index advances per entry, so only the
+			// first copy of the matching entry becomes an ad button.
 			for (int i = 0; i < item.amount; i++) {
 				GameObject g = Instantiate (itemButtonPrefab) as GameObject;
 				g.transform.SetParent (itemsPanel.transform,false);
 				var button = g.GetComponent<Button> ();
 
-				if (index == rewardItemIndex) {
+				if (index == rewardItemIndex && i == 0) {
 					g.GetComponent<ShopItemButton> ().setup (item, true);
 
 					button.interactable = EvlaRixAds.Instance.IsRewardVideoReady(true);
@@ -232,7 +232,8 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 
 	/// <summary>
 	/// Delays the grant by the given seconds after the ad reports a reward; the ad button is
-	/// destroyed only if the free transfer succeeds.
+	/// destroyed only if the free transfer succeeds. The buffer is cleared, so a later callback
+	/// grants nothing.
 	/// </summary>
 	System.Collections.IEnumerator BuyRewardItemDelayed(float delay)
 	{
@@ -243,6 +244,7 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 			if (buyItem (bufferedItemSeller, bufferedItemDesc,true)) {
 				Destroy (bufferedAdsButton.gameObject);
 			}
+			bufferedItemSeller = null;
 		}
 
 		if (bufferedMob != null) {
@@ -253,6 +255,7 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 			} else {
 				GLog.debug ("failed to buy item");
 			}
+			bufferedMob = null;
 
 		}
 			
@@ -288,7 +291,7 @@ public class ShopUI : MonoBehaviour ,IAdEventsHandler{
 	public void OnInterstitialFinished()
 	{
 		// Grants the same reward as OnRewardBasedVideoRewarded; if both callbacks fire, the
-		// coroutine runs twice.
+		// coroutine runs twice and the second run finds the buffer cleared.
 		StartCoroutine (BuyRewardItemDelayed(0.3f));
 	}
 	#endregion

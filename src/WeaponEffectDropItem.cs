@@ -55,9 +55,7 @@ public class WeaponEffectDropItem : WeaponEffect
 	}
 
 	void dropWeapon(int cell) {
-        // Uses the same potion generator as dropPowerupPotion, so the Weapon drop type gives a
-        // powerup potion.
-        Item p = World.instance.getLevel().createItemInCell(LevelItemGenerator.dropPowerupPotion(Design.CurrentTire()), cell, 1);
+        Item p = World.instance.getLevel().createItemInCell(LevelItemGenerator.dropWeapon(Design.CurrentTire()), cell, 1);
         p.dropAround(cell, false, true);
     }
 

@@ -172,6 +172,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aDropWeaponEffectDropsAWeaponOnAHit()
+		{
+			Session s = Play.newGame(2);
+			s.execute("wait 4");
+			Item knife = s.world.createItemInCell("Kitchen Knife", cell(s, 4, 4));
+			UnityEngine.JsonUtility.FromJsonOverwrite("{\"chance\": 1, \"dropItemType\": 2}", knife.gameObject.AddComponent<WeaponEffectDropItem>());
+			s.execute("tap 4 4");
+			Assert.True((knife as Equipment).equipFromBag());
+			Mob witch = s.world.createMob("Witch", 5, 4);
+			witch.state = MobAiState.Passive;
+			for (int i = 0; i < 20 && witch.HP == witch.MaxHP; i++)
+			{
+				s.execute("tap 5 4");
+			}
+			Assert.True(witch.HP < witch.MaxHP);
+			Item drop = Assert.Single(itemsAround(s, witch.getPos()));
+			Assert.True(drop is Weapon, drop.name);
+			Play.noErrors();
+		}
+
+		[Fact]
 		public void aHuntingMobClosesInAndHurtsTheHero()
 		{
 			Session s = Play.newGame(8);

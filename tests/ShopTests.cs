@@ -184,18 +184,27 @@ namespace Game.Tests
 			int cell = l.getNeighbours8().Select(n => s.hero.getPos() + n).First(c => l.map[c].passable && s.world.getBaseObjectsInCell(c).Count == 0);
 			InteractItemSeller vendor = s.world.createVendorECS(cell).GetComponent<InteractItemSeller>();
 			ObjectDesc offer = vendor.getItemsForSale()[vendor.getGoldRewardByAds()];
-			Assert.True(offer.amount > 0);
+			// Two units of the offer: one for a video, the other for its price.
+			offer.amount = 2;
 
 			// Only a test makes an ad ready: then the video is watched and the item comes free.
 			try
 			{
 				Advertisement.SetReadyForTest(true);
 				s.execute(tapAt(s, vendor.GetComponent<BaseObject>()));
-				Assert.Contains("ItemNameText: " + offer.name + NL + "ItemCostText: Watch a video: free", s.show());
+				string screen = s.show();
+				Assert.Contains("ItemNameText: " + offer.name + NL + "ItemCostText: Watch a video: free", screen);
+				Assert.Contains("ItemNameText: " + offer.name + NL + "ItemCostText: $" + s.hero.getItemCost(offer.name), screen);
 				s.execute("click Buy " + offer.name);
 				s.execute("wait 1");
 				Assert.True(inBag(s.hero, offer.name));
+				Assert.Equal(1, offer.amount);
 				Assert.Equal(0, s.hero.Gold);
+
+				// The interstitial's finish coming after the reward gives nothing more.
+				s.world.ui.shopUI.OnInterstitialFinished();
+				s.execute("wait 1");
+				Assert.Equal(1, offer.amount);
 
 				s.execute("click ShopPanel/CloseButton");
 				s.execute(tapAt(s, vendor.GetComponent<BaseObject>()));
@@ -206,6 +215,18 @@ namespace Game.Tests
 			{
 				Advertisement.SetReadyForTest(false);
 			}
+			Play.noErrors();
+		}
+
+		[Fact]
+		public void aMobsDropListTakesInAnEmptyListAndThenItsItems()
+		{
+			Session s = Play.newGame(1);
+			Mob m = s.world.createMob("Zombie", 5, 4);
+			m.addToDropList(new ItemDropList());
+			m.addToDropList(new ItemDropList("Fruit:1"));
+			m.createBagItemsFromDropList();
+			Assert.True(inBag(m, "Fruit"));
 			Play.noErrors();
 		}
 
