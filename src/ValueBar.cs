@@ -14,7 +14,7 @@ public class ValueBar : MonoBehaviour
 
 	protected virtual void OnEnable()
 	{
-		if ((bool)damageable)
+		if (damageable)
 		{
 			damageable.OnDamaged += OnDamage;
 		}
@@ -22,7 +22,7 @@ public class ValueBar : MonoBehaviour
 
 	protected virtual void OnDisable()
 	{
-		if ((bool)damageable)
+		if (damageable)
 		{
 			damageable.OnDamaged -= OnDamage;
 		}
@@ -44,19 +44,19 @@ public class ValueBar : MonoBehaviour
 		{
 			if (autoColor)
 			{
-				float num = val / maxVal;
+				float share = val / maxVal;
 				// Lerp clamps its factor, so shares from 0.5 to 0.6 stay golden, and a full bar
 				// reaches only 0.8 of the way to green.
-				image.color = ((num > 0.6f) ? Color.Lerp(GameColors.golden, GameColors.hpGreen, 2f * (num - 0.6f)) : Color.Lerp(Color.red, GameColors.golden, 2f * num));
+				image.color = (share > 0.6f) ? Color.Lerp(GameColors.golden, GameColors.hpGreen, 2f * (share - 0.6f)) : Color.Lerp(Color.red, GameColors.golden, 2f * share);
 			}
 			else
 			{
 				image.color = color;
 			}
 		}
-		float num2 = val / maxVal;
+		float ratio = val / maxVal;
 		// When maxVal is 0 or less, the width is 0, not the infinite or NaN quotient.
-		base.transform.localScale = new Vector3((!(maxVal > 0f)) ? 0f : num2, 1f, 1f);
-		return num2;
+		transform.localScale = new Vector3((maxVal > 0f) ? ratio : 0f, 1f, 1f);
+		return ratio;
 	}
 }
