@@ -76,27 +76,27 @@ public class HeroStaticsUI : MonoBehaviour
     public void updateStatistics(Hero hero)
     {
         // Might, accuracy and critical share a bar maximum of 120.
-        strBar.updateBar(hero.getMight(), 120f, Color.white);
+        strBar.updateBar(hero.getMight(), Design.MaxAttribute, Color.white);
         strText.text = string.Empty + hero.getMight();
         strText.color = getAttributeTextColor(hero, Hero.RandomAttribute.MIGHT);
 
         
-        accBar.updateBar(hero.getAccuracy(), 120f, Color.white);
+        accBar.updateBar(hero.getAccuracy(), Design.MaxAttribute, Color.white);
         accText.text = string.Empty + hero.getAccuracy();
         accText.color = getAttributeTextColor(hero, Hero.RandomAttribute.ACCURACY);
 
-        criBar.updateBar(hero.getCritical(), 120f, Color.white);
+        criBar.updateBar(hero.getCritical(), Design.MaxAttribute, Color.white);
         criText.text = string.Empty + hero.getCritical();
         criText.color = getAttributeTextColor(hero, Hero.RandomAttribute.CRITICAL);
 
         // moveSpeed is a rate, so 1.25 shows as 125% on a bar capped at 200.
-        speedBar.updateBar(100f*hero.moveSpeed(), 200f, Color.white);
+        speedBar.updateBar(100f*hero.moveSpeed(), Design.MaxHeroSpeed, Color.white);
         speedText.text = Mathf.RoundToInt(100f*hero.moveSpeed()) + "%";
         speedText.color = getAttributeTextColor(hero, Hero.RandomAttribute.SPEED);
          
         // Armor class uses its own trait check instead of getAttributeTextColor, because it is
         // driven by Hero.Traits rather than a random attribute.
-        acBar.updateBar(hero.getArmorClass(), 30f, Color.white);
+        acBar.updateBar(hero.getArmorClass(), Design.MaxHeroAC, Color.white);
         acText.text = string.Empty + hero.getArmorClass();
         var acTextColor = Color.white;
         if(hero.isStrongStrait(Hero.Traits.AC)){
