@@ -36,7 +36,6 @@ public class ItemSlot : MonoBehaviour {
 	{
 		string text = string.Empty;
 		var color = Color.white;
-		color = Color.white;
 		if (currentItem is IStackable) {
 			text = string.Empty + currentItem.Amount;
 		} else if (currentItem is Equipment) {
