@@ -11,9 +11,8 @@ public class EventHireMe : GameEvent
             return false;
         }
 
-        Mob npcSrc = mob;
         Hero hero = World.instance.getHero();
         // Success is whatever hireBy returns for the triggering mob.
-        return npcSrc.hireBy(hero);
+        return mob.hireBy(hero);
     }
 }
