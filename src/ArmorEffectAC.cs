@@ -37,7 +37,7 @@ public class ArmorEffectAC: ArmorEffect
         // If both are set, the description shows only the flat value.
         if (deltaAC != 0) {
             // Format shows an explicit sign, e.g. 3 gives "+3" and -2 gives "-2".
-            desc += deltaAC.ToString("+0;-#");;
+            desc += deltaAC.ToString("+0;-#");
         } else if (deltaACPercentage != 0) {
             // Percent format, e.g. 0.15 gives "+15.0%".
             desc += deltaACPercentage.ToString("+0.0%;-#.#%");

@@ -41,9 +41,9 @@ public class ArmorEffectACC: ArmorEffect
         // Flat value takes precedence in the text; the percentage appears only when the flat value
         // is 0.
         if (deltaACC != 0) {
-            desc += deltaACC.ToString("+0;-#");;
+            desc += deltaACC.ToString("+0;-#");
         } else if (deltaACCPercentage != 0) {
-            desc += deltaACCPercentage.ToString("+0.0%;-#.#%");;
+            desc += deltaACCPercentage.ToString("+0.0%;-#.#%");
         }
 
         return base.GetFullDesc() + desc;

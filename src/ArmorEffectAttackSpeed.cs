@@ -29,7 +29,7 @@ public class ArmorEffectAttackSpeed : ArmorEffect
     public override string GetFullDesc()
     {
         // Shown as a signed percentage, e.g. 0.25 gives "+25.0%".
-        string desc = Design.T("ATTACK SPEED") + " : " + deltaRate.ToString("+0.0%;-#.#%");;
+        string desc = Design.T("ATTACK SPEED") + " : " + deltaRate.ToString("+0.0%;-#.#%");
 
         return base.GetFullDesc() + desc;
     }

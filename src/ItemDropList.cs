@@ -166,7 +166,7 @@ public class ItemDropList
 
         // Chances act here as relative weights among the eligible entries, unlike dropAll where
         // each is a direct probability.
-        float[] chances = new float[tempList.Count];;
+        float[] chances = new float[tempList.Count];
         for (int i = 0; i < chances.Length; i++)
         {
             chances[i] = tempList[i].chance;
