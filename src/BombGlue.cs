@@ -22,7 +22,7 @@ public class BombGlue : BombTrap
         if (glueSpeed != null)
         {
             glueSpeed.duration = bombDesign.time;
-            glueSpeed.deltaSpeedRate = -0.5f;
+            glueSpeed.deltaSpeedRate = speedRate;
             glueSpeed.apply();
         }
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("debuff");

@@ -35,7 +35,7 @@ public class BombMolotov : BombTrap
         {
             MolotovSlow.duration = this.bombDesign.time;
             // While burning, the target's speed is reduced by 30% for the bomb's time.
-            MolotovSlow.deltaSpeedRate = -0.3f;
+            MolotovSlow.deltaSpeedRate = -speedRate;
             MolotovSlow.apply();
         }
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("debuff");
