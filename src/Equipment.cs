@@ -96,7 +96,7 @@ public class Equipment : Item
         // scaled by the owner's drop rate.
         if (attacker != null && bodyPart != Character.BodyPart.Hand1)
         {
-            decreaseDurability(2);
+            decreaseDurability(Design.DURABILITY_LOSS_DEFEND);
         }
     }
 

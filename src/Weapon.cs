@@ -145,7 +145,7 @@ public class Weapon : Equipment
 				hit = false;
 			}
 			// Durability drops by 3 whether the throw hits or misses.
-			bool decreaseResult = decreaseDurability (3);
+			bool decreaseResult = decreaseDurability (Design.DURABILITY_LOSS_THROW_TO_ACTOR);
 			// On a miss the weapon bounces to the ground only if decreaseDurability returned true.
 			// When it returns false, there is no bounce and no miss text.
 			if (decreaseResult && !hit) {
