@@ -110,7 +110,7 @@ public class Bomb : Item, IStackable
         if (!r) return false;
         // A timed bomb explodes once world time reaches the planting time plus the fuse. The turn
         // is ended on both branches.
-        spendTime(1000);
+        spendTime(Design.TICK);
         if (bombDesign.trigger == "timing" && myTime >= plantTime + time)
         {
             explode();

@@ -41,7 +41,7 @@ public class Trap : BaseObject {
         bool endTurnNow = base.doTurn();
         if (!endTurnNow) return false;
         // Each acting turn costs 1000 time units, which is one world-time step in TurnMgr.
-        this.spendTime(1000);
+        this.spendTime(Design.TICK);
         endMyTurn();
         return endTurnNow;
     }
