@@ -132,13 +132,13 @@ public class ItemDropList
     public string dropOne(float rateToDrop = 1f){
         
         // Tiers 0 to 5 cover the whole clamped range.
-        var ret = this.dropOne(rateToDrop, 0, 5);
+        var ret = this.dropOne(rateToDrop, 0, Design.MaxTire);
         return ret == null ? null : ret.itemName;
     }
 
     public ItemDropRate dropOneDesc(float rateToDrop)
     {
-        return this.dropOne(rateToDrop, 0, 5);
+        return this.dropOne(rateToDrop, 0, Design.MaxTire);
     }
 
     /// <summary>
@@ -159,8 +159,8 @@ public class ItemDropList
             return null;
         }
 
-        minTire = Mathf.Clamp(minTire, 0, 5);
-        maxTire = Mathf.Clamp(maxTire, 0, 5);
+        minTire = Mathf.Clamp(minTire, 0, Design.MaxTire);
+        maxTire = Mathf.Clamp(maxTire, 0, Design.MaxTire);
 
         List<ItemDropRate> tempList = getTempList(minTire, maxTire);
 
