@@ -204,7 +204,7 @@ public class Item : BaseObject
             dropSequence = DOTween.Sequence();
             dropSequence.Append(t.DOMove(toPos, time).SetEase(Ease.Linear));
             // One full spin per 0.32 units travelled, e.g. 0.64 units gives 720 degrees.
-            childTransform.DORotate(new Vector3(0, 0, 360 * Mathf.RoundToInt(distance/0.32f)), time, RotateMode.FastBeyond360);
+            childTransform.DORotate(new Vector3(0, 0, 360 * Mathf.RoundToInt(distance/World.TileSize)), time, RotateMode.FastBeyond360);
 
             dropSequence.AppendCallback(() => {
                 onThrowComplete(this.Owner, interact);
