@@ -40,8 +40,6 @@ public class Gold : PowerupItem
 
     public void setAmountType(Character owner, AmountType at) {
         amountType = at;
-        // No owner is passed, so the amount comes from the level-based range and not from a mob's
-        // drop value.
         amount = generateGoldAmount(owner, amountType);
         if (Build.currentFlavour.EnableAds)
         {
