@@ -132,13 +132,13 @@ public class ItemDropList
     public string dropOne(float rateToDrop = 1f){
         
         // Tiers 0 to 5 cover the whole clamped range.
-        var ret = this.dropOne(rateToDrop, 0, 5);
+        var ret = this.dropOne(rateToDrop, 0, Design.MaxTire);
         return ret == null ? null : ret.itemName;
     }
 
     public ItemDropRate dropOneDesc(float rateToDrop)
     {
-        return this.dropOne(rateToDrop, 0, 5);
+        return this.dropOne(rateToDrop, 0, Design.MaxTire);
     }
 
     /// <summary>
@@ -159,14 +159,14 @@ public class ItemDropList
             return null;
         }
 
-        minTire = Mathf.Clamp(minTire, 0, 5);
-        maxTire = Mathf.Clamp(maxTire, 0, 5);
+        minTire = Mathf.Clamp(minTire, 0, Design.MaxTire);
+        maxTire = Mathf.Clamp(maxTire, 0, Design.MaxTire);
 
         List<ItemDropRate> tempList = getTempList(minTire, maxTire);
 
         // Chances act here as relative weights among the eligible entries, unlike dropAll where
         // each is a direct probability.
-        float[] chances = new float[tempList.Count];;
+        float[] chances = new float[tempList.Count];
         for (int i = 0; i < chances.Length; i++)
         {
             chances[i] = tempList[i].chance;
