@@ -869,7 +869,7 @@ public class Hero : Character
 			int itemPickedUpCount = pickUpItems(pos);
 			if (itemPickedUpCount > 0)
 			{
-				spendTime (1000 * itemPickedUpCount);
+				spendTime (Design.TIME_TO_PICK_UP * itemPickedUpCount);
 			}    
 		}
 		endMyTurn();
@@ -992,10 +992,10 @@ public class Hero : Character
 		        }
 		        // Cell types 10 and 25 are locked doors. Trying one costs a turn whether or not
 		        // the matching key opens it, and the hero stays in place.
-		        if (level.map[target].type == 10 || level.map[target].type == 25) 
+		        if (level.map[target].type == Tiles.LOCKED_DOOR || level.map[target].type == Tiles.LOCKED_EXIT) 
 		        {
-		            int unlockType = level.map[target].type == 25 ? 8 : 5;
-		            string keyName = level.map[target].type == 25 ? "Zombie Key" : "Key";
+		            int unlockType = level.map[target].type == Tiles.LOCKED_EXIT ? Tiles.EXIT : Tiles.DOOR;
+		            string keyName = level.map[target].type == Tiles.LOCKED_EXIT ? "Zombie Key" : "Key";
 		            string se = "unlock_door";
 		            res = -1;
 		            isMovingToTarget = false;
@@ -1104,14 +1104,14 @@ public class Hero : Character
 						int itemPickedUpCount = pickUpItems( pos );
 										if (itemPickedUpCount > 0)
 										{
-											spendTime( 1000 * itemPickedUpCount );
+											spendTime( Design.TIME_TO_PICK_UP * itemPickedUpCount );
 										}                
 					}
 					
 					curAction = null;
 
 					switch (world.getLevel().map[pos].type) {
-         case 8:
+         case Tiles.EXIT:
 						world.deactiveAllAllies();
                   Analytics.CustomEvent("descend", new Dictionary<string, object>
                   {
@@ -1120,7 +1120,7 @@ public class Hero : Character
                   });
 						world.descend();
 						break;
-         			case 7:
+         			case Tiles.ENTRANCE:
 						world.deactiveAllAllies();
                   Analytics.CustomEvent("ascend", new Dictionary<string, object>
                   {
@@ -1141,7 +1141,7 @@ public class Hero : Character
 						int itemPickedUpCount = pickUpItems( pos );
 						if (itemPickedUpCount > 0)
 						{
-							spendTime( 1000 * itemPickedUpCount );
+							spendTime( Design.TIME_TO_PICK_UP * itemPickedUpCount );
 						}                
 					}
 					curAction = null;
@@ -1376,7 +1376,7 @@ public class Hero : Character
 	public override int getViewDistance()
 	{
 		int d = base.getViewDistance();
-		if (world.getLevel().map[pos].flamable) d -= 8;
+		if (world.getLevel().map[pos].flamable) d -= Design.LightAbsorbFloorStrength;
 		
 		d = Mathf.RoundToInt( TraitModifier(Traits.ViewDistance, d) );
 		// Standing on a flammable cell cuts vision by 8 before the trait applies. The result is
@@ -2284,7 +2284,7 @@ public class Hero : Character
 		
 	    // HP regeneration or decay applies at most once every 4000 time units, over the whole time
 	    // elapsed since the last application.
-	    if ((this.myTime - this.lastInfectApplyTime) >= 1 * 4000)
+	    if ((this.myTime - this.lastInfectApplyTime) >= Design.TIME_TO_APPLY_INFECTION)
 	    {
 	        float addHp = this.MaxHP * this.getHPRestoreRate() * (this.myTime - this.lastInfectApplyTime) / 1000;
 	        // As a zombie, one third of the restore amount is dealt as damage instead.

@@ -557,7 +557,7 @@ public class Mob : Character {
 	/// </summary>
 	public override bool damage(Damage dmg, BaseObject src)
 	{
-		if(isPetOrHired()) dmg.points = Mathf.RoundToInt(dmg.points * 2);
+		if(isPetOrHired()) dmg.points = Mathf.RoundToInt(dmg.points * Design.PetDamageIncrease);
 
 
 		bool damaged = base.damage(dmg, src);
@@ -585,7 +585,7 @@ public class Mob : Character {
 	{
 		//#4-3 fuck this TRPG shit, mobs are easier to hit
 		damage.points = Mathf.RoundToInt(getAttackBonus());
-		if(isPetOrHired()) damage.points = Mathf.RoundToInt(damage.points * 0.5f);
+		if(isPetOrHired()) damage.points = Mathf.RoundToInt(damage.points * Design.PetAttackRecuce);
 	}
 
 	
@@ -743,7 +743,7 @@ public class Mob : Character {
 		//if not target not locked, there is then attractive targets, sound, light, etc
 		if(!targetLocked)
 		{
-			attractiveTarget = world.findNearestAttractiveObj(this, pos, 5);
+			attractiveTarget = world.findNearestAttractiveObj(this, pos, Design.AttractRange);
 		}
 		
 		return enemy;
@@ -943,7 +943,7 @@ public class Mob : Character {
         
         bool somethingUnderfeet = false;
         List<BaseObject> bos = world.getBaseObjectsInCell(pos);
-        if(world.getLevel().map[pos].type == 6) {
+        if(world.getLevel().map[pos].type == Tiles.OPEN_DOOR) {
             somethingUnderfeet = true;
         } else if(bos != null) {
             foreach(BaseObject bo in bos) {
@@ -1430,7 +1430,7 @@ public class Mob : Character {
 					//case of human hurt by zombie
                     Mob newThrall = turnForm(true);
 					
-					newThrall.hp = Mathf.RoundToInt(newThrall.MaxHP * 0.2f);
+					newThrall.hp = Mathf.RoundToInt(newThrall.MaxHP * Design.HPInfectedReborn);
                    //#5-27 pet the newborn thrall by the last zombie that killed it  
                     Character killerChar = infectedBuff2.srcCharRef.Ref();
                     if(killerChar != null)
@@ -1500,9 +1500,9 @@ public class Mob : Character {
 		BaseObject exceptObj = hasFlesh ? null: this;
 
 		//gold
-		if(UnityEngine.Random.Range(0f, 1f) < 0.35f)
+		if(UnityEngine.Random.Range(0f, 1f) < Design.MobGoldDropRate)
 		{
-            Gold gold = world.createItemInCell("Gold", pos) as Gold;
+            Gold gold = world.createItemInCell(Design.GoldName, pos) as Gold;
             //#1-4
             gold.setAmountType(this, Gold.AmountType.small);
 			gold.dropAround(pos, false, true, exceptObj);
@@ -1511,7 +1511,7 @@ public class Mob : Character {
 		float chanceToDropExtraGold = (world.getHero() == null)? 0:world.getHero().chanceToDropExtraGoldWhenKill();
 		if(RandomExt.Float() < chanceToDropExtraGold) 
         {
-			Gold gold = world.createItemInCell("Gold", pos) as Gold;
+			Gold gold = world.createItemInCell(Design.GoldName, pos) as Gold;
 			//#1-4
 			gold.setAmountType(this, Gold.AmountType.small);
 			gold.dropAround(pos, false, true, exceptObj);
@@ -1528,13 +1528,13 @@ public class Mob : Character {
 		
 		if(Camp == Camp.Human)
 		{
-            if(world.Depth <= 15 && RandomExt.Float() <0.1f)
+            if(world.Depth <= 15 && RandomExt.Float() < Design.HumanDropSerumChance)
             {
                 Item antiserum = world.createItemInCell("Antiserum", pos);
                 antiserum.dropAround(pos, false , true, exceptObj);
             }
             
-            if(RandomExt.Float() <0.1f)
+            if(RandomExt.Float() < Design.HumanCreditCardDropChance)
             {
                 Item item = world.createItemInCell("Credit Card", pos);
                 item.dropAround(pos, false , true, exceptObj);
@@ -1547,7 +1547,7 @@ public class Mob : Character {
 			
 			// The weights 0.15, 0.04 and 0.81 map to index 0 for Brain, 1 for Strange Brain and 2
 			// for no drop.
-			int randomResult = Utils.randomChoose(new float[]{0.15f, 0.04f, dropBrainOdds});
+			int randomResult = Utils.randomChoose(new float[]{Design.ZombieDropBrainChance, Design.ZombieDropStrangeBrainChance, dropBrainOdds});
 
 			//#6-5 no stack-able brains anymore. 
 			//#7-9 oh man! It's a little confusing when have 2, therefor heart size confusion might arrise if not so.
@@ -1567,7 +1567,7 @@ public class Mob : Character {
         // zero items is the most likely outcome.
         int numRegularItems_1 = Evlarix.Utils.randomChoose(new int[] {80, 18, 2});
         world.itemGenerator.mobDropRandomItems(numRegularItems_1, Design.CurrentTire(),
-            pos, 0.05f, this);
+            pos, Design.MobDropRate, this);
 
         if(extraItemNum >0)
         {

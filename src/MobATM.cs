@@ -27,7 +27,7 @@ public class MobATM : Mob {
 
 	public void deposite()
 	{
-		Gold g = world.createItemInCell("Gold", pos) as Gold;
+		Gold g = world.createItemInCell(Design.GoldName, pos) as Gold;
 		g.setAmountType(this, (Gold.AmountType)RandomExt.IntRange(1, 2));
 		g.dropAround(pos, false, true, null);
 		// Each deposit uses up one bunch, so dropItems later drops only what is left.
@@ -38,7 +38,7 @@ public class MobATM : Mob {
 	{
 		for (int i = 0; i < moneyBunchNum; ++i)
 		{
-			Gold g = world.createItemInCell("Gold", pos) as Gold;
+			Gold g = world.createItemInCell(Design.GoldName, pos) as Gold;
 			g.setAmountType(this, (Gold.AmountType)RandomExt.IntRange(1, 2));
 			g.dropAround(pos, false, true, this);
 		}

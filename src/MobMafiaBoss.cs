@@ -32,7 +32,7 @@ public class MobMafiaBoss : Mob {
                 gold = goldToDrop;
             }
             goldToDrop -= gold;
-            var newGold = world.createItemInCell("Gold", pos, 1) as Gold;
+            var newGold = world.createItemInCell(Design.GoldName, pos, 1) as Gold;
             newGold.setGoldAmount(gold);
             newGold.dropAround(pos);
         }

@@ -29,7 +29,7 @@ public class MobOvermind : RangedMobBoss
                 var ct = level.getCellType(cell);
                 if (ct == RogueLevel.CellType.NativeFloor)
                 {
-                    var egg = World.instance.createItemInCell("Egg", cell) as EggPowerup;
+                    var egg = World.instance.createItemInCell(Design.ItemEggName, cell) as EggPowerup;
                     egg.SetCamp(this.camp);
                 }
             }

@@ -58,7 +58,7 @@ public class MobQueen : Mob
 
     private void spawnEggAround(int cell)
     {
-        var eggs = world.findItemsOnGround("Egg");
+        var eggs = world.findItemsOnGround(Design.ItemEggName);
         // At most five eggs may be on the ground on the level at once.
         if (eggs != null && eggs.Count >= 5) return;
 
@@ -89,6 +89,6 @@ public class MobQueen : Mob
             return;
         }
 
-        world.createItemInCell("Egg", eggDropCell, 1);
+        world.createItemInCell(Design.ItemEggName, eggDropCell, 1);
     }
 }

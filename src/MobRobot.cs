@@ -21,7 +21,7 @@ public class MobRobot : RangedMob
     /// In milliseconds of myTime. Activate sets it to 100000 for a hero master and 9999000 for any
     /// other master.
     /// </summary>
-    protected int LifeTime = 100000;
+    protected int LifeTime = Design.HERO_ROBOT_LIFE_TIME;
     private int activateTime;
     private bool activated;
     private Sprite inactiveStateSprite;
@@ -141,11 +141,11 @@ public class MobRobot : RangedMob
 
         // Each activation uses 60 durability. If the battery cannot pay, the robot is turned off
         // instead.
-        if (battery.decreaseDurability(60))
+        if (battery.decreaseDurability(Design.DurabilityLoss_Activate))
         {
             this.activated = true;
             this.activateTime = myTime;
-            this.LifeTime = (newMaster is Hero) ? 100000 : 9999000;
+            this.LifeTime = (newMaster is Hero) ? Design.HERO_ROBOT_LIFE_TIME : Design.NPC_ROBOT_LIFE_TIME;
             pet(newMaster);
             // The camp is copied from the master here and again on every turn in doTurn, so it
             // follows the master if the master's camp changes.

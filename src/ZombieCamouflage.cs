@@ -14,7 +14,7 @@ public class ZombieCamouflage : MiscItem, ICanUseFromBag
     	// Only the item named "Human Makeup" disguises as Human. Every other name gives the Zombie
     	// camp.
     	Camp camp = Camp.Zombie;
-    	if (name == "Human Makeup") {
+    	if (name == Design.HumanCamouflage) {
     		camp = Camp.Human;
     	}
     	// The camouflage always goes on the hero, whatever target is passed in.
