@@ -68,7 +68,7 @@ public class Buff {
 	public virtual void apply() {
 		// Start is backdated by 1000, so the buff expires 1000 earlier than duration alone
 		// suggests; e.g. duration 3000 ends 2000 after apply.
-		startTime = owner.getMyTime()-1000;
+		startTime = owner.getMyTime()-Design.TICK;
 	}
 	public virtual void onDestroy(){
 	}

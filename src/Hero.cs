@@ -447,7 +447,7 @@ public class Hero : Character
 	public void restATurn()
 	{
 		if (!isDoingMyTurn || isDoingOtherAction ()) return;
-		spendTime(1000);
+		spendTime(Design.TICK);
 		endMyTurn ();
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySE ("restATurn");
 	}
@@ -884,7 +884,7 @@ public class Hero : Character
 		bool adjacent = world.getLevel ().adjacent (pos, actor.getPos ());
 		if (adjacent)
 		{
-			spendTime(1000);
+			spendTime(Design.TICK);
 			setDirToCell(actor.getPos());
 			charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
 				OnComplete(() => onInteractComplete( actor ) );
@@ -930,7 +930,7 @@ public class Hero : Character
 	public void onItemInBagUsed()
 	{
 		interrupt ();
-		spendTime(1000);
+		spendTime(Design.TIME_TO_USE_ITEM);
 		endMyTurn ();
 	}
 	
@@ -961,7 +961,7 @@ public class Hero : Character
 		// A move speed of zero or less spends a whole turn without moving.
 		if (moveSpeed() <= 0)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             setDirToCell(target);
             charSpriteObj.transform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
 			SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("restATurn");
@@ -999,7 +999,7 @@ public class Hero : Character
 		            string se = "unlock_door";
 		            res = -1;
 		            isMovingToTarget = false;
-		            spendTime(1000);
+		            spendTime(Design.TICK);
 		            Item key = findItemInBag(keyName);
 		            if (key != null && key.use(this))
 		            {
@@ -1116,7 +1116,7 @@ public class Hero : Character
                   Analytics.CustomEvent("descend", new Dictionary<string, object>
                   {
                      { "fromDepth", world.Depth },
-                     { "turnsUsed", turnManager.getWorldTime() / 1000 }
+                     { "turnsUsed", turnManager.getWorldTime() / Design.TICK }
                   });
 						world.descend();
 						break;
@@ -1125,7 +1125,7 @@ public class Hero : Character
                   Analytics.CustomEvent("ascend", new Dictionary<string, object>
                   {
                      { "fromDepth", world.Depth },
-                     { "turnsUsed", turnManager.getWorldTime() / 1000 }
+                     { "turnsUsed", turnManager.getWorldTime() / Design.TICK }
                   });
 						needAscend = true;
 						break;
@@ -2269,7 +2269,7 @@ public class Hero : Character
 		{
 		    skill.cooldown(99999*1000);
 		}
-		spendTime(1*1000);
+		spendTime(Design.TICK);
 		endMyTurn();
 		
 	}

@@ -855,7 +855,7 @@ public class Mob : Character {
 			return;
 		charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 		pushAiState(MobAiState.Hunting);
-		spendTime(1000);
+		spendTime(Design.TICK);
 		alerted = true;
 		Debug.Log(base.name + " is awaken by attack ---.....>>");
 	}
@@ -977,7 +977,7 @@ public class Mob : Character {
                 pushAiState(MobAiState.Hunting);
                 targetPos = enemy.getPos();
                 charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
-                spendTime(1000);
+                spendTime(Design.TICK);
             }
         }
         else 
@@ -995,7 +995,7 @@ public class Mob : Character {
             }
             
             enemySeen = false;
-           spendTime(1000);
+           spendTime(Design.TICK);
         }
         
         endMyTurn();
@@ -1024,7 +1024,7 @@ public class Mob : Character {
 				charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 				pushAiState(MobAiState.Hunting);
 				targetPos = enemy.getPos();
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 				return true;
 			}
@@ -1048,7 +1048,7 @@ public class Mob : Character {
 			targetPos = world.getLevel().randomDestination();
 		}
 			
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
 
 		return true;
@@ -1066,7 +1066,7 @@ public class Mob : Character {
 			charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 			pushAiState(MobAiState.Hunting);
 			targetPos = enemy.getPos();
-			spendTime(1000);
+			spendTime(Design.TICK);
 			endMyTurn();
 			
 			return true;
@@ -1079,7 +1079,7 @@ public class Mob : Character {
 		if( !world.Visible( pos ) )
 		{
 			//what if he lost in dark while protecting the caravan?  He's got to catch up the last seen pos
-			spendTime(1000 * RandomExt.IntRange(1, 3));
+			spendTime(Design.TICK * RandomExt.IntRange(1, 3));
 			endMyTurn();
 			return true;
 		}
@@ -1091,7 +1091,7 @@ public class Mob : Character {
 		}
 		else
 		{
-			spendTime(1000);
+			spendTime(Design.TICK);
 			endMyTurn();
 			//until I reached the destination cell, I will call the country for help/or I'm mission done():
             if(world.getLevel().distance(pos, questTargetPos) < 1)
@@ -1222,7 +1222,7 @@ public class Mob : Character {
 				targetPos = owner.LastPos;
 				if (!getCloser(targetPos))
 				{
-					spendTime(1000);
+					spendTime(Design.TICK);
 					endMyTurn();
 				}
 
@@ -1231,7 +1231,7 @@ public class Mob : Character {
 				//#8-30 when mob lost master, reset his wandering clock, not disappear from a dead master soon
 				roundsInWandering = 0;
 
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 			}
 		}
@@ -1298,7 +1298,7 @@ public class Mob : Character {
         }
         
         enemySeen = false;
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         
         
@@ -1344,7 +1344,7 @@ public class Mob : Character {
 		}
 
 		//wander into base
-		spendTime(1000);
+		spendTime(Design.TICK);
 		targetPos = world.getHeroBase().getPos();
 		endMyTurn();
 		return true;

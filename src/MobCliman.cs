@@ -204,7 +204,7 @@ public class MobCliman : MobBoss {
 		// three.
 		if (turnCounter % TurnsPerDesicion < TurnsPerDesicion - 3)		// Stay
 		{
-			spendTime(1000);
+			spendTime(Design.TICK);
 			endMyTurn();
 			return true;
 		}

@@ -104,7 +104,7 @@ public class MobCommando : RangedMobBoss {
 			if (turnCounter % 10 == 9)
 			{
                 fireBomb(world.getHero());
-                spendTime(1000);
+                spendTime(Design.TICK);
                 endMyTurn();
 			}
 			else
@@ -156,10 +156,10 @@ public class MobCommando : RangedMobBoss {
 				}
 				else
 				{
-                    explosionTimer += 1000;
+                    explosionTimer += Design.TICK;
 
 					speakBeforeExplode();
-					spendTime(1000);
+					spendTime(Design.TICK);
 					endMyTurn();
 				}
 				return true;
@@ -182,10 +182,10 @@ public class MobCommando : RangedMobBoss {
 			}
 			else
 			{
-                explosionTimer += 1000;
+                explosionTimer += Design.TICK;
 
 				speakBeforeExplode();
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 			}
 			return true;

@@ -50,7 +50,7 @@ public class MobIceBlock : Mob {
         if (!base.doTurn()) { return false; }
 
         // Each turn costs 1000 time units and does nothing else.
-        spendTime(1000);
+        spendTime(Design.TICK);
 
         endMyTurn();
         return true;

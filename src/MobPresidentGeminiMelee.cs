@@ -45,7 +45,7 @@ public class MobPresidentGeminiMelee : MobBoss
             // inert.
             this.charSpriteRenderer.color = Color.grey;
             this.world.createBlood(this.transform, this.bioType);
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             this.world.objectReleaseCell(this);
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("mob_die2");
@@ -85,7 +85,7 @@ public class MobPresidentGeminiMelee : MobBoss
         // A fake-dead twin only passes time.
         if (this.fakeDead)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             return;
         }

@@ -55,7 +55,7 @@ public class MobPresidentGeminiRanged : RangedMobBoss
         {
             // No grey tint here, unlike the melee twin.
             this.world.createBlood(this.transform, this.bioType);
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             this.world.objectReleaseCell(this);
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("mob_die2");
@@ -95,7 +95,7 @@ public class MobPresidentGeminiRanged : RangedMobBoss
     {
         if (this.fakeDead)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             return;
         }

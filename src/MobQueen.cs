@@ -32,7 +32,7 @@ public class MobQueen : Mob
                             return true;
                         }
                     }
-                    this.spendTime(1000);
+                    this.spendTime(Design.TICK);
                     this.endMyTurn();
                     return true;
                 }
@@ -40,14 +40,14 @@ public class MobQueen : Mob
             else
             {
                 this.spawnEggAround(this.pos);
-                this.spendTime(1000);
+                this.spendTime(Design.TICK);
                 this.endMyTurn();
                 return true;
             }
         }
         else
         {
-            this.spendTime(1000);
+            this.spendTime(Design.TICK);
             // With no enemy in view the queen goes back to sleep instead of wandering.
             this.state = MobAiState.Sleeping;
             this.charHUD.changeTipOnHead(CharHUD.TipsOnHead.Sleep);

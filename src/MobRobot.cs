@@ -112,7 +112,7 @@ public class MobRobot : RangedMob
         {
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("powerdown");
         }
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
     }
 

@@ -78,7 +78,7 @@ public class MobRocker : MobBoss
         // normally only when it is 4 or 5.
         if(turnCounter % TurnsPerDesicion < MaxFan)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             return true;
         }

@@ -179,7 +179,7 @@ public class MobSatoru : MobBoss
         // Idles for turns 0 to 4 of each cycle of 8, and hunts only on 5 to 7.
         if(turnCounter % TurnsPerDesicion < 5)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             endMyTurn();
             return true;
         }

@@ -45,7 +45,7 @@ public class MobSeedling : Mob
         }
         else
         {
-            growingTicker -= 1000;
+            growingTicker -= Design.TICK;
         }
     }
 

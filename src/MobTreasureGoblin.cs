@@ -33,7 +33,7 @@ public class MobTreasureGoblin : Mob
 
         state = MobAiState.Wandering;
         targetPos = world.getLevel().randomDestination();
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
 
         return true;

@@ -132,7 +132,7 @@ public class Pet : Character
             aiHunting(enemySeen);
             break;
         case PetAI.Passive:
-            spendTime (1000);
+            spendTime (Design.TICK);
             endMyTurn();
             break;
         }
@@ -144,7 +144,7 @@ public class Pet : Character
         }
 
         // When no attack is possible the pet waits in place; it never moves toward the target.
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         return true;
     }

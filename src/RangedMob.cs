@@ -119,7 +119,7 @@ public class RangedMob : Mob
             if (targetPos != -1 && getFurther (targetPos)) {// e.g. Archer will back off instead of attack when the player is too close, consumes tons of faith.
             } else {
                 // With no way to retreat the turn is still used up so the AI cannot stall.
-                spendTime(1000);
+                spendTime(Design.TICK);
                 endMyTurn();
             }
             return true;
@@ -143,7 +143,7 @@ public class RangedMob : Mob
        }
 
         // since the mob can't move and attack, need to spend turn 
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         return true;
     }
