@@ -2325,7 +2325,7 @@ public class Hero : Character
 
         if (Mathf.Abs( inf - this.infection ) > 5)
         {
-            world.effects.popEffectText( new Vector2(transform.position.x, transform.position.y + 0.16f), ""+Mathf.RoundToInt (infection-inf).ToString("+#;-#;0")+"%", inf > this.infection ? new Color( 0.17f, 0.58f, Hero.InfectionZombiePercentage, 1f) : new Color( 1f, 0, 1f, 1f));
+            world.effects.popEffectText( new Vector2(transform.position.x, transform.position.y + 0.16f), ""+Mathf.RoundToInt (infection-inf).ToString("+#;-#;0")+"%", inf > this.infection ? new Color( 0.17f, 0.58f, 0.9f, 1f) : new Color( 1f, 0, 1f, 1f));
             GLog.i(((inf > this.infection) ? I2.Loc.ScriptLocalization.YourInfectionDecreased : I2.Loc.ScriptLocalization.YourInfectionIncreased) + Mathf.RoundToInt( Mathf.Abs( inf - this.infection ) ) + "%");
         }
         updateEnegyBar();

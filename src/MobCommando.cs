@@ -56,7 +56,7 @@ public class MobCommando : RangedMobBoss {
 		SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("boss commando");
 
         // Spawn gap starts at 5000 time units and grows by 2000 after each soldier.
-        timeToSpawnSoldier = timeToExplode;
+        timeToSpawnSoldier = 5000;
         nextTimeToSpawn = myTime + timeToSpawnSoldier;
 	}
 

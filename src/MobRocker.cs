@@ -76,7 +76,7 @@ public class MobRocker : MobBoss
         
         // In every cycle of 6 turns the boss idles while the counter mod 6 is 0 to 3, and it acts
         // normally only when it is 4 or 5.
-        if(turnCounter % TurnsPerDesicion < MaxFan)
+        if(turnCounter % TurnsPerDesicion < 4)
         {
             spendTime(Design.TICK);
             endMyTurn();
