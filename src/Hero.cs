@@ -1076,7 +1076,7 @@ public class Hero : Character
 		Interactable interaction = actor.GetComponent<Interactable>();
 		if (interaction != null)
 		{
-			(interaction as Interactable).Interact(this);
+			interaction.Interact(this);
 		}
 
 		curAction = null;
@@ -1298,12 +1298,11 @@ public class Hero : Character
 		float throwWeaponBonusRate = 2;		
 
 		float damagePercentage = getStatisticEffectPointsZombieHero(getMight());
-		float copiedDamagePercentage = damagePercentage;
 
 		// The thrown weapon's rolled damage is doubled, then added to the might effect points.
-		copiedDamagePercentage += throwingWeapon.rollDamage() * throwWeaponBonusRate;
+		damagePercentage += throwingWeapon.rollDamage() * throwWeaponBonusRate;
 			        
-		float defaultPoint = getThrowAttackBonus(throwingWeapon) + copiedDamagePercentage;
+		float defaultPoint = getThrowAttackBonus(throwingWeapon) + damagePercentage;
 		defaultPoint = calcDamageArmorEffects(defaultPoint);
 		defaultPoint = TraitModifier(Traits.ThrowingDamage, defaultPoint);
 		
@@ -1334,7 +1333,7 @@ public class Hero : Character
 	    
 	    // Ranged-damage armor effects only count while a ranged weapon is held in Hand1. Their
 	    // rates add up, so two +10% effects give ×1.2.
-	    return points = points * (1 + armorEffectDamageRate);
+	    return points * (1 + armorEffectDamageRate);
     }
 
     return points;
@@ -1389,7 +1388,7 @@ public class Hero : Character
 	public override int getArmorClass()
 	{
 		int armorClass = base.getArmorClass();
-		armorClass = Mathf.RoundToInt(this.TraitModifier(Traits.AC, (float)armorClass));
+		armorClass = Mathf.RoundToInt(this.TraitModifier(Traits.AC, armorClass));
 		if(armorClass<0)
 		{
 			armorClass = 0;
@@ -1478,7 +1477,7 @@ public class Hero : Character
 		
 	    deltaRateInfection = TraitModifier(Traits.Infection, deltaRateInfection);
 	    
-		return (float)(infectionRate + deltaRateInfection);
+		return infectionRate + deltaRateInfection;
 	}
 	
 	public int getLevel()
@@ -1531,7 +1530,7 @@ public class Hero : Character
 		// Gain rates add before the trait, so the displayed "+g" is the raw amount rather than the
 		// gold actually gained.
 		float gain = g * (this.goldGainRate + deltaGoldGainRate);
-    	gain = (float)(TraitModifier(Traits.Gold, gain));
+    	gain = TraitModifier(Traits.Gold, gain);
     	gold += Mathf.RoundToInt( gain );
 		
     	world.ui.updateGoldNum(gold);
@@ -1766,8 +1765,7 @@ public class Hero : Character
   	public int getExpToNextLevel()
   	{
 		int L = LVL + 1;
-    	int V = L * (L + 1) * 30;
-		return V;
+    	return L * (L + 1) * 30;
   	}
     
     // 升级

@@ -19,7 +19,7 @@ public class IceRay : Wand
         {
             Character c = a as Character;
             // The buff is applied without a null check, unlike the bomb debuffs.
-            var buff = c.addBuff(Buff.BuffType.Freeze) as BuffFreeze;            
+            var buff = c.addBuff(Buff.BuffType.Freeze);
             buff.apply();
         }
     }

@@ -268,7 +268,7 @@ public class Mob : Character {
 	{
 		base.Awake ();
 		
-		GameObject hud = Instantiate(world.mobHUDPrefab) as GameObject;
+		GameObject hud = Instantiate(world.mobHUDPrefab);
 		charHUD = hud.GetComponent<CharHUD>();
 		hud.transform.SetParent(gameObject.transform);
 		//#8-20 offset from node pivot point
@@ -1423,16 +1423,15 @@ public class Mob : Character {
 			// character stored in the infection buff.
 			if(Camp == Camp.Human && hasOtherForm())
 			{
-				Buff infectedBuff = findBuff(Buff.BuffType.Infect);
+				BuffInfected infectedBuff = findBuff(Buff.BuffType.Infect) as BuffInfected;
 				if(infectedBuff != null)
 				{
-                    BuffInfected infectedBuff2 = infectedBuff as BuffInfected;
 					//case of human hurt by zombie
                     Mob newThrall = turnForm(true);
 					
 					newThrall.hp = Mathf.RoundToInt(newThrall.MaxHP * Design.HPInfectedReborn);
                    //#5-27 pet the newborn thrall by the last zombie that killed it  
-                    Character killerChar = infectedBuff2.srcCharRef.Ref();
+                    Character killerChar = infectedBuff.srcCharRef.Ref();
                     if(killerChar != null)
                     {
                         newThrall.pet(killerChar);

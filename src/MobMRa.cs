@@ -26,7 +26,7 @@ public class MobMRa : Mob
             if (enemy.findBuff(Buff.BuffType.Stun) == null)
             {
                 var buff = enemy.addBuff(Buff.BuffType.Stun);
-                (buff as BuffStun).duration = 2000;
+                buff.duration = 2000;
                 buff.apply();
             }
         }

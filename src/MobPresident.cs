@@ -51,11 +51,11 @@ public class MobPresident : MobBoss
             }
             else if (r == "Aspect of Nightmare")
             {
-                var mob = this.world.createMob(r, this.roomCenter) as MobPresidentNightmare;
+                this.world.createMob(r, this.roomCenter);
             }
             else
             {
-                var mob = this.world.createMob(r, this.pos) as Mob;
+                this.world.createMob(r, this.pos);
             }
 
             this.reborn();

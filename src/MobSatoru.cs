@@ -132,7 +132,7 @@ public class MobSatoru : MobBoss
                     }
 
                     var spawnCell = Mob.getCellBesideWall(regularLevel, currentRoom);
-                    var mage = spawnMob("Worker", spawnCell);
+                    spawnMob("Worker", spawnCell);
                 }
             }
 

@@ -45,8 +45,7 @@ public class MobTreasureGoblin : Mob
         // items drop itemAmountToDropPerDamage.
         if (itemNameToDrop == "Gene")
         {
-            int gene = 1;
-            world.CreateGene(gene, pos);
+            world.CreateGene(1, pos);
         }
         else
         {

@@ -25,7 +25,7 @@ public class MobUnstableClone : Mob
         transform.DOComplete (true);
 
         // Damage is dealt only when the 0.2s scale tween completes, not at the time of the call.
-        Tweener anim = transform.DOScale(3f, 0.2f).OnComplete(()=> {
+        transform.DOScale(3f, 0.2f).OnComplete(()=> {
             onExplosionComplete(damage);
         });
 

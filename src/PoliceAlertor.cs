@@ -45,7 +45,7 @@ public class PoliceAlertor : MonoBehaviour, IComponentSaver
         int count = 1 + Design.CurrentTire() / 2 + Design.CurrentTire();
         for (int i = 0; i < count; ++i)
         {
-            Mob police = baseObject.getWorld().createMob(policeObjName, baseObject.getWorld().getLevel().findPassableCellAround(pos), true);
+            baseObject.getWorld().createMob(policeObjName, baseObject.getWorld().getLevel().findPassableCellAround(pos), true);
         }
 
 		AudioManager.Instance.PlaySE("alarm", false);
