@@ -1564,8 +1564,8 @@ public class Mob : Character {
 		
         // Weights 80, 18 and 2 pick index 0, 1 or 2, used as the number of regular items to drop;
         // zero items is the most likely outcome.
-        int numRegularItems_1 = Evlarix.Utils.randomChoose(new int[] {80, 18, 2});
-        world.itemGenerator.mobDropRandomItems(numRegularItems_1, Design.CurrentTire(),
+        int numRegularItems = Evlarix.Utils.randomChoose(new int[] {80, 18, 2});
+        world.itemGenerator.mobDropRandomItems(numRegularItems, Design.CurrentTire(),
             pos, Design.MobDropRate, this);
 
         if(extraItemNum >0)

@@ -48,20 +48,20 @@ public class MobImp : Mob {
         if (!hasTransformed && enemy is Hero) {
             Hero hero = enemy as Hero;
             if (camp == Camp.Player) {
-                float hInfect0 = hero.Infection();
+                float infectionBefore = hero.Infection();
                 hero.changeInfection(-damage.points * absorbRate);
-                float hInfect1 = hero.Infection();
+                float infectionAfter = hero.Infection();
                 // Counts only infection actually removed, so a hero already near zero yields fewer
                 // points than damage times absorbRate.
-                int inf = Mathf.RoundToInt(hInfect0 - hInfect1);
+                int inf = Mathf.RoundToInt(infectionBefore - infectionAfter);
                 pointsAbsorbed += inf;
                 GLog.i(string.Format(I2.Loc.ScriptLocalization.AbsorbedInfection, Design.T(displayName), inf));
                 if (pointsAbsorbed >= pointsNeededToTransform) {
-                    int dianum = Design.CurrentTire();
+                    int tier = Design.CurrentTire();
                     // Tiers beyond the table reuse the last row, so high tiers always become
                     // Clone.
-                    dianum = Mathf.Clamp(dianum, 0, charNamesToTransform.Length - 1);
-                    string charName = charNamesToTransform[dianum][UnityEngine.Random.Range(0, charNamesToTransform[dianum].Length)];
+                    tier = Mathf.Clamp(tier, 0, charNamesToTransform.Length - 1);
+                    string charName = charNamesToTransform[tier][UnityEngine.Random.Range(0, charNamesToTransform[tier].Length)];
                     // Transformation happens once; hasTransformed stops further absorbing on this
                     // imp.
                     Mob newForm = turnToForm(charName, false);
@@ -71,9 +71,9 @@ public class MobImp : Mob {
                 }
             } else {
                 // A hostile imp makes the hero lose gold equal to the rounded damage dealt.
-                int money0 = Mathf.RoundToInt(damage.points);
-                hero.spendGold(money0, false);
-                GLog.i(string.Format(I2.Loc.ScriptLocalization.LostMoney, Design.T(hero.displayName), money0));
+                int lostGold = Mathf.RoundToInt(damage.points);
+                hero.spendGold(lostGold, false);
+                GLog.i(string.Format(I2.Loc.ScriptLocalization.LostMoney, Design.T(hero.displayName), lostGold));
             }
         }
     }

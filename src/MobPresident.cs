@@ -29,13 +29,13 @@ public class MobPresident : MobBoss
         else
         {
             this.isInRebornState = false;
-            var msg = new[]
+            var aspectNames = new[]
             {
                 "Aspect of Gemini",
                 "Aspect of Razer",
                 "Aspect of Nightmare"
             };
-            var r = msg[RandomExt.Int(msg.Length)];
+            var r = aspectNames[RandomExt.Int(aspectNames.Length)];
 
             if (r == "Aspect of Gemini")
             {

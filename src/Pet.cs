@@ -169,8 +169,8 @@ public class Pet : Character
         spendTime (attackTime ());
 
         // When off screen, damage is applied immediately with no animation and the turn ends here.
-        bool tempIn = world.Visible(this.pos);
-        if (tempIn) {
+        bool visible = world.Visible(this.pos);
+        if (visible) {
             if (attackRange > 1) {
                 fireBullet(target); // ranged attack
             } else {
@@ -186,7 +186,7 @@ public class Pet : Character
         }
 
         // Returns true only for the off-screen attack, which finishes within this call.
-        return !tempIn;
+        return !visible;
     }
 
     protected override void move(int cell) {
@@ -252,10 +252,10 @@ public class Pet : Character
         Equipment eq = wearingSlots[BodyPart.Hand1];
         bool isRanged = eq is RangedWeapon;
         // Melee needs an adjacent live target; ranged needs the target within the weapon's range.
-        bool flag = (!isRanged && world.getLevel().adjacent(pos, enemy.getPos()) && enemy.isAlive()) ||
+        bool inRange = (!isRanged && world.getLevel().adjacent(pos, enemy.getPos()) && enemy.isAlive()) ||
             (isRanged && !(distanceInVisual(enemy) > ((eq as RangedWeapon).getRange())));
 
-        if (flag) {
+        if (inRange) {
             spendTime (attackTime ());
 
             charSpriteObj.transform.DOComplete (true);
@@ -315,8 +315,8 @@ public class Pet : Character
 
         Equipment eq = wearingSlots[BodyPart.Hand1];
         if (eq) {
-            Weapon weapon1 = eq as Weapon;
-            weaponDamage += weapon1.rollDamage();
+            Weapon weapon = eq as Weapon;
+            weaponDamage += weapon.rollDamage();
         } else {
             // Random.Range with int arguments excludes the max, so this always adds 0.
             weaponDamage += UnityEngine.Random.Range(0, 1);

@@ -64,11 +64,11 @@ public class RangedMob : Mob
 
         // Visibility is captured before firing; the return value reports that the attack was not
         // shown.
-        bool tempIn = world.Visible(this.pos);
+        bool visible = world.Visible(this.pos);
 
         fireBullet(enemy);
 
-        return !tempIn;
+        return !visible;
     }
     protected override bool canAttack(Character enemy)
     {
