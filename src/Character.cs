@@ -942,7 +942,7 @@ public class Character : Actor, IRewardGiver
 		if (spriteTransform != null && world.Visible(pos))
 		{
 			spriteTransform.DOComplete(true);
-			spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
+			spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true);
 		}
 		spendTime(Design.TIME_TO_USE_ITEM);
 		endMyTurn();

@@ -757,7 +757,7 @@ public class Hero : Character
 
             if ( isRangedWeapon )
             {
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true );
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true );
                 RangedWeapon rangedWp = equipmentInHand1 as RangedWeapon;
                 rangedWp.fireBullet( target );
 
@@ -767,7 +767,7 @@ public class Hero : Character
             {
                 // Melee damage resolves when the shake tween finishes. Ranged damage resolves
                 // through the fired bullet instead.
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
                     OnComplete(() => onAttackComplete( equipmentInHand1 as Weapon, target ) );
 				
 				this.attackMsg = I2.Loc.ScriptLocalization.MeleeAttackMsg;
@@ -820,7 +820,7 @@ public class Hero : Character
 
             if (isRangedWeapon)
             {
-                charSpriteObj.transform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
+                charSpriteObj.transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true);
                 RangedWeapon rangedWp = equipmentInHand1 as RangedWeapon;
                 rangedWp.fireBullet(enemy);
 
@@ -828,7 +828,7 @@ public class Hero : Character
             }
             else
             {
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
                     OnComplete(() => onAttackComplete( equipmentInHand1 as Weapon, enemy ) );
 				
 				this.attackMsg = I2.Loc.ScriptLocalization.MeleeAttackMsg;
@@ -886,7 +886,7 @@ public class Hero : Character
 		{
 			spendTime(Design.TICK);
 			setDirToCell(actor.getPos());
-			charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+			charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
 				OnComplete(() => onInteractComplete( actor ) );
 			
 			isMovingToTarget = false;
@@ -963,7 +963,7 @@ public class Hero : Character
         {
             spendTime(Design.TICK);
             setDirToCell(target);
-            charSpriteObj.transform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
+            charSpriteObj.transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true);
 			SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("restATurn");
 
 			GLog.n(string.Format(I2.Loc.ScriptLocalization.TooHeavy, Design.T( displayName ) ) );

@@ -830,7 +830,7 @@ public class Mob : Character {
 		{
 
             spriteTransform.DOComplete(true);
-            spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30, true)
+            spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true)
             .OnComplete(
             	delegate{
             		onAttackComplete(null, target);
@@ -970,7 +970,7 @@ public class Mob : Character {
                 enemySeen = true;
                 //#6-1 notice state
 				charHUD.changeTipOnHead(CharHUD.TipsOnHead.Notice);
-                spendTime(2000);
+                spendTime(Design.TIME_TO_WAKE_UP);
             }
             else {
                 //alarm

@@ -54,7 +54,7 @@ public class MobBossMechanic : MobBoss {
 						Mob mob = world.createMob(TurretName, world.getLevel().findEmptyCellAround(pos));
 						mob.pet(this);
 						myTurretID = mob.ECSID;
-						spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30f);
+						spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30f);
 						SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("Squish_ZombieEmerge2");
 					}
 				}

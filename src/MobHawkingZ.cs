@@ -38,7 +38,7 @@ public class MobHawkingZ : MobBoss {
 
     public override void onQuestStarted() {
         base.onQuestStarted();
-        spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30f);
+        spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30f);
         Mob clone = world.createMob("Super Clone", world.getLevel().findEmptyCellAround(pos), true);
         cloneId = clone.ECSID;
         questStarted = true;

@@ -34,7 +34,7 @@ public class MobMechanic : Mob {
                     // The turret becomes this mechanic's pet.
                     turretMob.pet(this);
                     
-                    spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30f);
+                    spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30f);
                     AudioManager.Instance.PlaySE("Squish_ZombieEmerge2");
                 }
             }

@@ -32,7 +32,7 @@ public class MobMechanicX : MobBoss {
                     if (roundToSpawnTurret > 0) {
                         roundToSpawnTurret--;
                         if (roundToSpawnTurret <= 0) {
-                            spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30f);
+                            spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30f);
                             Mob turretMob = world.createMob(TurretName, world.getLevel().findEmptyCellAround(pos), true);
                             turretMob.pet(this);
                             turretId = turretMob.ECSID;

@@ -176,7 +176,7 @@ public class Pet : Character
             } else {
                 // Melee Attack Animation
                 transform.DOComplete (true);
-                transform.DOShakeScale(0.1f, 0.5f, 2, 30, true).OnComplete(()=> {
+                transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true).OnComplete(()=> {
                     onAttackComplete(null, target);
                 });
             }
@@ -264,12 +264,12 @@ public class Pet : Character
             setDirToCell(enemy.getPos());
 
             if (isRanged) {
-                charSpriteObj.transform.DOShakeScale (0.1f, 0.5f, 2, 30, true);
+                charSpriteObj.transform.DOShakeScale (Design.CharActionAnimTime, 0.5f, 2, 30, true);
                 RangedWeapon rw = eq as RangedWeapon;
                 rw.fireBullet (enemy); 
                 attackMsg = ScriptLocalization.RangedAttackMsg;
             } else {
-                charSpriteObj.transform.DOShakeScale (0.1f, 0.5f, 2, 30, true).OnComplete(()=> {
+                charSpriteObj.transform.DOShakeScale (Design.CharActionAnimTime, 0.5f, 2, 30, true).OnComplete(()=> {
                     onAttackComplete(null, enemy);
                 });
 
