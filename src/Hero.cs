@@ -447,7 +447,7 @@ public class Hero : Character
 	public void restATurn()
 	{
 		if (!isDoingMyTurn || isDoingOtherAction ()) return;
-		spendTime(1000);
+		spendTime(Design.TICK);
 		endMyTurn ();
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySE ("restATurn");
 	}
@@ -757,7 +757,7 @@ public class Hero : Character
 
             if ( isRangedWeapon )
             {
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true );
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true );
                 RangedWeapon rangedWp = equipmentInHand1 as RangedWeapon;
                 rangedWp.fireBullet( target );
 
@@ -767,7 +767,7 @@ public class Hero : Character
             {
                 // Melee damage resolves when the shake tween finishes. Ranged damage resolves
                 // through the fired bullet instead.
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
                     OnComplete(() => onAttackComplete( equipmentInHand1 as Weapon, target ) );
 				
 				this.attackMsg = I2.Loc.ScriptLocalization.MeleeAttackMsg;
@@ -820,7 +820,7 @@ public class Hero : Character
 
             if (isRangedWeapon)
             {
-                charSpriteObj.transform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
+                charSpriteObj.transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true);
                 RangedWeapon rangedWp = equipmentInHand1 as RangedWeapon;
                 rangedWp.fireBullet(enemy);
 
@@ -828,7 +828,7 @@ public class Hero : Character
             }
             else
             {
-                charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+                charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
                     OnComplete(() => onAttackComplete( equipmentInHand1 as Weapon, enemy ) );
 				
 				this.attackMsg = I2.Loc.ScriptLocalization.MeleeAttackMsg;
@@ -869,7 +869,7 @@ public class Hero : Character
 			int itemPickedUpCount = pickUpItems(pos);
 			if (itemPickedUpCount > 0)
 			{
-				spendTime (1000 * itemPickedUpCount);
+				spendTime (Design.TIME_TO_PICK_UP * itemPickedUpCount);
 			}    
 		}
 		endMyTurn();
@@ -884,9 +884,9 @@ public class Hero : Character
 		bool adjacent = world.getLevel ().adjacent (pos, actor.getPos ());
 		if (adjacent)
 		{
-			spendTime(1000);
+			spendTime(Design.TICK);
 			setDirToCell(actor.getPos());
-			charSpriteObj.transform.DOShakeScale( 0.1f, 0.5f, 2, 30, true ).
+			charSpriteObj.transform.DOShakeScale( Design.CharActionAnimTime, 0.5f, 2, 30, true ).
 				OnComplete(() => onInteractComplete( actor ) );
 			
 			isMovingToTarget = false;
@@ -930,7 +930,7 @@ public class Hero : Character
 	public void onItemInBagUsed()
 	{
 		interrupt ();
-		spendTime(1000);
+		spendTime(Design.TIME_TO_USE_ITEM);
 		endMyTurn ();
 	}
 	
@@ -961,9 +961,9 @@ public class Hero : Character
 		// A move speed of zero or less spends a whole turn without moving.
 		if (moveSpeed() <= 0)
         {
-            spendTime(1000);
+            spendTime(Design.TICK);
             setDirToCell(target);
-            charSpriteObj.transform.DOShakeScale(0.1f, 0.5f, 2, 30, true);
+            charSpriteObj.transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true);
 			SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("restATurn");
 
 			GLog.n(string.Format(I2.Loc.ScriptLocalization.TooHeavy, Design.T( displayName ) ) );
@@ -992,14 +992,14 @@ public class Hero : Character
 		        }
 		        // Cell types 10 and 25 are locked doors. Trying one costs a turn whether or not
 		        // the matching key opens it, and the hero stays in place.
-		        if (level.map[target].type == 10 || level.map[target].type == 25) 
+		        if (level.map[target].type == Tiles.LOCKED_DOOR || level.map[target].type == Tiles.LOCKED_EXIT) 
 		        {
-		            int unlockType = level.map[target].type == 25 ? 8 : 5;
-		            string keyName = level.map[target].type == 25 ? "Zombie Key" : "Key";
+		            int unlockType = level.map[target].type == Tiles.LOCKED_EXIT ? Tiles.EXIT : Tiles.DOOR;
+		            string keyName = level.map[target].type == Tiles.LOCKED_EXIT ? "Zombie Key" : "Key";
 		            string se = "unlock_door";
 		            res = -1;
 		            isMovingToTarget = false;
-		            spendTime(1000);
+		            spendTime(Design.TICK);
 		            Item key = findItemInBag(keyName);
 		            if (key != null && key.use(this))
 		            {
@@ -1076,7 +1076,7 @@ public class Hero : Character
 		Interactable interaction = actor.GetComponent<Interactable>();
 		if (interaction != null)
 		{
-			(interaction as Interactable).Interact(this);
+			interaction.Interact(this);
 		}
 
 		curAction = null;
@@ -1104,28 +1104,28 @@ public class Hero : Character
 						int itemPickedUpCount = pickUpItems( pos );
 										if (itemPickedUpCount > 0)
 										{
-											spendTime( 1000 * itemPickedUpCount );
+											spendTime( Design.TIME_TO_PICK_UP * itemPickedUpCount );
 										}                
 					}
 					
 					curAction = null;
 
 					switch (world.getLevel().map[pos].type) {
-         case 8:
+         case Tiles.EXIT:
 						world.deactiveAllAllies();
                   Analytics.CustomEvent("descend", new Dictionary<string, object>
                   {
                      { "fromDepth", world.Depth },
-                     { "turnsUsed", turnManager.getWorldTime() / 1000 }
+                     { "turnsUsed", turnManager.getWorldTime() / Design.TICK }
                   });
 						world.descend();
 						break;
-         			case 7:
+         			case Tiles.ENTRANCE:
 						world.deactiveAllAllies();
                   Analytics.CustomEvent("ascend", new Dictionary<string, object>
                   {
                      { "fromDepth", world.Depth },
-                     { "turnsUsed", turnManager.getWorldTime() / 1000 }
+                     { "turnsUsed", turnManager.getWorldTime() / Design.TICK }
                   });
 						needAscend = true;
 						break;
@@ -1141,7 +1141,7 @@ public class Hero : Character
 						int itemPickedUpCount = pickUpItems( pos );
 						if (itemPickedUpCount > 0)
 						{
-							spendTime( 1000 * itemPickedUpCount );
+							spendTime( Design.TIME_TO_PICK_UP * itemPickedUpCount );
 						}                
 					}
 					curAction = null;
@@ -1298,12 +1298,11 @@ public class Hero : Character
 		float throwWeaponBonusRate = 2;		
 
 		float damagePercentage = getStatisticEffectPointsZombieHero(getMight());
-		float copiedDamagePercentage = damagePercentage;
 
 		// The thrown weapon's rolled damage is doubled, then added to the might effect points.
-		copiedDamagePercentage += throwingWeapon.rollDamage() * throwWeaponBonusRate;
+		damagePercentage += throwingWeapon.rollDamage() * throwWeaponBonusRate;
 			        
-		float defaultPoint = getThrowAttackBonus(throwingWeapon) + copiedDamagePercentage;
+		float defaultPoint = getThrowAttackBonus(throwingWeapon) + damagePercentage;
 		defaultPoint = calcDamageArmorEffects(defaultPoint);
 		defaultPoint = TraitModifier(Traits.ThrowingDamage, defaultPoint);
 		
@@ -1334,7 +1333,7 @@ public class Hero : Character
 	    
 	    // Ranged-damage armor effects only count while a ranged weapon is held in Hand1. Their
 	    // rates add up, so two +10% effects give ×1.2.
-	    return points = points * (1 + armorEffectDamageRate);
+	    return points * (1 + armorEffectDamageRate);
     }
 
     return points;
@@ -1376,7 +1375,7 @@ public class Hero : Character
 	public override int getViewDistance()
 	{
 		int d = base.getViewDistance();
-		if (world.getLevel().map[pos].flamable) d -= 8;
+		if (world.getLevel().map[pos].flamable) d -= Design.LightAbsorbFloorStrength;
 		
 		d = Mathf.RoundToInt( TraitModifier(Traits.ViewDistance, d) );
 		// Standing on a flammable cell cuts vision by 8 before the trait applies. The result is
@@ -1389,7 +1388,7 @@ public class Hero : Character
 	public override int getArmorClass()
 	{
 		int armorClass = base.getArmorClass();
-		armorClass = Mathf.RoundToInt(this.TraitModifier(Traits.AC, (float)armorClass));
+		armorClass = Mathf.RoundToInt(this.TraitModifier(Traits.AC, armorClass));
 		if(armorClass<0)
 		{
 			armorClass = 0;
@@ -1478,7 +1477,7 @@ public class Hero : Character
 		
 	    deltaRateInfection = TraitModifier(Traits.Infection, deltaRateInfection);
 	    
-		return (float)(infectionRate + deltaRateInfection);
+		return infectionRate + deltaRateInfection;
 	}
 	
 	public int getLevel()
@@ -1531,7 +1530,7 @@ public class Hero : Character
 		// Gain rates add before the trait, so the displayed "+g" is the raw amount rather than the
 		// gold actually gained.
 		float gain = g * (this.goldGainRate + deltaGoldGainRate);
-    	gain = (float)(TraitModifier(Traits.Gold, gain));
+    	gain = TraitModifier(Traits.Gold, gain);
     	gold += Mathf.RoundToInt( gain );
 		
     	world.ui.updateGoldNum(gold);
@@ -1766,8 +1765,7 @@ public class Hero : Character
   	public int getExpToNextLevel()
   	{
 		int L = LVL + 1;
-    	int V = L * (L + 1) * 30;
-		return V;
+    	return L * (L + 1) * 30;
   	}
     
     // 升级
@@ -2269,7 +2267,7 @@ public class Hero : Character
 		{
 		    skill.cooldown(99999*1000);
 		}
-		spendTime(1*1000);
+		spendTime(Design.TICK);
 		endMyTurn();
 		
 	}
@@ -2284,7 +2282,7 @@ public class Hero : Character
 		
 	    // HP regeneration or decay applies at most once every 4000 time units, over the whole time
 	    // elapsed since the last application.
-	    if ((this.myTime - this.lastInfectApplyTime) >= 1 * 4000)
+	    if ((this.myTime - this.lastInfectApplyTime) >= Design.TIME_TO_APPLY_INFECTION)
 	    {
 	        float addHp = this.MaxHP * this.getHPRestoreRate() * (this.myTime - this.lastInfectApplyTime) / 1000;
 	        // As a zombie, one third of the restore amount is dealt as damage instead.
@@ -2325,7 +2323,7 @@ public class Hero : Character
 
         if (Mathf.Abs( inf - this.infection ) > 5)
         {
-            world.effects.popEffectText( new Vector2(transform.position.x, transform.position.y + 0.16f), ""+Mathf.RoundToInt (infection-inf).ToString("+#;-#;0")+"%", inf > this.infection ? new Color( 0.17f, 0.58f, Hero.InfectionZombiePercentage, 1f) : new Color( 1f, 0, 1f, 1f));
+            world.effects.popEffectText( new Vector2(transform.position.x, transform.position.y + 0.16f), ""+Mathf.RoundToInt (infection-inf).ToString("+#;-#;0")+"%", inf > this.infection ? new Color( 0.17f, 0.58f, 0.9f, 1f) : new Color( 1f, 0, 1f, 1f));
             GLog.i(((inf > this.infection) ? I2.Loc.ScriptLocalization.YourInfectionDecreased : I2.Loc.ScriptLocalization.YourInfectionIncreased) + Mathf.RoundToInt( Mathf.Abs( inf - this.infection ) ) + "%");
         }
         updateEnegyBar();

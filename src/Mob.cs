@@ -268,7 +268,7 @@ public class Mob : Character {
 	{
 		base.Awake ();
 		
-		GameObject hud = Instantiate(world.mobHUDPrefab) as GameObject;
+		GameObject hud = Instantiate(world.mobHUDPrefab);
 		charHUD = hud.GetComponent<CharHUD>();
 		hud.transform.SetParent(gameObject.transform);
 		//#8-20 offset from node pivot point
@@ -557,7 +557,7 @@ public class Mob : Character {
 	/// </summary>
 	public override bool damage(Damage dmg, BaseObject src)
 	{
-		if(isPetOrHired()) dmg.points = Mathf.RoundToInt(dmg.points * 2);
+		if(isPetOrHired()) dmg.points = Mathf.RoundToInt(dmg.points * Design.PetDamageIncrease);
 
 
 		bool damaged = base.damage(dmg, src);
@@ -585,7 +585,7 @@ public class Mob : Character {
 	{
 		//#4-3 fuck this TRPG shit, mobs are easier to hit
 		damage.points = Mathf.RoundToInt(getAttackBonus());
-		if(isPetOrHired()) damage.points = Mathf.RoundToInt(damage.points * 0.5f);
+		if(isPetOrHired()) damage.points = Mathf.RoundToInt(damage.points * Design.PetAttackRecuce);
 	}
 
 	
@@ -743,7 +743,7 @@ public class Mob : Character {
 		//if not target not locked, there is then attractive targets, sound, light, etc
 		if(!targetLocked)
 		{
-			attractiveTarget = world.findNearestAttractiveObj(this, pos, 5);
+			attractiveTarget = world.findNearestAttractiveObj(this, pos, Design.AttractRange);
 		}
 		
 		return enemy;
@@ -830,7 +830,7 @@ public class Mob : Character {
 		{
 
             spriteTransform.DOComplete(true);
-            spriteTransform.DOShakeScale(0.1f, 0.5f, 2, 30, true)
+            spriteTransform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true)
             .OnComplete(
             	delegate{
             		onAttackComplete(null, target);
@@ -855,7 +855,7 @@ public class Mob : Character {
 			return;
 		charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 		pushAiState(MobAiState.Hunting);
-		spendTime(1000);
+		spendTime(Design.TICK);
 		alerted = true;
 		Debug.Log(base.name + " is awaken by attack ---.....>>");
 	}
@@ -943,7 +943,7 @@ public class Mob : Character {
         
         bool somethingUnderfeet = false;
         List<BaseObject> bos = world.getBaseObjectsInCell(pos);
-        if(world.getLevel().map[pos].type == 6) {
+        if(world.getLevel().map[pos].type == Tiles.OPEN_DOOR) {
             somethingUnderfeet = true;
         } else if(bos != null) {
             foreach(BaseObject bo in bos) {
@@ -970,14 +970,14 @@ public class Mob : Character {
                 enemySeen = true;
                 //#6-1 notice state
 				charHUD.changeTipOnHead(CharHUD.TipsOnHead.Notice);
-                spendTime(2000);
+                spendTime(Design.TIME_TO_WAKE_UP);
             }
             else {
                 //alarm
                 pushAiState(MobAiState.Hunting);
                 targetPos = enemy.getPos();
                 charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
-                spendTime(1000);
+                spendTime(Design.TICK);
             }
         }
         else 
@@ -995,7 +995,7 @@ public class Mob : Character {
             }
             
             enemySeen = false;
-           spendTime(1000);
+           spendTime(Design.TICK);
         }
         
         endMyTurn();
@@ -1024,7 +1024,7 @@ public class Mob : Character {
 				charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 				pushAiState(MobAiState.Hunting);
 				targetPos = enemy.getPos();
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 				return true;
 			}
@@ -1048,7 +1048,7 @@ public class Mob : Character {
 			targetPos = world.getLevel().randomDestination();
 		}
 			
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
 
 		return true;
@@ -1066,7 +1066,7 @@ public class Mob : Character {
 			charHUD.changeTipOnHead(CharHUD.TipsOnHead.Alarm);
 			pushAiState(MobAiState.Hunting);
 			targetPos = enemy.getPos();
-			spendTime(1000);
+			spendTime(Design.TICK);
 			endMyTurn();
 			
 			return true;
@@ -1079,7 +1079,7 @@ public class Mob : Character {
 		if( !world.Visible( pos ) )
 		{
 			//what if he lost in dark while protecting the caravan?  He's got to catch up the last seen pos
-			spendTime(1000 * RandomExt.IntRange(1, 3));
+			spendTime(Design.TICK * RandomExt.IntRange(1, 3));
 			endMyTurn();
 			return true;
 		}
@@ -1091,7 +1091,7 @@ public class Mob : Character {
 		}
 		else
 		{
-			spendTime(1000);
+			spendTime(Design.TICK);
 			endMyTurn();
 			//until I reached the destination cell, I will call the country for help/or I'm mission done():
             if(world.getLevel().distance(pos, questTargetPos) < 1)
@@ -1222,7 +1222,7 @@ public class Mob : Character {
 				targetPos = owner.LastPos;
 				if (!getCloser(targetPos))
 				{
-					spendTime(1000);
+					spendTime(Design.TICK);
 					endMyTurn();
 				}
 
@@ -1231,7 +1231,7 @@ public class Mob : Character {
 				//#8-30 when mob lost master, reset his wandering clock, not disappear from a dead master soon
 				roundsInWandering = 0;
 
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 			}
 		}
@@ -1298,7 +1298,7 @@ public class Mob : Character {
         }
         
         enemySeen = false;
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         
         
@@ -1344,7 +1344,7 @@ public class Mob : Character {
 		}
 
 		//wander into base
-		spendTime(1000);
+		spendTime(Design.TICK);
 		targetPos = world.getHeroBase().getPos();
 		endMyTurn();
 		return true;
@@ -1423,16 +1423,15 @@ public class Mob : Character {
 			// character stored in the infection buff.
 			if(Camp == Camp.Human && hasOtherForm())
 			{
-				Buff infectedBuff = findBuff(Buff.BuffType.Infect);
+				BuffInfected infectedBuff = findBuff(Buff.BuffType.Infect) as BuffInfected;
 				if(infectedBuff != null)
 				{
-                    BuffInfected infectedBuff2 = infectedBuff as BuffInfected;
 					//case of human hurt by zombie
                     Mob newThrall = turnForm(true);
 					
-					newThrall.hp = Mathf.RoundToInt(newThrall.MaxHP * 0.2f);
+					newThrall.hp = Mathf.RoundToInt(newThrall.MaxHP * Design.HPInfectedReborn);
                    //#5-27 pet the newborn thrall by the last zombie that killed it  
-                    Character killerChar = infectedBuff2.srcCharRef.Ref();
+                    Character killerChar = infectedBuff.srcCharRef.Ref();
                     if(killerChar != null)
                     {
                         newThrall.pet(killerChar);
@@ -1500,9 +1499,9 @@ public class Mob : Character {
 		BaseObject exceptObj = hasFlesh ? null: this;
 
 		//gold
-		if(UnityEngine.Random.Range(0f, 1f) < 0.35f)
+		if(UnityEngine.Random.Range(0f, 1f) < Design.MobGoldDropRate)
 		{
-            Gold gold = world.createItemInCell("Gold", pos) as Gold;
+            Gold gold = world.createItemInCell(Design.GoldName, pos) as Gold;
             //#1-4
             gold.setAmountType(this, Gold.AmountType.small);
 			gold.dropAround(pos, false, true, exceptObj);
@@ -1511,7 +1510,7 @@ public class Mob : Character {
 		float chanceToDropExtraGold = (world.getHero() == null)? 0:world.getHero().chanceToDropExtraGoldWhenKill();
 		if(RandomExt.Float() < chanceToDropExtraGold) 
         {
-			Gold gold = world.createItemInCell("Gold", pos) as Gold;
+			Gold gold = world.createItemInCell(Design.GoldName, pos) as Gold;
 			//#1-4
 			gold.setAmountType(this, Gold.AmountType.small);
 			gold.dropAround(pos, false, true, exceptObj);
@@ -1528,13 +1527,13 @@ public class Mob : Character {
 		
 		if(Camp == Camp.Human)
 		{
-            if(world.Depth <= 15 && RandomExt.Float() <0.1f)
+            if(world.Depth <= 15 && RandomExt.Float() < Design.HumanDropSerumChance)
             {
                 Item antiserum = world.createItemInCell("Antiserum", pos);
                 antiserum.dropAround(pos, false , true, exceptObj);
             }
             
-            if(RandomExt.Float() <0.1f)
+            if(RandomExt.Float() < Design.HumanCreditCardDropChance)
             {
                 Item item = world.createItemInCell("Credit Card", pos);
                 item.dropAround(pos, false , true, exceptObj);
@@ -1547,7 +1546,7 @@ public class Mob : Character {
 			
 			// The weights 0.15, 0.04 and 0.81 map to index 0 for Brain, 1 for Strange Brain and 2
 			// for no drop.
-			int randomResult = Utils.randomChoose(new float[]{0.15f, 0.04f, dropBrainOdds});
+			int randomResult = Utils.randomChoose(new float[]{Design.ZombieDropBrainChance, Design.ZombieDropStrangeBrainChance, dropBrainOdds});
 
 			//#6-5 no stack-able brains anymore. 
 			//#7-9 oh man! It's a little confusing when have 2, therefor heart size confusion might arrise if not so.
@@ -1565,9 +1564,9 @@ public class Mob : Character {
 		
         // Weights 80, 18 and 2 pick index 0, 1 or 2, used as the number of regular items to drop;
         // zero items is the most likely outcome.
-        int numRegularItems_1 = Evlarix.Utils.randomChoose(new int[] {80, 18, 2});
-        world.itemGenerator.mobDropRandomItems(numRegularItems_1, Design.CurrentTire(),
-            pos, 0.05f, this);
+        int numRegularItems = Evlarix.Utils.randomChoose(new int[] {80, 18, 2});
+        world.itemGenerator.mobDropRandomItems(numRegularItems, Design.CurrentTire(),
+            pos, Design.MobDropRate, this);
 
         if(extraItemNum >0)
         {

@@ -56,7 +56,7 @@ public class MobCommando : RangedMobBoss {
 		SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("boss commando");
 
         // Spawn gap starts at 5000 time units and grows by 2000 after each soldier.
-        timeToSpawnSoldier = timeToExplode;
+        timeToSpawnSoldier = 5000;
         nextTimeToSpawn = myTime + timeToSpawnSoldier;
 	}
 
@@ -104,7 +104,7 @@ public class MobCommando : RangedMobBoss {
 			if (turnCounter % 10 == 9)
 			{
                 fireBomb(world.getHero());
-                spendTime(1000);
+                spendTime(Design.TICK);
                 endMyTurn();
 			}
 			else
@@ -156,10 +156,10 @@ public class MobCommando : RangedMobBoss {
 				}
 				else
 				{
-                    explosionTimer += 1000;
+                    explosionTimer += Design.TICK;
 
 					speakBeforeExplode();
-					spendTime(1000);
+					spendTime(Design.TICK);
 					endMyTurn();
 				}
 				return true;
@@ -182,10 +182,10 @@ public class MobCommando : RangedMobBoss {
 			}
 			else
 			{
-                explosionTimer += 1000;
+                explosionTimer += Design.TICK;
 
 				speakBeforeExplode();
-				spendTime(1000);
+				spendTime(Design.TICK);
 				endMyTurn();
 			}
 			return true;

@@ -32,7 +32,7 @@ public class MobQueen : Mob
                             return true;
                         }
                     }
-                    this.spendTime(1000);
+                    this.spendTime(Design.TICK);
                     this.endMyTurn();
                     return true;
                 }
@@ -40,14 +40,14 @@ public class MobQueen : Mob
             else
             {
                 this.spawnEggAround(this.pos);
-                this.spendTime(1000);
+                this.spendTime(Design.TICK);
                 this.endMyTurn();
                 return true;
             }
         }
         else
         {
-            this.spendTime(1000);
+            this.spendTime(Design.TICK);
             // With no enemy in view the queen goes back to sleep instead of wandering.
             this.state = MobAiState.Sleeping;
             this.charHUD.changeTipOnHead(CharHUD.TipsOnHead.Sleep);
@@ -58,7 +58,7 @@ public class MobQueen : Mob
 
     private void spawnEggAround(int cell)
     {
-        var eggs = world.findItemsOnGround("Egg");
+        var eggs = world.findItemsOnGround(Design.ItemEggName);
         // At most five eggs may be on the ground on the level at once.
         if (eggs != null && eggs.Count >= 5) return;
 
@@ -89,6 +89,6 @@ public class MobQueen : Mob
             return;
         }
 
-        world.createItemInCell("Egg", eggDropCell, 1);
+        world.createItemInCell(Design.ItemEggName, eggDropCell, 1);
     }
 }

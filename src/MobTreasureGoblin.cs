@@ -33,7 +33,7 @@ public class MobTreasureGoblin : Mob
 
         state = MobAiState.Wandering;
         targetPos = world.getLevel().randomDestination();
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
 
         return true;
@@ -45,8 +45,7 @@ public class MobTreasureGoblin : Mob
         // items drop itemAmountToDropPerDamage.
         if (itemNameToDrop == "Gene")
         {
-            int gene = 1;
-            world.CreateGene(gene, pos);
+            world.CreateGene(1, pos);
         }
         else
         {

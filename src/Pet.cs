@@ -132,7 +132,7 @@ public class Pet : Character
             aiHunting(enemySeen);
             break;
         case PetAI.Passive:
-            spendTime (1000);
+            spendTime (Design.TICK);
             endMyTurn();
             break;
         }
@@ -144,7 +144,7 @@ public class Pet : Character
         }
 
         // When no attack is possible the pet waits in place; it never moves toward the target.
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         return true;
     }
@@ -169,14 +169,14 @@ public class Pet : Character
         spendTime (attackTime ());
 
         // When off screen, damage is applied immediately with no animation and the turn ends here.
-        bool tempIn = world.Visible(this.pos);
-        if (tempIn) {
+        bool visible = world.Visible(this.pos);
+        if (visible) {
             if (attackRange > 1) {
                 fireBullet(target); // ranged attack
             } else {
                 // Melee Attack Animation
                 transform.DOComplete (true);
-                transform.DOShakeScale(0.1f, 0.5f, 2, 30, true).OnComplete(()=> {
+                transform.DOShakeScale(Design.CharActionAnimTime, 0.5f, 2, 30, true).OnComplete(()=> {
                     onAttackComplete(null, target);
                 });
             }
@@ -186,7 +186,7 @@ public class Pet : Character
         }
 
         // Returns true only for the off-screen attack, which finishes within this call.
-        return !tempIn;
+        return !visible;
     }
 
     protected override void move(int cell) {
@@ -252,10 +252,10 @@ public class Pet : Character
         Equipment eq = wearingSlots[BodyPart.Hand1];
         bool isRanged = eq is RangedWeapon;
         // Melee needs an adjacent live target; ranged needs the target within the weapon's range.
-        bool flag = (!isRanged && world.getLevel().adjacent(pos, enemy.getPos()) && enemy.isAlive()) ||
+        bool inRange = (!isRanged && world.getLevel().adjacent(pos, enemy.getPos()) && enemy.isAlive()) ||
             (isRanged && !(distanceInVisual(enemy) > ((eq as RangedWeapon).getRange())));
 
-        if (flag) {
+        if (inRange) {
             spendTime (attackTime ());
 
             charSpriteObj.transform.DOComplete (true);
@@ -264,12 +264,12 @@ public class Pet : Character
             setDirToCell(enemy.getPos());
 
             if (isRanged) {
-                charSpriteObj.transform.DOShakeScale (0.1f, 0.5f, 2, 30, true);
+                charSpriteObj.transform.DOShakeScale (Design.CharActionAnimTime, 0.5f, 2, 30, true);
                 RangedWeapon rw = eq as RangedWeapon;
                 rw.fireBullet (enemy); 
                 attackMsg = ScriptLocalization.RangedAttackMsg;
             } else {
-                charSpriteObj.transform.DOShakeScale (0.1f, 0.5f, 2, 30, true).OnComplete(()=> {
+                charSpriteObj.transform.DOShakeScale (Design.CharActionAnimTime, 0.5f, 2, 30, true).OnComplete(()=> {
                     onAttackComplete(null, enemy);
                 });
 
@@ -315,8 +315,8 @@ public class Pet : Character
 
         Equipment eq = wearingSlots[BodyPart.Hand1];
         if (eq) {
-            Weapon weapon1 = eq as Weapon;
-            weaponDamage += weapon1.rollDamage();
+            Weapon weapon = eq as Weapon;
+            weaponDamage += weapon.rollDamage();
         } else {
             // Random.Range with int arguments excludes the max, so this always adds 0.
             weaponDamage += UnityEngine.Random.Range(0, 1);

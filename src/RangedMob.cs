@@ -64,11 +64,11 @@ public class RangedMob : Mob
 
         // Visibility is captured before firing; the return value reports that the attack was not
         // shown.
-        bool tempIn = world.Visible(this.pos);
+        bool visible = world.Visible(this.pos);
 
         fireBullet(enemy);
 
-        return !tempIn;
+        return !visible;
     }
     protected override bool canAttack(Character enemy)
     {
@@ -119,7 +119,7 @@ public class RangedMob : Mob
             if (targetPos != -1 && getFurther (targetPos)) {// e.g. Archer will back off instead of attack when the player is too close, consumes tons of faith.
             } else {
                 // With no way to retreat the turn is still used up so the AI cannot stall.
-                spendTime(1000);
+                spendTime(Design.TICK);
                 endMyTurn();
             }
             return true;
@@ -143,7 +143,7 @@ public class RangedMob : Mob
        }
 
         // since the mob can't move and attack, need to spend turn 
-        spendTime(1000);
+        spendTime(Design.TICK);
         endMyTurn();
         return true;
     }
