@@ -343,18 +343,18 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		foreach (BaseObject obj in allBaseObjects)
 		{
 			LevelCell cell = level.map[obj.getPos()];
-			// High grass (15) under an object becomes floor (2).
-			if (cell.type == 15)
+			// High grass under an object is cut down to grass.
+			if (cell.type == Tiles.HIGH_GRASS)
 			{
-				setLevelCellType(cell, 2);
+				setLevelCellType(cell, Tiles.GRASS);
 			}
 		}
 		foreach (Item item in allItemsOnGround)
 		{
 			LevelCell cell = level.map[item.getPos()];
-			if (cell.type == 15)
+			if (cell.type == Tiles.HIGH_GRASS)
 			{
-				setLevelCellType(cell, 2);
+				setLevelCellType(cell, Tiles.GRASS);
 			}
 		}
 	}
@@ -2026,7 +2026,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		// A thrown item landing on a closed door opens it like a character would.
 		LevelCell c = level.map[item.getPos()];
-		if(c.type == 5)
+		if(c.type == Tiles.DOOR)
 		{
 			openDoor(c, item);
 			updateMapCell(c.index);
@@ -2566,7 +2566,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void cutHighGrass(int cell)
 	{
-		setLevelCellType(level.map[cell], 2);
+		setLevelCellType(level.map[cell], Tiles.GRASS);
 
 		//only drops item by dropper
 		ItemDropper dropper = itemGenerator.highGrassDrop();
@@ -2580,7 +2580,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void openDoor(LevelCell cell, BaseObject obj)
 	{
-		setLevelCellType(cell, 6);
+		setLevelCellType(cell, Tiles.OPEN_DOOR);
 		// The door sound plays only when the hero can see the door.
 		if (visible[cell.index])
 		{
@@ -2597,7 +2597,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void closeDoor(LevelCell cell, BaseObject obj) 
 	{
-		setLevelCellType(cell, 5);
+		setLevelCellType(cell, Tiles.DOOR);
 		updateMapCell(cell.index);
 		if ((cell.fieldOfView) && (obj is Mob))
 		{
@@ -2610,7 +2610,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell cell = level.map[cellIndex];
 		switch (cell.type)
 		{
-			case 5:
+			case Tiles.DOOR:
 			openDoor(cell, ch);
 
 			// Opening a door while no music plays has a 20% chance to start background music.
@@ -2620,7 +2620,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 15:
+			case Tiles.HIGH_GRASS:
 			if (ch is Hero)
 			{
 				cutHighGrass(cellIndex);
@@ -2628,7 +2628,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 258:
+			case Tiles.CORROSION_TRAP:
 			if (ch.Camp == Camp.Human || ch.Camp == Camp.Hybrid)
 			{
 				// Tile damage scales with depth: at depth 4 this deals 8 plus a random offset in
@@ -2637,21 +2637,21 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 19:
+			case Tiles.FIRE_TRAP:
 			// Affects every camp: at depth 4, 12 plus a random offset in [-4, 4).
 			ch.damage(new Damage(Depth * 3 + UnityEngine.Random.Range(-Depth, Depth), false, Damage.DamageType.Attack), null);
 			break;
 
-			case 259:
+			case Tiles.OIL_TRAP:
 			break;
 
-			case 260:
+			case Tiles.ELECTRIC_TRAP:
 			break;
 
-			case 261:
+			case Tiles.EXPLOSION_TRAP:
 			break;
 
-			case 262:
+			case Tiles.SERUM_TRAP:
 			if (ch is Mob)
 			{
 				ch.damage(new Damage(Depth * 5 + UnityEngine.Random.Range(-Depth, Depth), false, Damage.DamageType.Attack), null);
@@ -2677,7 +2677,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell c = level.map[cell];
 		switch (c.type)
 		{
-			case 6:
+			case Tiles.OPEN_DOOR:
 			closeDoor(c, ch);
 			break;
 		}
@@ -2710,7 +2710,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell c = level.map[cell];
 		switch (c.type)
 		{
-			case 6:
+			case Tiles.OPEN_DOOR:
 			closeDoor(c, obj);
 			break;
 		}
@@ -2774,7 +2774,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			Tiles.createRandomVisual(cell);
 		}
 
-		if (cell.type == 5 || cell.type == 6 || cell.type == 10)
+		if (cell.type == Tiles.DOOR || cell.type == Tiles.OPEN_DOOR || cell.type == Tiles.LOCKED_DOOR)
 		{
 			LevelCell left = level.getLeftNeighbour(cell);
 			LevelCell right = level.getRightNeighbour(cell);
@@ -2783,18 +2783,18 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 
 
-			// Doors between horizontal runs of type 35 get visual 2, between vertical runs visual
+			// Doors between horizontal runs of fence get visual 2, between vertical runs visual
 			// 3; otherwise the existing visual is kept.
-			if((left != null && left.type == 35) || (right != null && right.type == 35)) 
+			if((left != null && left.type == Tiles.FENCE) || (right != null && right.type == Tiles.FENCE)) 
 			{
 				cell.visualType = 2;
 			}
-			else if((above != null && above.type == 35) || (below != null && below.type == 35)) 
+			else if((above != null && above.type == Tiles.FENCE) || (below != null && below.type == Tiles.FENCE)) 
 			{
 				cell.visualType = 3;
 			}
 		}
-		else if (cell.type == 35)
+		else if (cell.type == Tiles.FENCE)
 		{
 			LevelCell left = level.getLeftNeighbour(cell);
 			LevelCell right = level.getRightNeighbour(cell);
@@ -2805,11 +2805,11 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 			// clmn 1,2 is for horizontal tiles 
 			// clmn 3,4 is for vertical tiles
-			if((left != null && left.type == 35) || (right != null && right.type == 35))
+			if((left != null && left.type == Tiles.FENCE) || (right != null && right.type == Tiles.FENCE))
 			{
 				cell.visualType = 1;
 			}
-			else if((above != null && above.type == 35) || (below != null && below.type == 35))
+			else if((above != null && above.type == Tiles.FENCE) || (below != null && below.type == Tiles.FENCE))
 			{
 				cell.visualType = 0;
 			}	
@@ -2823,7 +2823,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			renderer.sprite = Resources.Load<Sprite>(spriteName);
 		}
 
-		if (cell.type == 63)
+		if (cell.type == Tiles.WATER)
 		{
 			Transform waterLayer = cell.transform.Find("water");
 			SpriteRenderer waterRenderer;
@@ -3566,7 +3566,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 				effects.liquidExplode(level.map[cell].transform.position);
 			}
 			//render and cut high grass
-			if (level.map[cell].type == 15)
+			if (level.map[cell].type == Tiles.HIGH_GRASS)
 			{
 				cutHighGrass(cell);
 				updateMapCell(cell);

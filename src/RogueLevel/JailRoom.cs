@@ -66,7 +66,7 @@ namespace RogueLevel
 			level.addDoor(door);
 			// The locked middle door is registered with the level before it is painted into the
 			// partition.
-			Painter.set(level, door, 10);
+			Painter.set(level, door, Tiles.LOCKED_DOOR);
 		}
 	}
 }
