@@ -177,18 +177,18 @@ public class Design : SingletonMonoBehaviour<Design>
     {
         // Integer division gives three levels per tier. For example, indexes 3, 4 and 5 are all
         // tier 1.
-        return levelIndex / 3;
+        return levelIndex / LevelPerTire;
     }
 
     public static int CurrentTire()
     {
-        return World.instance.LevelIndex / 3;
+        return World.instance.LevelIndex / LevelPerTire;
     }
 
     public static bool isBossLevel()
     {
         // The last level of each tier is the boss level: indexes 2, 5, 8 and so on.
-        return (World.instance.LevelIndex + 1) % 3 == 0;
+        return (World.instance.LevelIndex + 1) % LevelPerTire == 0;
     }
 
     public void init()

@@ -21,14 +21,14 @@ public class MouseZoomPan : MonoBehaviour
 	/// to a 10-unit level when no World exists.
 	/// </summary>
 	void updateCameraBounds() {
-		float levelWidth =World.instance ? 0.32f*World.instance.getLevel().width():10f;
-		float levelHeight = World.instance ? 0.32f*World.instance.getLevel().height():10f;
-		float minX = levelWidth/2f+ -0.32f;
-		float minY = levelHeight/2+-0.32f;
+		float levelWidth =World.instance ? World.TileSize*World.instance.getLevel().width():10f;
+		float levelHeight = World.instance ? World.TileSize*World.instance.getLevel().height():10f;
+		float minX = levelWidth/2f+ -World.TileSize;
+		float minY = levelHeight/2+-World.TileSize;
 
 		// Shrinks the view by borderCellsAllowed cells so the camera may pan that far past the
 		// edge, capped at half the level height.
-		float orthoSize = Camera.main.orthographicSize- borderCellsAllowed*0.32f;
+		float orthoSize = Camera.main.orthographicSize- borderCellsAllowed*World.TileSize;
 		if(orthoSize > levelHeight/2)
 			orthoSize = levelHeight/2;
 		float hl = orthoSize * Screen.width/Screen.height;

@@ -151,7 +151,7 @@ public class TurnMgr : MonoBehaviour
                 sortUnitList();
                 // The list is re-sorted at each wrap, so the next pass starts from the earliest
                 // unit.
-                if (worldTime < unitList[0].getMyTime() + 1000) advanceWorldTime();
+                if (worldTime < unitList[0].getMyTime() + Constants.ROUND_TIME) advanceWorldTime();
                 i = 0;
 
             }
@@ -177,7 +177,7 @@ public class TurnMgr : MonoBehaviour
             // The clock moves only while some unit's time is at or ahead of it, so it does not run
             // past all units.
             if (worldTime <= unitList[unitList.Count - 1].getMyTime()) {
-                worldTime += 1000;
+                worldTime += Constants.ROUND_TIME;
                 delegator.onAdvanceWorldTime();
             }
 

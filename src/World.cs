@@ -482,7 +482,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		if (needSwitch == false)
 		{
 			//intro's speak bubble
-			StartCoroutine(showIntroSpeakBubble(9000000 + (Depth - 1)));
+			StartCoroutine(showIntroSpeakBubble(Design.LEVEL_INTRO_ID + (Depth - 1)));
 
 			if (Depth > 0)
 			{
@@ -1046,7 +1046,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			m.createBagItemsFromDropList();
 
 			// Each spawned mob adds to the generator's dropper total.
-			itemGenerator.addTotalDropperNum(LevelItemGenerator.ContainerCategoryChances[2], 3);
+			itemGenerator.addTotalDropperNum(LevelItemGenerator.ContainerCategoryChances[LevelItemGenerator.KindMob], Design.GlobalItemDropPerMob);
 
 			if (hasEffect)
 			effects.smoke(m.transform.position);
@@ -1096,7 +1096,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	public void spawnMobsByTime()
 	{
 		// World time is measured in thousandths of a turn, so 5000 means 5 turns.
-		if(turnManager.getWorldTime() - spawnMobTime > 5 * 1000)
+		if(turnManager.getWorldTime() - spawnMobTime > 5 * Constants.ROUND_TIME)
 		{
 			spawnMobTime = turnManager.getWorldTime();
 			int c = turnManager.getUnitCount();
@@ -1108,7 +1108,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	public void spawnTowerDefenseMobs()
 	{
-		if (turnManager.getWorldTime() - spawnMobTime > 5 * 1000)
+		if (turnManager.getWorldTime() - spawnMobTime > 5 * Constants.ROUND_TIME)
 		{
 			spawnMobTime = turnManager.getWorldTime();
 			int c = turnManager.getUnitCount();
@@ -3780,7 +3780,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		spawnMobsByTime();
 
 	    // World time is shown in whole turns.
-	    ui.updateTurnsText(turnManager.getWorldTime() / 1000);
+	    ui.updateTurnsText(turnManager.getWorldTime() / Constants.ROUND_TIME);
 	}
 
 	public void playHitSound(Weapon w, BaseObject target)
