@@ -53,7 +53,7 @@ public class CameraZoomLevel : MonoBehaviour
   {
     // Wraps from x4 back to x0_point_5.
     zoomLevel = (ZoomLevel)((int)(zoomLevel) + 1);
-    if ((int)zoomLevel > (int)(ZoomLevel.x4)) {
+    if (zoomLevel > ZoomLevel.x4) {
       zoomLevel = ZoomLevel.x0_point_5;
     }
     UpdateCamera();

@@ -57,7 +57,7 @@ public class WarFog : MonoBehaviour {
 			Destroy(fogTexture);
 		}
 
-		fogOfWarPlane = (GameObject) GameObject.Instantiate(warFogPrefab);
+		fogOfWarPlane = GameObject.Instantiate(warFogPrefab);
 
 		fogTexture = new Texture2D(width, height);
 		

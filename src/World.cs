@@ -2466,7 +2466,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 		//fix assisting char figure attached to the wall
 		//char is assumed to stay centered relative inside one tile
-		if (wallAssist && (object)level.map != null && Tiles.getWallUnStitcheable(level.map[tileIndex].type) == true)
+		if (wallAssist && level.map != null && Tiles.getWallUnStitcheable(level.map[tileIndex].type) == true)
 		{
 			int w = level.width();
 			// When rounding lands on an unstitchable wall, a fractional row of .5 or more that
@@ -2728,7 +2728,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			{
 				Mob m = ch as Mob;
 				m.updateHPBar();
-				(m as Mob).getHUD().updateNamePanel((m as Mob).displayName, heroCamp, m.Camp, m.isAllyOfHero(), m.isPassiveAI());
+				m.getHUD().updateNamePanel(m.displayName, heroCamp, m.Camp, m.isAllyOfHero(), m.isPassiveAI());
 				m.getHUD().updateTip(hero, m);
 			}
 		}
@@ -3095,7 +3095,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		for(int i = 0; i < chars.Count; i++)
 		{
 			// Neither the origin nor the hero is chosen, and neutral-friendly mobs are skipped.
-			if(chars[i] is Mob && chars[i] != (Character)origin && chars[i] != (Character)hero)
+			if(chars[i] is Mob && chars[i] != origin && chars[i] != hero)
 			{
 				Mob m = chars[i] as Mob;
 				

@@ -68,7 +68,7 @@ namespace RogueLevel
 			//Mobを置かない間隔（部屋の広さとtireで決まる）
 			var area = (width() - 2) * (height() - 2);
 			var divisor = (chestIndex + 2) * (chestIndex + 2);
-			var space = Mathf.RoundToInt((float)area / (float)divisor);
+			var space = Mathf.RoundToInt((float)area / divisor);
 			// Rounding can give 0 or 1 in a small room at a high tier: i % 0 would throw and i % 1
 			// would leave every point empty, so at most every other point is left empty.
 			if(space < 2) space = 2;

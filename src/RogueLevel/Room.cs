@@ -19,7 +19,7 @@ namespace RogueLevel
 
 		public bool equals(Vector2INT other)
 		{
-			return (object)other != null && other.x == x && other.y == y;
+			return other != null && other.x == x && other.y == y;
 		}
 	}
 
