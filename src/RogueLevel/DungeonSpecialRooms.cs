@@ -99,13 +99,13 @@ namespace RogueLevel
             MyRect line = null;
             // точки у входа в комнату, на которых будут отображаться сообщение-приглашение
             Vector2INT sign = null;
-            Vector2INT brains = null;
+            Vector2INT antiserum = null;
             if (entranceDoor.x == left)
             {
                 // The sign is one cell inside the door and the antiserum two cells in, the same
                 // layout as the human tutorial room.
                 sign = new Vector2INT(this.left + 1, entranceDoor.y);
-                brains = new Vector2INT(this.left + 2, entranceDoor.y);
+                antiserum = new Vector2INT(this.left + 2, entranceDoor.y);
                 // одна линия из мобов симметрично двери по горизонтали 
                 line = new MyRect(right - 1, 2 * centerY - entranceDoor.y,
                                    right - 1, 2 * centerY - entranceDoor.y);
@@ -113,7 +113,7 @@ namespace RogueLevel
             else if (entranceDoor.x == this.right)
             {
                 sign = new Vector2INT(this.right - 1, entranceDoor.y);
-                brains = new Vector2INT(this.right - 2, entranceDoor.y);
+                antiserum = new Vector2INT(this.right - 2, entranceDoor.y);
                 // одна линия из мобов симметрично двери по горизонтали 
                 line = new MyRect(left + 1, 2 * centerY - entranceDoor.y,
                                    left + 1, 2 * centerY - entranceDoor.y);
@@ -121,7 +121,7 @@ namespace RogueLevel
             else if (entranceDoor.y == this.top)
             {
                 sign = new Vector2INT(entranceDoor.x, this.top + 1);
-                brains = new Vector2INT(entranceDoor.x, this.top + 2);
+                antiserum = new Vector2INT(entranceDoor.x, this.top + 2);
                 // одна линия из мобов симметрично двери по вертикали 
                 line = new MyRect(2 * centerX - entranceDoor.x, bottom - 1,
                                    2 * centerX - entranceDoor.x, bottom - 1);
@@ -129,13 +129,13 @@ namespace RogueLevel
             else if (entranceDoor.y == bottom)
             {
                 sign = new Vector2INT(entranceDoor.x, bottom - 1);
-                brains = new Vector2INT(entranceDoor.x, bottom - 2);
+                antiserum = new Vector2INT(entranceDoor.x, bottom - 2);
                 // одна линия из мобов симметрично двери по вертикали 
                 line = new MyRect(2 * centerX - entranceDoor.x, this.top + 1,
                                    2 * centerX - entranceDoor.x, this.top + 1);
             }
 
-            World.instance.createItemInCell("Antiserum", World.instance.getLevel().point2Cell(brains), 1);
+            World.instance.createItemInCell("Antiserum", World.instance.getLevel().point2Cell(antiserum), 1);
 
             // The rectangle has equal corners, so this places one zombie.
             for (int x = line.left; x <= line.right; x++)
@@ -182,10 +182,10 @@ namespace RogueLevel
             Door entranceDoor = entrance();
             entranceDoor.set(Door.DoorType.REGULAR);
 
-            // Figures come from three tiers deeper than this level, capped at the last tier: depth
-            // 2 gives tier 5.
-            int maxTire = level.depth() + 3;
-            maxTire = Mathf.Clamp(maxTire, 0, Design.TotalLevel - 1); // addition levels
+            // Figures come from the spawn list three levels deeper than this one, capped at
+            // TotalLevel - 1: depth 2 uses depth 5.
+            int spawnDepth = level.depth() + 3;
+            spawnDepth = Mathf.Clamp(spawnDepth, 0, Design.TotalLevel - 1); // addition levels
 
             int alternateColumn = 0;
             // Columns are three cells apart and rows two, and every other column shifts right by
@@ -200,7 +200,7 @@ namespace RogueLevel
                     Vector2INT wmp2 = new Vector2INT(x + 1 + alternateColumn, y);
 
                     // Each figure is equally likely to come from the enemy or the zombie camp.
-                    MobSpawnList mobsSpawn = Design.getMobSpawnList(maxTire, RandomExt.Float() < 0.5f ? Camp.ENEMIES : Camp.ZOMBIES, true, false);
+                    MobSpawnList mobsSpawn = Design.getMobSpawnList(spawnDepth, RandomExt.Float() < 0.5f ? Camp.ENEMIES : Camp.ZOMBIES, true, false);
                     // The last argument is true for about one figure in five.
                     World.instance.createWaxFigureECS(mobsSpawn.spawnOne(), level.point2Cell(wmp1), (RandomExt.Float() < 0.2f));
                 }

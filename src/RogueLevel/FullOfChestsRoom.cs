@@ -59,7 +59,7 @@ namespace RogueLevel
 			}
 
 			//本物のChestの位置
-			var manPos = new Vector2INT(RandomExt.IntRange(rect.left, rect.right), RandomExt.IntRange(rect.top, rect.bottom));
+			var realChestPos = new Vector2INT(RandomExt.IntRange(rect.left, rect.right), RandomExt.IntRange(rect.top, rect.bottom));
 
 			//範囲にChestを置く
 			for(int x = rect.left; x <= rect.right; x++)
@@ -68,8 +68,8 @@ namespace RogueLevel
 				{
 					var cell = level.point2Cell(new Vector2INT(x, y));
 
-					//manPosなら本物のChestを入れる
-					if(manPos.x == x && manPos.y == y)
+					//realChestPosなら本物のChestを入れる
+					if(realChestPos.x == x && realChestPos.y == y)
 					{
 						World.instance.createChestECS(cell, ChestSize.Big);
 					}

@@ -63,11 +63,11 @@ namespace RogueLevel
 				chestPoint = new Vector2INT((left + right) / 2, top + 1);
 			}
 
-			var chestIndex = Design.CurrentTire();
+			var tire = Design.CurrentTire();
 
 			//Mobを置かない間隔（部屋の広さとtireで決まる）
 			var area = (width() - 2) * (height() - 2);
-			var divisor = (chestIndex + 2) * (chestIndex + 2);
+			var divisor = (tire + 2) * (tire + 2);
 			var space = Mathf.RoundToInt((float)area / divisor);
 			// Rounding can give 0 or 1 in a small room at a high tier: i % 0 would throw and i % 1
 			// would leave every point empty, so at most every other point is left empty.
@@ -99,15 +99,15 @@ namespace RogueLevel
 			//あとはmobのリストを作って
 			MobSpawnList futureMobNames = null;
 			// Tiers 0 and 1 use a fixed zombie list, and later tiers offset the design table by 2.
-			if(chestIndex == 0 || chestIndex == 1)
+			if(tire == 0 || tire == 1)
 			{
 				//最初の方はゾンビのみ
 				futureMobNames = new MobSpawnList(10, "Zombie:100");
 			}
 			else 
 			{
-				var fraction = chestIndex == 5 ? Camp.Evil : Camp.None;
-				futureMobNames = Design.getMobSpawnList(chestIndex - 2, fraction, true, false);
+				var camp = tire == 5 ? Camp.Evil : Camp.None;
+				futureMobNames = Design.getMobSpawnList(tire - 2, camp, true, false);
 			}
 
 			
@@ -118,7 +118,7 @@ namespace RogueLevel
 				else if(hasGuardian && i == guardianIndex)
 				{
 					//randomにガーディアン発生
-					World.instance.createMob(Design.GuardianMobForEachTire[chestIndex], level.point2Cell(points[guardianIndex]), false);
+					World.instance.createMob(Design.GuardianMobForEachTire[tire], level.point2Cell(points[guardianIndex]), false);
 				}
 				else
 				{

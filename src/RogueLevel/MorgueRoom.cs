@@ -38,11 +38,11 @@ namespace RogueLevel
 			}
 
 			//中には全部死体を入れましょう
-			var chestCount = 2 + Utils.randomChoose(20, 40, 30, 10);	//2~5 greedyだぜ
-			var fakeChestCount = Utils.randomChoose(45, 40, 10, 5);	//0~3
+			var corpseCount = 2 + Utils.randomChoose(20, 40, 30, 10);	//2~5 greedyだぜ
+			var fakeCorpseCount = Utils.randomChoose(45, 40, 10, 5);	//0~3
 
 			//死体を配置
-			for(int i = 0; i < chestCount; i++)
+			for(int i = 0; i < corpseCount; i++)
 			{
 				// The index is cast to ChestSize, with weights 75, 20 and 5.
 				var type = (ChestSize)Utils.randomChoose(75, 20, 5);
@@ -62,7 +62,7 @@ namespace RogueLevel
 			}
 
 			//偽の死体を配置
-			for(int i = 0; i < fakeChestCount; i++)
+			for(int i = 0; i < fakeCorpseCount; i++)
 			{
 				var cell = 0;
 				var trial = 100; //位置は100回トライでみつからなければ、重ね置きを許容

@@ -87,8 +87,8 @@ namespace RogueLevel
 			base.placeMobs(level);
 
 			//Commandoをおく
-			var mjPos = new Vector2INT(left + 4, top + 5);
-			World.instance.createMob("Commando", level.point2Cell(mjPos), false);
+			var commandoPos = new Vector2INT(left + 4, top + 5);
+			World.instance.createMob("Commando", level.point2Cell(commandoPos), false);
 
 			//Police Officerを縦に並べる
 			var count = 1 + Design.CurrentTire() + RandomExt.IntRange(0, 2);
