@@ -287,13 +287,13 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 	/// 0.2×deltaTime/FadeTime, and it ignores bgmVolume.
 	/// </summary>
 	public static IEnumerator FadeIn (AudioSource audioSource, float FadeTime) {
-		float startVolume = 0.2f;
+		float volumeStep = 0.2f;
  
 		audioSource.volume = 0;
 		audioSource.Play ();
  
 		while (audioSource.volume < 1.0f) {
-			audioSource.volume += startVolume * Time.deltaTime / FadeTime;
+			audioSource.volume += volumeStep * Time.deltaTime / FadeTime;
  
 			yield return null;
 		}

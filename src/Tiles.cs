@@ -491,8 +491,8 @@ public class Tiles {
     }
 
     public static bool useOutDoorTileset() {
-        int voC = Design.CurrentTire();
-        return voC == 1 || voC == 2 || voC == 3;
+        int tire = Design.CurrentTire();
+        return tire == 1 || tire == 2 || tire == 3;
     }
 
     public static bool useLabTileset() {

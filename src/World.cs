@@ -2449,9 +2449,9 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		// Rounding to the nearest tile means positions up to half a tile past a centre still map
 		// to that tile.
 		float column = position.x / TileSize;
-		float col = row / TileSize;
+		float rowExact = row / TileSize;
 		int columnNew = Mathf.RoundToInt(column);
-		int colNew = Mathf.RoundToInt(col);
+		int rowNew = Mathf.RoundToInt(rowExact);
 
 		//X.0 > X.5
 		//as character walks to right wall it often sustains a value of X.5 change it to X.0 to allow character to stay in the outter-column waling spot
@@ -2459,7 +2459,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		//as character walks to top wall it often sustains a value of X.5 change it to X.0 to allow character to stay in outer-row walking spot
 		//else occurs if (character has walked past the next position X.5)
 		//then change it to X.5 (since it's at least stretching), in this case character can be stretched more towards the row or columnn index
-		int tileIndex = columnNew + colNew * level.width();
+		int tileIndex = columnNew + rowNew * level.width();
 		// Clamping keeps positions outside the map on a valid index so the map lookups below
 		// cannot go out of range.
 		tileIndex = Mathf.Clamp(tileIndex, 0, level.map.Count - 1);
@@ -2471,7 +2471,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			int w = level.width();
 			// When rounding lands on an unstitchable wall, a fractional row of .5 or more that
 			// rounded upward is pulled one row down, provided that row is not a wall too.
-			if ((tileIndex - w >= 0) && (colNew > col) && (col % 1f >= 0.5f) && (Tiles.getWallUnStitcheable(level.map[tileIndex - w].type) == false))
+			if ((tileIndex - w >= 0) && (rowNew > rowExact) && (rowExact % 1f >= 0.5f) && (Tiles.getWallUnStitcheable(level.map[tileIndex - w].type) == false))
 			{
 				tileIndex -= level.width();
 			}
@@ -2479,10 +2479,10 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 		//if tile has char, try to push it a wee bit until result is the char being in the exact tile index
 		int width = level.width();
-		BaseObject baseObjAbove = findInCell<BaseObject>(tileIndex - width);
+		BaseObject baseObjBelow = findInCell<BaseObject>(tileIndex - width);
 		// The same one-row pull happens when an object other than the hero occupies the row below
 		// and the row was rounded upward.
-		if ((level.map != null) && (tileIndex - width >= 0) && (baseObjAbove != null) && (baseObjAbove != hero) && (colNew > col))
+		if ((level.map != null) && (tileIndex - width >= 0) && (baseObjBelow != null) && (baseObjBelow != hero) && (rowNew > rowExact))
 		{
 			tileIndex -= level.width();
 		}
