@@ -292,9 +292,8 @@ public class GameRunData : SingletonPersistMonoBehaviour<GameRunData>
     {
         string scoreTitle = string.Format(ScriptLocalization.LastRunScoreTitle, GetHeroCodeName());
 
-        string scoreDetail = scoreText;
         lastRunScoreTitle = scoreTitle;
-        lastRunScore = scoreDetail;
+        lastRunScore = scoreText;
         
         // 添加到最高分榜单里
         // 增加的条件是：榜单不足20名或者比榜单最低分高
@@ -311,7 +310,7 @@ public class GameRunData : SingletonPersistMonoBehaviour<GameRunData>
         // last, and List.Sort does not keep tie order.
         if (score >= curMinScore)
         {
-            bestScores20.Add(new ScoreRecord(score, lastRunScoreTitle, scoreDetail));
+            bestScores20.Add(new ScoreRecord(score, lastRunScoreTitle, scoreText));
             bestScores20.Sort();
             if (bestScores20.Count > maxBestScore)
             {

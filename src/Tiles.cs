@@ -642,7 +642,6 @@ public class Tiles {
     /// </summary>
     public static string getTileVisual(Level level, int pos, int tile) {
         int width = level.width();
-        int length = level.length();
         List<LevelCell> map = level.map;
         if (getWallUnStitcheable(tile)) {
             if (pos - width >= 0 && !getWallUnStitcheable(map[pos - width].type)) {

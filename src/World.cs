@@ -2859,7 +2859,6 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			visualLayer.transform.localPosition = Vector3.zero;
 			visualRenderer = visualLayer.gameObject.AddComponent<SpriteRenderer>();
 
-			SpriteRenderer renderer = cell.gameObject.GetComponent<SpriteRenderer>();
 			visualRenderer.sortingLayerID = SortingLayer.NameToID("TerrainUpperLayer");
 			visualRenderer.sortingOrder = 2;
 		}

@@ -197,7 +197,6 @@ namespace RogueLevel
                 for (int y = this.top + 2; y <= this.bottom - 2; y += 2)
                 {
                     Vector2INT wmp1 = new Vector2INT(x + alternateColumn, y);
-                    Vector2INT wmp2 = new Vector2INT(x + 1 + alternateColumn, y);
 
                     // Each figure is equally likely to come from the enemy or the zombie camp.
                     MobSpawnList mobsSpawn = Design.getMobSpawnList(spawnDepth, RandomExt.Float() < 0.5f ? Camp.ENEMIES : Camp.ZOMBIES, true, false);
