@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;
-using System.IO;
 
 public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 {
