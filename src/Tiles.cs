@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
@@ -491,8 +490,8 @@ public class Tiles {
     }
 
     public static bool useOutDoorTileset() {
-        int voC = Design.CurrentTire();
-        return voC == 1 || voC == 2 || voC == 3;
+        int tire = Design.CurrentTire();
+        return tire == 1 || tire == 2 || tire == 3;
     }
 
     public static bool useLabTileset() {
@@ -642,7 +641,6 @@ public class Tiles {
     /// </summary>
     public static string getTileVisual(Level level, int pos, int tile) {
         int width = level.width();
-        int length = level.length();
         List<LevelCell> map = level.map;
         if (getWallUnStitcheable(tile)) {
             if (pos - width >= 0 && !getWallUnStitcheable(map[pos - width].type)) {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;
-using System.IO;
 
 public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 {
@@ -343,18 +342,18 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		foreach (BaseObject obj in allBaseObjects)
 		{
 			LevelCell cell = level.map[obj.getPos()];
-			// High grass (15) under an object becomes floor (2).
-			if (cell.type == 15)
+			// High grass under an object is cut down to grass.
+			if (cell.type == Tiles.HIGH_GRASS)
 			{
-				setLevelCellType(cell, 2);
+				setLevelCellType(cell, Tiles.GRASS);
 			}
 		}
 		foreach (Item item in allItemsOnGround)
 		{
 			LevelCell cell = level.map[item.getPos()];
-			if (cell.type == 15)
+			if (cell.type == Tiles.HIGH_GRASS)
 			{
-				setLevelCellType(cell, 2);
+				setLevelCellType(cell, Tiles.GRASS);
 			}
 		}
 	}
@@ -482,7 +481,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		if (needSwitch == false)
 		{
 			//intro's speak bubble
-			StartCoroutine(showIntroSpeakBubble(9000000 + (Depth - 1)));
+			StartCoroutine(showIntroSpeakBubble(Design.LEVEL_INTRO_ID + (Depth - 1)));
 
 			if (Depth > 0)
 			{
@@ -1046,7 +1045,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			m.createBagItemsFromDropList();
 
 			// Each spawned mob adds to the generator's dropper total.
-			itemGenerator.addTotalDropperNum(LevelItemGenerator.ContainerCategoryChances[2], 3);
+			itemGenerator.addTotalDropperNum(LevelItemGenerator.ContainerCategoryChances[LevelItemGenerator.KindMob], Design.GlobalItemDropPerMob);
 
 			if (hasEffect)
 			effects.smoke(m.transform.position);
@@ -1096,7 +1095,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	public void spawnMobsByTime()
 	{
 		// World time is measured in thousandths of a turn, so 5000 means 5 turns.
-		if(turnManager.getWorldTime() - spawnMobTime > 5 * 1000)
+		if(turnManager.getWorldTime() - spawnMobTime > 5 * Constants.ROUND_TIME)
 		{
 			spawnMobTime = turnManager.getWorldTime();
 			int c = turnManager.getUnitCount();
@@ -1108,7 +1107,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	public void spawnTowerDefenseMobs()
 	{
-		if (turnManager.getWorldTime() - spawnMobTime > 5 * 1000)
+		if (turnManager.getWorldTime() - spawnMobTime > 5 * Constants.ROUND_TIME)
 		{
 			spawnMobTime = turnManager.getWorldTime();
 			int c = turnManager.getUnitCount();
@@ -2026,7 +2025,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 	{
 		// A thrown item landing on a closed door opens it like a character would.
 		LevelCell c = level.map[item.getPos()];
-		if(c.type == 5)
+		if(c.type == Tiles.DOOR)
 		{
 			openDoor(c, item);
 			updateMapCell(c.index);
@@ -2449,9 +2448,9 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		// Rounding to the nearest tile means positions up to half a tile past a centre still map
 		// to that tile.
 		float column = position.x / TileSize;
-		float col = row / TileSize;
+		float rowExact = row / TileSize;
 		int columnNew = Mathf.RoundToInt(column);
-		int colNew = Mathf.RoundToInt(col);
+		int rowNew = Mathf.RoundToInt(rowExact);
 
 		//X.0 > X.5
 		//as character walks to right wall it often sustains a value of X.5 change it to X.0 to allow character to stay in the outter-column waling spot
@@ -2459,19 +2458,19 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		//as character walks to top wall it often sustains a value of X.5 change it to X.0 to allow character to stay in outer-row walking spot
 		//else occurs if (character has walked past the next position X.5)
 		//then change it to X.5 (since it's at least stretching), in this case character can be stretched more towards the row or columnn index
-		int tileIndex = columnNew + colNew * level.width();
+		int tileIndex = columnNew + rowNew * level.width();
 		// Clamping keeps positions outside the map on a valid index so the map lookups below
 		// cannot go out of range.
 		tileIndex = Mathf.Clamp(tileIndex, 0, level.map.Count - 1);
 
 		//fix assisting char figure attached to the wall
 		//char is assumed to stay centered relative inside one tile
-		if (wallAssist && (object)level.map != null && Tiles.getWallUnStitcheable(level.map[tileIndex].type) == true)
+		if (wallAssist && level.map != null && Tiles.getWallUnStitcheable(level.map[tileIndex].type) == true)
 		{
 			int w = level.width();
 			// When rounding lands on an unstitchable wall, a fractional row of .5 or more that
 			// rounded upward is pulled one row down, provided that row is not a wall too.
-			if ((tileIndex - w >= 0) && (colNew > col) && (col % 1f >= 0.5f) && (Tiles.getWallUnStitcheable(level.map[tileIndex - w].type) == false))
+			if ((tileIndex - w >= 0) && (rowNew > rowExact) && (rowExact % 1f >= 0.5f) && (Tiles.getWallUnStitcheable(level.map[tileIndex - w].type) == false))
 			{
 				tileIndex -= level.width();
 			}
@@ -2479,10 +2478,10 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 		//if tile has char, try to push it a wee bit until result is the char being in the exact tile index
 		int width = level.width();
-		BaseObject baseObjAbove = findInCell<BaseObject>(tileIndex - width);
+		BaseObject baseObjBelow = findInCell<BaseObject>(tileIndex - width);
 		// The same one-row pull happens when an object other than the hero occupies the row below
 		// and the row was rounded upward.
-		if ((level.map != null) && (tileIndex - width >= 0) && (baseObjAbove != null) && (baseObjAbove != hero) && (colNew > col))
+		if ((level.map != null) && (tileIndex - width >= 0) && (baseObjBelow != null) && (baseObjBelow != hero) && (rowNew > rowExact))
 		{
 			tileIndex -= level.width();
 		}
@@ -2566,7 +2565,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void cutHighGrass(int cell)
 	{
-		setLevelCellType(level.map[cell], 2);
+		setLevelCellType(level.map[cell], Tiles.GRASS);
 
 		//only drops item by dropper
 		ItemDropper dropper = itemGenerator.highGrassDrop();
@@ -2580,7 +2579,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void openDoor(LevelCell cell, BaseObject obj)
 	{
-		setLevelCellType(cell, 6);
+		setLevelCellType(cell, Tiles.OPEN_DOOR);
 		// The door sound plays only when the hero can see the door.
 		if (visible[cell.index])
 		{
@@ -2597,7 +2596,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 	void closeDoor(LevelCell cell, BaseObject obj) 
 	{
-		setLevelCellType(cell, 5);
+		setLevelCellType(cell, Tiles.DOOR);
 		updateMapCell(cell.index);
 		if ((cell.fieldOfView) && (obj is Mob))
 		{
@@ -2610,7 +2609,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell cell = level.map[cellIndex];
 		switch (cell.type)
 		{
-			case 5:
+			case Tiles.DOOR:
 			openDoor(cell, ch);
 
 			// Opening a door while no music plays has a 20% chance to start background music.
@@ -2620,7 +2619,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 15:
+			case Tiles.HIGH_GRASS:
 			if (ch is Hero)
 			{
 				cutHighGrass(cellIndex);
@@ -2628,7 +2627,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 258:
+			case Tiles.CORROSION_TRAP:
 			if (ch.Camp == Camp.Human || ch.Camp == Camp.Hybrid)
 			{
 				// Tile damage scales with depth: at depth 4 this deals 8 plus a random offset in
@@ -2637,21 +2636,21 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			}
 			break;
 
-			case 19:
+			case Tiles.FIRE_TRAP:
 			// Affects every camp: at depth 4, 12 plus a random offset in [-4, 4).
 			ch.damage(new Damage(Depth * 3 + UnityEngine.Random.Range(-Depth, Depth), false, Damage.DamageType.Attack), null);
 			break;
 
-			case 259:
+			case Tiles.OIL_TRAP:
 			break;
 
-			case 260:
+			case Tiles.ELECTRIC_TRAP:
 			break;
 
-			case 261:
+			case Tiles.EXPLOSION_TRAP:
 			break;
 
-			case 262:
+			case Tiles.SERUM_TRAP:
 			if (ch is Mob)
 			{
 				ch.damage(new Damage(Depth * 5 + UnityEngine.Random.Range(-Depth, Depth), false, Damage.DamageType.Attack), null);
@@ -2677,7 +2676,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell c = level.map[cell];
 		switch (c.type)
 		{
-			case 6:
+			case Tiles.OPEN_DOOR:
 			closeDoor(c, ch);
 			break;
 		}
@@ -2710,7 +2709,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		LevelCell c = level.map[cell];
 		switch (c.type)
 		{
-			case 6:
+			case Tiles.OPEN_DOOR:
 			closeDoor(c, obj);
 			break;
 		}
@@ -2728,7 +2727,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			{
 				Mob m = ch as Mob;
 				m.updateHPBar();
-				(m as Mob).getHUD().updateNamePanel((m as Mob).displayName, heroCamp, m.Camp, m.isAllyOfHero(), m.isPassiveAI());
+				m.getHUD().updateNamePanel(m.displayName, heroCamp, m.Camp, m.isAllyOfHero(), m.isPassiveAI());
 				m.getHUD().updateTip(hero, m);
 			}
 		}
@@ -2774,7 +2773,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			Tiles.createRandomVisual(cell);
 		}
 
-		if (cell.type == 5 || cell.type == 6 || cell.type == 10)
+		if (cell.type == Tiles.DOOR || cell.type == Tiles.OPEN_DOOR || cell.type == Tiles.LOCKED_DOOR)
 		{
 			LevelCell left = level.getLeftNeighbour(cell);
 			LevelCell right = level.getRightNeighbour(cell);
@@ -2783,18 +2782,18 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 
 
-			// Doors between horizontal runs of type 35 get visual 2, between vertical runs visual
+			// Doors between horizontal runs of fence get visual 2, between vertical runs visual
 			// 3; otherwise the existing visual is kept.
-			if((left != null && left.type == 35) || (right != null && right.type == 35)) 
+			if((left != null && left.type == Tiles.FENCE) || (right != null && right.type == Tiles.FENCE)) 
 			{
 				cell.visualType = 2;
 			}
-			else if((above != null && above.type == 35) || (below != null && below.type == 35)) 
+			else if((above != null && above.type == Tiles.FENCE) || (below != null && below.type == Tiles.FENCE)) 
 			{
 				cell.visualType = 3;
 			}
 		}
-		else if (cell.type == 35)
+		else if (cell.type == Tiles.FENCE)
 		{
 			LevelCell left = level.getLeftNeighbour(cell);
 			LevelCell right = level.getRightNeighbour(cell);
@@ -2805,11 +2804,11 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 
 			// clmn 1,2 is for horizontal tiles 
 			// clmn 3,4 is for vertical tiles
-			if((left != null && left.type == 35) || (right != null && right.type == 35))
+			if((left != null && left.type == Tiles.FENCE) || (right != null && right.type == Tiles.FENCE))
 			{
 				cell.visualType = 1;
 			}
-			else if((above != null && above.type == 35) || (below != null && below.type == 35))
+			else if((above != null && above.type == Tiles.FENCE) || (below != null && below.type == Tiles.FENCE))
 			{
 				cell.visualType = 0;
 			}	
@@ -2823,7 +2822,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			renderer.sprite = Resources.Load<Sprite>(spriteName);
 		}
 
-		if (cell.type == 63)
+		if (cell.type == Tiles.WATER)
 		{
 			Transform waterLayer = cell.transform.Find("water");
 			SpriteRenderer waterRenderer;
@@ -2859,7 +2858,6 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 			visualLayer.transform.localPosition = Vector3.zero;
 			visualRenderer = visualLayer.gameObject.AddComponent<SpriteRenderer>();
 
-			SpriteRenderer renderer = cell.gameObject.GetComponent<SpriteRenderer>();
 			visualRenderer.sortingLayerID = SortingLayer.NameToID("TerrainUpperLayer");
 			visualRenderer.sortingOrder = 2;
 		}
@@ -3095,7 +3093,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		for(int i = 0; i < chars.Count; i++)
 		{
 			// Neither the origin nor the hero is chosen, and neutral-friendly mobs are skipped.
-			if(chars[i] is Mob && chars[i] != (Character)origin && chars[i] != (Character)hero)
+			if(chars[i] is Mob && chars[i] != origin && chars[i] != hero)
 			{
 				Mob m = chars[i] as Mob;
 				
@@ -3566,7 +3564,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 				effects.liquidExplode(level.map[cell].transform.position);
 			}
 			//render and cut high grass
-			if (level.map[cell].type == 15)
+			if (level.map[cell].type == Tiles.HIGH_GRASS)
 			{
 				cutHighGrass(cell);
 				updateMapCell(cell);
@@ -3780,7 +3778,7 @@ public class World : MonoBehaviour, TurnMgrDelegate, IGenerator
 		spawnMobsByTime();
 
 	    // World time is shown in whole turns.
-	    ui.updateTurnsText(turnManager.getWorldTime() / 1000);
+	    ui.updateTurnsText(turnManager.getWorldTime() / Constants.ROUND_TIME);
 	}
 
 	public void playHitSound(Weapon w, BaseObject target)
